@@ -1,3 +1,4 @@
+using Valdano.DradaRio.BoostDesign.Reactors;
 using Valdano.DradaRio.CoreComponents.Interface.TaskFramework;
 using Valdano.DradaRio.CoreComponents.TaskFramework;
 using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Valdano.DradaRio.BoostDesign.DfMRules;
+using Valdano.DradaRio.BoostDesign.Reactors;
 using Valdano.DradaRio.TaskFramework;
 
 namespace Valdano.DradaRio.BoostDesign

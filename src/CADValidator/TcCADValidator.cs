@@ -190,7 +190,7 @@ namespace Valdano.DradaRio.BoostDesign.CADValidator
                 // search from mainPart planar faces for given bend
                 foreach (var sideEdge in face.Edges)
                 {
-                    Modeler.Edge scEdge = sideEdge.Shape;
+                    SpaceClaim.Api.V16.Modeler.Edge scEdge = sideEdge.Shape;
                     var pEndPoint = scEdge.EndPoint;
                     // The vector runs from end to start, so end + vector / 2 is the midpoint.
                     // Start (0,0,0) and end (10,0,0) give vector (-10,0,0) and midpoint (5,0,0).

@@ -9,7 +9,6 @@ using Valdano.DradaRio.SpaceClaimAppFwWrappers.SpaceClaimAppFw;
 using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
 using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 using Valdano.DradaRio.SpaceClaimInfra.GeometryService;
-using Valdano.DradaRio.Task.Report;
 using Valdano.DradaRio.TaskFramework;
 
 namespace Valdano.DradaRio.BoostDesign.DfMRules

@@ -129,7 +129,7 @@ namespace Valdano.DradaRio.BoostDesign.DfMRules
         /// <summary>
         ///  To handle the problems while executing the tasks.
         /// </summary>
-        internal void HandleProblem(TsDfMProblemData problemData, bool isRuleFailed)
+        internal void HandleProblem(TsDfMProblemData problemData, bool isRuleFailed = true)
         {
             var problem = TcDfMProblemHandler.DfMProblem(problemData, isRuleFailed);
             // A problem is added only when the rule failed and the node exists; in every other

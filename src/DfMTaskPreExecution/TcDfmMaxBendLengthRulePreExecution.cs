@@ -7,6 +7,7 @@ using Valdano.DradaRio.CoreComponents;
 using Valdano.DradaRio.ProcessDataModel;
 using Valdano.DradaRio.ProcessDataModel.MultipleDie;
 using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
+using Constants = Valdano.DradaRio.CoreComponents.Constants;
 using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 
 namespace Valdano.DradaRio.BoostDesign.DfMTaskPreExecution

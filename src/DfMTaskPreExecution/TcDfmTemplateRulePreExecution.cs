@@ -5,6 +5,7 @@ using Valdano.DradaRio.CoreComponents;
 using Valdano.DradaRio.ProcessDataModel;
 using Valdano.DradaRio.ProcessDataModel.MultipleDie;
 using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
+using Constants = Valdano.DradaRio.CoreComponents.Constants;
 
 namespace Valdano.DradaRio.BoostDesign.DfMTaskPreExecution
 {

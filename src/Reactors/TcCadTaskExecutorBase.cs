@@ -1034,7 +1034,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
 				HandleGeometryException(geometryException);
 				// On a geometry exception the current CadPart is returned with the result infos
 				// taken from the exception, so GetCadPartResult keeps the old part.
-				return new TcResult<List<TsResultInfo>, TcCADPart>(geometryException.GetExceptionResultInfos().ToList(), CadPart);
+				return new TcResult<List<TsResultInfo>, TcCADPart>(TcCADPartBuilderHelper.GetExceptionResultInfos(geometryException).ToList(), CadPart);
 			}
 			return cadPartResult;
 		}

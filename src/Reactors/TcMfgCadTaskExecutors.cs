@@ -10,6 +10,7 @@ using Valdano.DradaRio.BoostDesign.Utilities;
 using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.Extensions;
 using Valdano.DradaRio.TaskFramework;
+using Valdano.DradaRio.CoreComponents.ReactorFramework.Reactors;
 using Valdano.DradaRio.CoreComponents.Interface.TaskFramework;
 using Valdano.DradaRio.ProcessDataModel;
 using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
@@ -129,7 +130,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
             AddValidationProblem();
 
             // Geometry	Cutting Plane Warning
-            var param = task.AdditionalParam ?? new TcCADParam(null);
+            var param = task.AdditionalParam ?? new TcCADParam((System.Collections.Generic.IEnumerable<TcPDMObject>)null);
             UpdateCuttingGeometryPlaneWarning(param);
 
             CommitCadPart();

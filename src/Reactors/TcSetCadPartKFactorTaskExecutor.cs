@@ -4,7 +4,6 @@ using Valdano.DradaRio.AppFW.ServiceFacade;
 using Valdano.DradaRio.AppFW.UserTaskFramework.Services;
 using Valdano.DradaRio.BoostDesign.BusinessLogic.ViewSource;
 using Valdano.DradaRio.BoostDesign.BusinessLogic;
-using Valdano.DradaRio.BoostDesign.Constants;
 using Valdano.DradaRio.BoostDesign.Converters;
 using Valdano.DradaRio.Common.Infrastructure;
 using Valdano.DradaRio.CoreComponents.Interface.BendProcessDataModel;

@@ -7,7 +7,6 @@ using Valdano.DradaRio.AppFW.BaseFramework.Units;
 using Valdano.DradaRio.AppFW.ViewManagement;
 using Valdano.DradaRio.BendProcessDataModel.Interfaces;
 using Valdano.DradaRio.BoostDesign.CADPartBuilder;
-using Valdano.DradaRio.BoostDesign.Common;
 using Valdano.DradaRio.BoostDesign.Resources;
 using Valdano.DradaRio.Common.Infrastructure;
 using Valdano.DradaRio.Common.Infrastructure.Logging;

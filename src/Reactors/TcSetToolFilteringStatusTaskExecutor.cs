@@ -3,7 +3,6 @@ using SpaceClaim.Api.V16;
 using Valdano.DradaRio.AppFW.BaseFramework.Command;
 using Valdano.DradaRio.AppFW.ViewManagement;
 using Valdano.DradaRio.BendProcessDataModel.Interfaces;
-using Valdano.DradaRio.BoostDesign.Common;
 using Valdano.DradaRio.Common.Infrastructure;
 using Valdano.DradaRio.CoreComponents.Interface.PDMManager;
 using Valdano.DradaRio.CoreComponents.ReactorFramework.Reactors;

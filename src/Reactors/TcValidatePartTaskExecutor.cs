@@ -18,6 +18,7 @@ using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 using Valdano.DradaRio.Common.TtngSerializerInterface;
 using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
 using Valdano.DradaRio.CoreComponents.Interface.TaskFramework;
+using TcDesignedPart = Valdano.DradaRio.TechnologyUtility.TcDesignedPart;
 
 namespace Valdano.DradaRio.BoostDesign.Reactors
 {

@@ -455,8 +455,8 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                         Vector vectorFromStartToEnd = mEndPoint.Value - mStartPoint.Value;
                         double magnitude = vectorFromStartToEnd.Magnitude;
                         vectorFromStartToEnd /= magnitude;
-                        Vector dirX = Vector.Create(this.SectionPlaneFrame.DirX.X, this.SectionPlaneFrame.DirX.Y, this.SectionPlaneFrame.DirX.Z);
-                        Vector dirY = Vector.Create(this.SectionPlaneFrame.DirY.X, this.SectionPlaneFrame.DirY.Y, this.SectionPlaneFrame.DirY.Z);
+                        Vector dirX = Vector.Create(SectionPlaneFrame.DirX.X, SectionPlaneFrame.DirX.Y, SectionPlaneFrame.DirX.Z);
+                        Vector dirY = Vector.Create(SectionPlaneFrame.DirY.X, SectionPlaneFrame.DirY.Y, SectionPlaneFrame.DirY.Z);
                         // The projections onto the section frame axes give the drag direction in
                         // plane coordinates. Atan2 of these is the in-plane rotation angle.
                         double dotX = Vector.Dot(vectorFromStartToEnd, dirX);
@@ -577,7 +577,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                     connectedCurves.AddRange(this.GetConnectedCurves(mSelectedCurve));
 
                     //// Gets a list of faces to be imprinted.
-                    IDesignFace faceToImprint = TcFoilRemovalHelper.GetSketcherDesignFace(mEndPoint.Value, this.SectionPlane);
+                    IDesignFace faceToImprint = TcFoilRemovalHelper.GetSketcherDesignFace(mEndPoint.Value, SectionPlane);
                     // Imprinting runs inside a kernel checkpoint, so all curves go in as one
                     // undoable step. Both the face under the end point and the sketcher face are
                     // passed as targets, which needs mSketcherFace to be set.
@@ -821,7 +821,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                 connectedCurves.AddRange(this.GetConnectedCurves(selectedCurve));
 
                 //// Gets a list of faces to be imprinted.
-                IDesignFace faceToImprint = TcFoilRemovalHelper.GetSketcherDesignFace(cursorPoint, this.SectionPlane);
+                IDesignFace faceToImprint = TcFoilRemovalHelper.GetSketcherDesignFace(cursorPoint, SectionPlane);
 
                 this.ImprintCurves(masterCurveSegmentCollectionToCreateCurveAsync, connectedCurves, faceToImprint);
             }

@@ -12,6 +12,7 @@ using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using Point = System.Drawing.Point;
 using System.Linq;
 using System.Windows.Forms;
 

@@ -13,6 +13,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Drawing;
+using Point = System.Drawing.Point;
 using System.Windows.Forms;
 
 namespace Valdano.DradaRio.BoostDesign.Tools

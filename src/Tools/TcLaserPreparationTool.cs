@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using System.Windows.Forms;
 using Valdano.DradaRio.AppFW.BaseFramework.Command;
 using Valdano.DradaRio.AppFW.ViewManagement;

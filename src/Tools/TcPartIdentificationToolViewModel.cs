@@ -6,6 +6,7 @@ using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 using Valdano.DradaRio.SystemFW;
 using Valdano.DradaRio.SpaceClaimInfra.ViewManagement;
 using System.ComponentModel;
+using Component = SpaceClaim.Api.V16.Component;
 using SpaceClaim.Api.V16;
 using Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings;
 using Valdano.DradaRio.AppFW.DocumentManagement;

@@ -887,7 +887,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
             // GetTransformedProfileContours instead treats a missing direction as 1.
             Frame referenceFrame = !string.IsNullOrEmpty(direction)
                 ? this.GetReferenceFrame(point, System.Convert.ToInt32(direction))
-                : this.SectionPlane.Frame;
+                : SectionPlane.Frame;
 
             return GetTransformedCurveSegmentsForBends(referenceFrame, mViewModel.RotationAngle, mFormProfile);
         }
@@ -900,7 +900,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
         /// <returns>Returns Reference frame</returns>
         private Frame GetReferenceFrame(Point point, int formDirection)
         {
-            Frame referenceFrame = this.SectionPlane.Frame;
+            Frame referenceFrame = SectionPlane.Frame;
 
             if (this.mSketcherFace != null)
             {
@@ -920,7 +920,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                         // When the opposite face's normal differs from the section plane's, X is
                         // negated, which mirrors the profile so it matches the layout seen from
                         // the section plane.
-                        referenceFrame = geometry.Frame.DirZ == this.SectionPlane.Frame.DirZ
+                        referenceFrame = geometry.Frame.DirZ == SectionPlane.Frame.DirZ
                             ? Frame.Create(pointProjectedOnSketcherPlane, directionX, directionY)
                             : Frame.Create(pointProjectedOnSketcherPlane, -directionX, directionY);
                     }

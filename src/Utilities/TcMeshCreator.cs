@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
+using Point = SpaceClaim.Api.V16.Geometry.Point;
 using System.Linq;
 using DigitalRune.Geometry.Meshes;
 using DigitalRune.Mathematics.Algebra;

@@ -118,7 +118,7 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
         /// </summary>
         /// <param name="features">The features.</param>
         /// <returns></returns>
-        public static IList<bool> VerifySheetMetalAttributes(IEnumerable<TcCADBendFeature> features)
+        public static IList<bool> VerifySheetMetalAttributes(this IEnumerable<TcCADBendFeature> features)
         {
             // A null input returns null rather than an empty list, so callers must check for null
             // before using the result.
@@ -181,7 +181,7 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
         /// </summary>
         /// <param name="features">The features.</param>
         /// <returns></returns>
-        public static IEnumerable<TcCADBendFeature> VerifySheetMetalAttributesGad(IEnumerable<TcCADBendFeature> features)
+        public static IEnumerable<TcCADBendFeature> VerifySheetMetalAttributesGad(this IEnumerable<TcCADBendFeature> features)
         {            
             // Unlike VerifySheetMetalAttributes, a null input yields an empty list, never null.
             List<TcCADBendFeature> invalidFeatures = new List<TcCADBendFeature>(features != null ? features.Count() : 0);

@@ -9,6 +9,7 @@ using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 using Valdano.DradaRio.SystemFW.Helper;
 using GraphicStyle = SpaceClaim.Api.V16.Display.GraphicStyle;
 using Point = SpaceClaim.Api.V16.Geometry.Point;
+using CurveSegment = SpaceClaim.Api.V16.Geometry.CurveSegment;
 
 namespace Valdano.DradaRio.BoostDesign.DfmHighlightStrategy.IndicatorsAndReadouts
 {

@@ -327,7 +327,7 @@ namespace Valdano.DradaRio.BoostDesign.PropertyPanel.ShowStrategy
             // AssemblyProcessState read-only.
             if (cadPart != null && cadPart.Component != null && !(cadPart.Component.IsDeleted))
             {
-                isAssmPart = cadPart.Component.IsAssembly(true);
+                isAssmPart = TcSpaceClaimComponentUtils.IsAssembly(cadPart.Component, true);
             }
 
             return isAssmPart;

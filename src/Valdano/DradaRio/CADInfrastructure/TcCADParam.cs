@@ -36,6 +36,14 @@ namespace Valdano.DradaRio.CADInfrastructure
         }
 
         /// <summary>
+        /// Constructor without associated objects, for parameters that only carry values.
+        /// </summary>
+        public TcCADParam()
+            : this((IEnumerable<TcPDMObject>)null)
+        {
+        }
+
+        /// <summary>
         /// Constructor to be used in schneiden usecase
         /// </summary>
         public TcCADParam(IEnumerable<TcPDMObject> associatedObjects, TeCADPartState cadPartState)

@@ -1,0 +1,4 @@
+// Imported by Tools/TcMarkBendTool.cs, which use no type of it; declared so that the using directives resolve.
+namespace Valdano.DradaRio.BoostDesign.ViewModels
+{
+}

@@ -1,0 +1,94 @@
+// Replacement for the maker's platform (Valdano.DradaRio.CoreComponents.Interface.QualityAttribute): a small working replacement holding only the members the add-in calls.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
+
+namespace Valdano.DradaRio.CoreComponents.Interface.QualityAttribute
+{
+    public interface TiCustomAttributePDMUpdater
+    {
+        void UpdatePDMData();
+    }
+
+    public interface TiCustomAttributePDMUpdaterInitializer
+    {
+        void InitializePDMUpdaters();
+
+        bool TryGetUpdater(string attributeID, out TiCustomAttributePDMUpdater updater);
+    }
+
+    public class TcQualityAttributeInfo
+    {
+        public TcQualityAttributeInfo(string key, TeQualityAttributeType attributeSpecification)
+        {
+            Key = key;
+            AttributeSpecification = attributeSpecification;
+        }
+
+        public string Key { get; }
+
+        public TeQualityAttributeType AttributeSpecification { get; }
+    }
+
+    public interface TiQualityAttributeSpecification
+    {
+        TcQualityAttributeInfo QualityAttribute { get; }
+
+        string GetDefaultAttributeValue();
+    }
+
+    public class TcQualityAttributeSpecification : TiQualityAttributeSpecification
+    {
+        private readonly string mDefaultValue;
+
+        public TcQualityAttributeSpecification(TcQualityAttributeInfo qualityAttribute, string defaultValue, IEnumerable<string> inputData = null, IEnumerable<string> localizedInputData = null)
+        {
+            QualityAttribute = qualityAttribute;
+            mDefaultValue = defaultValue;
+            InputData = inputData?.ToList() ?? new List<string>();
+            LocalizedInputData = localizedInputData?.ToList() ?? InputData;
+        }
+
+        public TcQualityAttributeInfo QualityAttribute { get; }
+
+        public IList<string> InputData { get; }
+
+        public IList<string> LocalizedInputData { get; }
+
+        public string GetDefaultAttributeValue() => mDefaultValue;
+    }
+
+    public class TcQualityGroupInfo
+    {
+        public TcQualityGroupInfo(string groupID, IEnumerable<TiQualityAttributeSpecification> groupElements)
+        {
+            GroupID = groupID;
+            GroupElements = groupElements?.ToList() ?? new List<TiQualityAttributeSpecification>();
+        }
+
+        public string GroupID { get; }
+
+        public IList<TiQualityAttributeSpecification> GroupElements { get; }
+    }
+
+    // The quality attribute groups registered for object types and contexts, and the input data of their attributes.
+    public static class TcMetaInfoProvider
+    {
+        private static readonly List<Tuple<Type, string, TcQualityGroupInfo>> Groups = new List<Tuple<Type, string, TcQualityGroupInfo>>();
+
+        public static void RegisterAttributeGroup(Type objectType, string context, TcQualityGroupInfo group) => Groups.Add(Tuple.Create(objectType, context ?? string.Empty, group));
+
+        public static IEnumerable<TcQualityGroupInfo> GetAttributeGroups(Type objectType, string context, bool includeInternal) =>
+            Groups.Where(entry => entry.Item1.IsAssignableFrom(objectType) && (string.IsNullOrEmpty(context) || entry.Item2 == context))
+                .Select(entry => entry.Item3)
+                .ToList();
+
+        public static IEnumerable<string> GetQualityAttributeInputData(string attributeName, bool localized) =>
+            Groups.SelectMany(entry => entry.Item3.GroupElements)
+                .OfType<TcQualityAttributeSpecification>()
+                .Where(specification => specification.QualityAttribute.Key == attributeName)
+                .SelectMany(specification => localized ? specification.LocalizedInputData : specification.InputData)
+                .ToList();
+    }
+}

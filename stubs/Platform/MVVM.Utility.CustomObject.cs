@@ -1,0 +1,8 @@
+// Replacement for the maker's platform (Valdano.DradaRio.MVVM.Utility.CustomObject): a small working replacement holding only the members the add-in calls.
+namespace Valdano.DradaRio.MVVM.Utility.CustomObject
+{
+    // The add-in imports this namespace without calling anything in it; this type keeps the namespace in the stubs assembly.
+    internal static class NamespaceAnchor
+    {
+    }
+}

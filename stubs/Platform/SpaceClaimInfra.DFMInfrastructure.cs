@@ -1,0 +1,241 @@
+// Replacement for the maker's platform (Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure): a small working replacement holding only the members the add-in calls.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Valdano.DradaRio.Common.TtngSerializerInterface;
+using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
+using Valdano.DradaRio.TaskFramework;
+using Valdano.DradaRio.CoreComponents.Interface.TaskFramework;
+
+namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
+{
+    public enum TeReadOutValueConverter { MillimeterToUserDefinedUnit, EqualHigherTolerance, Distance, Length }
+
+    public enum TeProblemViewStrategy { Highlight, ZoomToProjection, HighlightAndZoom, HighlightWithTextOnly, HighlightWithTextAndZoom, ReadOut, Area, BendRadiiToSmall, FlangeToSmall }
+
+    public enum TeDFMErrorType { Error, ErrorWithSolution }
+
+    // The process data node the DfM problems of a part hang on.
+    public class TcDFMRulesObject : Valdano.DradaRio.ProcessDataModel.TcPDMObject
+    {
+    }
+
+    public struct TsReadOutValueData
+    {
+        public TeReadOutValueConverter ValueConverterType { get; set; }
+        public string Value { get; set; }
+    }
+
+
+    public class TcDFMRulesParam : TcTaskParam
+    {
+        public TcDFMRulesParam(IEnumerable<TiSerializable> featureList, IEnumerable<TiSerializable> affectedFeatureList)
+        {
+            FeatureList = featureList ?? new List<TiSerializable>();
+            AffectedFeatureList = affectedFeatureList ?? new List<TiSerializable>();
+        }
+
+        public TcDFMRulesParam(TiSerializationContainer container) : base(container)
+        {
+            FeatureList = (IEnumerable<TiSerializable>)container.GetCollection<TiSerializable>("FeatureList") ?? new List<TiSerializable>();
+            AffectedFeatureList = (IEnumerable<TiSerializable>)container.GetCollection<TiSerializable>("AffectedFeatureList") ?? new List<TiSerializable>();
+        }
+
+        public IEnumerable<TiSerializable> FeatureList { get; }
+        public IEnumerable<TiSerializable> AffectedFeatureList { get; }
+        public Dictionary<string, TsReadOutValueData> Readouts { get; set; }
+        public TcSeparation ClosetSeparation { get; set; }
+        public List<string> DisplayNameParams { get; set; }
+
+        public override void TtngSerialize(TiSerializationContainer container)
+        {
+            container.AddValue("FeatureList", FeatureList);
+            container.AddValue("AffectedFeatureList", AffectedFeatureList);
+            base.TtngSerialize(container);
+        }
+    }
+
+    public class TcTemplateDfMRulesParam : TcTaskParam
+    {
+        public IEnumerable<object> AffectedFeatures { get; set; } = new List<object>();
+        public TcGraphic Graphics { get; set; }
+        public IEnumerable<TcGeometry> SCGeometries { get; set; } = new List<TcGeometry>();
+        public TeDFMErrorType DFMErrorType { get; set; }
+        public bool IsRuleFailed { get; set; }
+        public string ProblemName { get; set; }
+        public string TaskDescription { get; set; }
+        public TePriority TaskPriority { get; set; }
+        public TeProblemViewStrategy ProblemViewStrategy { get; set; }
+    }
+
+    public interface TiDfMRule
+    {
+        string Name { get; }
+        TcTaskTypeIdentification TaskId { get; }
+        bool IsHardCodedRule { get; }
+        bool RunDuringValidation { get; }
+        string FileName { get; }
+    }
+
+    public class TcDfMRule : TiDfMRule
+    {
+        public string Name { get; set; }
+        public TcTaskTypeIdentification TaskId { get; set; }
+        public bool IsHardCodedRule { get; set; }
+        public bool RunDuringValidation { get; set; }
+        public string FileName { get; set; }
+    }
+
+    public sealed class TcDfMRuleRepository
+    {
+        private readonly List<TiDfMRule> mRules = new List<TiDfMRule>();
+        public static TcDfMRuleRepository Instance { get; } = new TcDfMRuleRepository();
+        public IEnumerable<TiDfMRule> AllRules => mRules;
+
+        public void InitializeHardCodedDfMRules() => mRules.Clear();
+
+        public void AddRule(TiDfMRule rule)
+        {
+            mRules.RemoveAll(r => r.Name == rule.Name);
+            mRules.Add(rule);
+        }
+    }
+
+    // Reads DfMRules.xml beside the add-in: <DfMRules><Rule Name=".." TaskId=".." HardCoded="true" RunDuringValidation="true" FileName=".."/></DfMRules>
+    public static class TcDfmRuleInfoReader
+    {
+        public const string RuleFileName = "DfMRules.xml";
+
+        public static string RuleFilePath => Path.Combine(Path.GetDirectoryName(typeof(TcDfmRuleInfoReader).Assembly.Location) ?? ".", RuleFileName);
+
+        public static void ReadRuleXML()
+        {
+            if (!File.Exists(RuleFilePath))
+            {
+                return;
+            }
+            foreach (var e in XDocument.Load(RuleFilePath).Descendants("Rule"))
+            {
+                var taskId = (string)e.Attribute("TaskId");
+                TcDfMRuleRepository.Instance.AddRule(new TcDfMRule
+                {
+                    Name = (string)e.Attribute("Name") ?? taskId,
+                    TaskId = string.IsNullOrEmpty(taskId) ? null : new TcTaskTypeIdentification(taskId),
+                    IsHardCodedRule = ((bool?)e.Attribute("HardCoded")) ?? true,
+                    RunDuringValidation = ((bool?)e.Attribute("RunDuringValidation")) ?? true,
+                    FileName = (string)e.Attribute("FileName")
+                });
+            }
+        }
+    }
+
+    public static class TcDfMHelper
+    {
+        public const string ClearProblemsTask = "DFM_Clear_All_Problems_Task";
+        private static readonly Dictionary<Uri, TiTaskFactory> TaskFactories = new Dictionary<Uri, TiTaskFactory>();
+
+        public static List<string> ExecutedTemplateRules { get; } = new List<string>();
+
+        // A task factory registered for the document, else the one of the document's data session.
+        public static void RegisterTaskFactory(Uri documentUri, TiTaskFactory taskFactory) => TaskFactories[documentUri] = taskFactory;
+
+        public static TiTaskFactory GetTaskFactory(Uri documentUri)
+        {
+            if (documentUri == null)
+            {
+                return null;
+            }
+            if (TaskFactories.TryGetValue(documentUri, out var factory))
+            {
+                return factory;
+            }
+            Valdano.DradaRio.SystemFW.TcComponentRegistry.Instance.TryGetRegisteredComponent<Valdano.DradaRio.AppFW.MVVM.ViewModel.TiDataSessionManager>(out var sessions);
+            return sessions?.GetDataSession(documentUri)?.TaskFactory;
+        }
+
+        public static TcModelerPart GetModelerPart(Valdano.DradaRio.AppFW.DocumentManagement.TiDocument document) => document?.RootPart;
+
+        // The parts of the root part's components with their bends and forms.
+        public static IEnumerable<TiSerializable> GetGeometryEntities(TcModelerPart modelerPart)
+        {
+            if (modelerPart == null)
+            {
+                throw new ArgumentNullException(nameof(modelerPart));
+            }
+            var parts = modelerPart.Components.Select(c => c.ModelerPart).DefaultIfEmpty(modelerPart).Where(p => p != null);
+            foreach (var part in parts)
+            {
+                yield return part.GetPart();
+                foreach (var bend in part.GetSheetMetalBends())
+                {
+                    yield return bend;
+                }
+                foreach (var form in part.GetSheetMetalForms())
+                {
+                    yield return form;
+                }
+            }
+        }
+
+        public static void ClearReportedDfMProblems(TiTaskFactory taskFactory, TiTaskToken taskToken) =>
+            taskFactory?.CreateAndQueueTask(new TcTaskTypeIdentification(ClearProblemsTask), null, taskToken);
+
+        // Template rules come from the technology's rule files; the rule engine that reads them is not part of the replacement, so a run is only recorded.
+        public static void ExecuteTemplateRule(string fileName) => ExecutedTemplateRules.Add(fileName);
+    }
+
+    // Runs every registered rule that has a task on the given geometry.
+    public class TcGeometryChangeEventGenerator
+    {
+        public void AnalyseFeatures(TiTaskFactory taskFactory, IEnumerable<TiSerializable> geometryEntities)
+        {
+            if (taskFactory == null)
+            {
+                throw new ArgumentNullException(nameof(taskFactory));
+            }
+            var param = new TcDFMRulesParam(geometryEntities.ToList(), new List<TiSerializable>());
+            TcDfMHelper.ClearReportedDfMProblems(taskFactory, null);
+            foreach (var rule in TcDfMRuleRepository.Instance.AllRules.Where(r => r.TaskId != null))
+            {
+                taskFactory.CreateAndQueueTask(rule.TaskId, param);
+            }
+        }
+    }
+
+    public class TcParallelBendSet
+    {
+        public TcParallelBendSet(IEnumerable<TcSheetMetalBend> bends) { ParallelBends = bends.ToList(); }
+        public IEnumerable<TcSheetMetalBend> ParallelBends { get; }
+    }
+
+    // Groups bends whose inner faces' bend lines (their longest edges) are parallel.
+    public static class TcParallelBendSetsUtility
+    {
+        public static IEnumerable<TcParallelBendSet> GetParallelBendsSet(IEnumerable<TcSheetMetalBend> bends)
+        {
+            var sets = new List<List<TcSheetMetalBend>>();
+            foreach (var bend in bends.Where(b => b.InnerBendFace != null))
+            {
+                var axis = Axis(bend);
+                var set = sets.FirstOrDefault(s => Axis(s[0]).IsParallel(axis));
+                if (set == null)
+                {
+                    sets.Add(new List<TcSheetMetalBend> { bend });
+                }
+                else
+                {
+                    set.Add(bend);
+                }
+            }
+            return sets.Where(s => s.Count > 1).Select(s => new TcParallelBendSet(s)).ToList();
+        }
+
+        private static SpaceClaim.Api.V16.Geometry.Direction Axis(TcSheetMetalBend bend)
+        {
+            var edge = bend.InnerBendFace.DesignFace.Shape.Edges.OrderByDescending(e => e.Length).First();
+            return (edge.EndPoint - edge.StartPoint).Direction;
+        }
+    }
+}

@@ -1,0 +1,267 @@
+// Replacement for the maker's platform (Valdano.DradaRio.SpaceClaimInfra.GeometryFramework): a small working replacement holding only the members the add-in calls.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SpaceClaim.Api.V16;
+using SpaceClaim.Api.V16.Geometry;
+using SpaceClaim.Api.V16.Modeler;
+using Valdano.DradaRio.ImportExport.Api;
+using Valdano.DradaRio.ImportExport.Api.SheetMetal;
+using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.FormToolProfiles;
+using Valdano.DradaRio.SpaceClaimInfra.SpaceClaimInfraInterface;
+
+namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
+{
+    internal static class TcCurveMath
+    {
+        public static bool Touch(ITrimmedCurve a, ITrimmedCurve b) =>
+            new[] { a.StartPoint, a.EndPoint }.Any(p => (p - b.StartPoint).Magnitude <= Accuracy.LinearResolution || (p - b.EndPoint).Magnitude <= Accuracy.LinearResolution);
+
+        // The curves reachable from the seeds through shared end points.
+        public static List<T> Connected<T>(IEnumerable<T> seeds, IEnumerable<T> all, Func<T, ITrimmedCurve> shape)
+        {
+            var result = seeds.ToList();
+            var rest = all.Except(result).ToList();
+            for (int i = 0; i < result.Count; i++)
+            {
+                var touching = rest.Where(c => Touch(shape(result[i]), shape(c))).ToList();
+                result.AddRange(touching);
+                rest.RemoveAll(touching.Contains);
+            }
+            return result;
+        }
+    }
+
+    public static class Tc2DProcessingUtility
+    {
+        // Faces reachable from the anchor face through shared edges.
+        public static IEnumerable<DesignFace> GetConnectedFaces(DesignFace anchorFace, bool includeAnchorFace = true)
+        {
+            var result = new List<DesignFace> { anchorFace };
+            for (int i = 0; i < result.Count; i++)
+            {
+                result.AddRange(result[i].AdjacentFaces.Where(f => !result.Contains(f)));
+            }
+            return includeAnchorFace ? result : result.Skip(1).ToList();
+        }
+
+        public static IEnumerable<DesignCurve> GetAllCurvesInPart()
+        {
+            var part = Window.ActiveWindow?.Document?.MainPart;
+            return part == null ? Enumerable.Empty<DesignCurve>() : part.Curves.Concat(part.Components.SelectMany(c => c.Template.Curves)).ToList();
+        }
+
+        public static IEnumerable<Point> GetCurveEndpoints(IEnumerable<ITrimmedCurve> curves) => curves.SelectMany(c => new[] { c.StartPoint, c.EndPoint });
+
+        // Length-weighted mean of the curves' mid points.
+        public static Point GetCentreOfGravity(IEnumerable<ITrimmedCurve> curves)
+        {
+            var segments = curves.Select(CurveSegment.Create).ToList();
+            double length = segments.Sum(s => s.Length);
+            if (length <= 0)
+            {
+                return Point.Origin;
+            }
+            var sum = segments.Aggregate(Vector.Create(0, 0, 0), (v, s) => v + s.MidPoint.Vector * s.Length);
+            return Point.Origin + sum / length;
+        }
+
+        public static void DeleteDesignCurves(IEnumerable<IDocObject> curves, IEnumerable<ITrimmedCurve> connectedCurves)
+        {
+            var shapes = connectedCurves.ToList();
+            foreach (var curve in curves.OfType<DesignCurve>().Where(c => shapes.Any(s => s.Equals(c.Shape) || (TcCurveMath.Touch(s, c.Shape) && (s.StartPoint - c.Shape.StartPoint).Magnitude + (s.EndPoint - c.Shape.EndPoint).Magnitude <= Accuracy.LinearResolution))).ToList())
+            {
+                curve.Delete();
+            }
+        }
+
+        // A profile is a hole when its edges make an inner loop of the face.
+        public static bool IsProfileAHole(IEnumerable<Edge> edges, DesignFace face, ISheetMetalAspect aspect)
+        {
+            var shapes = edges.ToList();
+            return face.Shape.Loops.Any(l => !l.IsOuter && shapes.All(l.Edges.Contains));
+        }
+
+        // Open contours of the part's curves: the end points used by one curve only.
+        public static IEnumerable<Ts2DImportErrorInfo> GetImportErrors(Part part) => GetImportErrors(part.Curves.Select(c => c.Shape));
+
+        public static IEnumerable<Ts2DImportErrorInfo> GetImportErrors(IEnumerable<ITrimmedCurve> sketch)
+        {
+            var curves = sketch.ToList();
+            var ends = curves.SelectMany(c => new[] { c.StartPoint, c.EndPoint }).ToList();
+            var open = ends.Where(p => ends.Count(q => (q - p).Magnitude <= Accuracy.LinearResolution) == 1).ToList();
+            return open.Any() ? new[] { new Ts2DImportErrorInfo { MarkerPoints = open, TrimmedCurves = curves.Where(c => open.Contains(c.StartPoint) || open.Contains(c.EndPoint)).ToList() } } : new Ts2DImportErrorInfo[0];
+        }
+
+        // Gives a 2D part its sheet: the closed profile of its curves becomes a planar body of the given thickness.
+        public static bool ThickenUpPart(Part part, TsReNotchSettings notchSettings, string rawMaterialName, string rawMaterialValue, double thickness)
+        {
+            var curves = part.Curves.Select(c => c.Shape).ToList();
+            if (!curves.Any() || GetImportErrors(part).Any())
+            {
+                return false;
+            }
+            var box = TcGeometry.GetBoundingBox(curves);
+            var plane = Plane.Create(Frame.Create(Point.Create(0, 0, box.MinCorner.Z), Direction.DirX, Direction.DirY));
+            DesignBody.Create(part, part.Name, Body.CreatePlanarBody(plane, curves));
+            part.MakeSheetMetal(thickness);
+            part.SetTextAttribute(TcModelerPart.RawMaterialAttribute, rawMaterialName);
+            part.SetTextAttribute(TcModelerPart.MaterialAttribute, rawMaterialValue);
+            return true;
+        }
+    }
+
+    public static class Tc2DProcessingHelper
+    {
+        public static SheetMetalAspect SheetMetalAspect =>
+            new TcActiveComponentHelper().GetActiveComponent()?.Template.SheetMetal ?? Window.ActiveWindow?.Document?.MainPart?.SheetMetal;
+
+        public static IEnumerable<DesignCurve> GetConnectedCurves(IEnumerable<DesignCurve> seeds, IEnumerable<DesignCurve> curves) => TcCurveMath.Connected(seeds, curves, c => c.Shape);
+        public static IEnumerable<ITrimmedCurve> GetConnectedCurves(IEnumerable<ITrimmedCurve> seeds, IEnumerable<ITrimmedCurve> curves) => TcCurveMath.Connected(seeds, curves, c => c);
+
+        public static DesignEdge GetDesignEdge(Edge edge) => edge == null ? null : DesignBody.GetDesignBody(edge.Body)?.GetDesignEdge(edge);
+
+        public static Loop GetConnectedEdgesLoop(DesignEdge edge, out bool isEdgeNotConnected)
+        {
+            var loop = edge.Shape.Faces.SelectMany(f => f.Loops).FirstOrDefault(l => l.Edges.Contains(edge.Shape));
+            isEdgeNotConnected = loop == null;
+            return loop;
+        }
+
+        public static Tuple<Point, Point> GetExtremeEndPointsOfLoop(Loop loop) => Tuple.Create(loop.Edges.First().StartPoint, loop.Edges.Last().EndPoint);
+
+        // The sheet's planar faces that have an opposite face.
+        public static IEnumerable<DesignFace> GetReferenceFaces(SheetMetalAspect aspect)
+        {
+            if (aspect == null)
+            {
+                throw new Exceptions.TcSheetPartGeometryException(Exceptions.TeSheetGeometryExceptionType.PartNotCompatibleWithSheetMetal);
+            }
+            return aspect.Owner.Bodies.SelectMany(b => b.Faces).Where(f => f.Shape.GetGeometry<Plane>() != null && aspect.GetOppositeFace(f) != null).ToList();
+        }
+    }
+
+
+
+    public class TcCurveWrapper
+    {
+        public TcCurveWrapper(ITrimmedCurve curve) { TrimmedCurve = curve; }
+        public ITrimmedCurve TrimmedCurve { get; }
+    }
+
+    public class TsCuttingGeometry
+    {
+        public IList<TcCurveWrapper> ValidTemplateGeometry { get; } = new List<TcCurveWrapper>();
+        public IList<TcCurveWrapper> InvalidTemplateGeometry { get; } = new List<TcCurveWrapper>();
+        public IList<TcCurveWrapper> DiscardedTemplateGeometry { get; } = new List<TcCurveWrapper>();
+    }
+
+    public static class Tc2DTemplateCreator
+    {
+        public static IEnumerable<DesignCurve> Create2DTemplate(Te2DTemplateCreationOption option, IEnumerable<TsProfileContour> contours, IDatumPlane plane, bool isOpen)
+        {
+            var datum = plane?.Master as DatumPlane;
+            if (datum == null)
+            {
+                return Enumerable.Empty<DesignCurve>();
+            }
+            return contours.SelectMany(c => c.ContourCurves).Select(c => DesignCurve.Create(datum, c.Curve)).ToList();
+        }
+
+        // Curves lying in the plane are valid template geometry, the others invalid.
+        public static TsCuttingGeometry GetCuttingGeometryForRendering(Te2DTemplateCreationOption option, IEnumerable<ITrimmedCurve> curves, IDatumPlane plane, bool isOpen, out bool hasLimits)
+        {
+            var result = new TsCuttingGeometry();
+            var geometry = (plane?.Master as DatumPlane)?.Shape.Geometry;
+            foreach (var curve in curves)
+            {
+                bool inPlane = geometry == null || (geometry.ContainsPoint(curve.StartPoint) && geometry.ContainsPoint(curve.EndPoint));
+                (inPlane ? result.ValidTemplateGeometry : result.InvalidTemplateGeometry).Add(new TcCurveWrapper(curve));
+            }
+            hasLimits = curves.Any();
+            return result;
+        }
+    }
+}
+
+namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
+{
+    using SpaceClaim.Api.V16.Display;
+
+    public static class TcFoilRemovalHelper
+    {
+        private static readonly string[] OptionCommands =
+        {
+            "FoilRemovalSetOrientationLabelCmd", "FoilRemovalSetOrientationCmd", "FoilRemovalSetQtyLabelCmd", "FoilRemovalSetQtyCmd",
+            "FoilRemovalSetHeightLabelCmd", "FoilRemovalSetHeightCmd", "FoilRemovalSetAngleLabelCmd", "FoilRemovalSetAngleCmd",
+            "FoilRemovalSetUpperRadiusLabelCmd", "FoilRemovalSetUpperRadiusCmd", "FoilRemovalSetLowerRadiusLabelCmd", "FoilRemovalSetLowerRadiusCmd",
+            "FoilRemovalEnableIntersectionCmd"
+        };
+
+        public static void EnableAllOptionsCommands()
+        {
+            foreach (var name in OptionCommands)
+            {
+                var command = Command.GetCommand(name);
+                if (command != null)
+                {
+                    command.IsVisible = true;
+                    command.IsEnabled = true;
+                }
+            }
+        }
+
+        // The default placement mode is the checked tool guide.
+        public static void SetToolGuidesCommandState()
+        {
+            foreach (var name in new[] { "FoilRemovalDefaultOptionCommand", "FoilRemovalDefinePatternCommand", "FoilRemovalJustAttributeCommand" })
+            {
+                var command = Command.GetCommand(name);
+                if (command != null)
+                {
+                    command.IsChecked = name == "FoilRemovalDefaultOptionCommand";
+                }
+            }
+        }
+
+        public static bool AreProfilesIntersecting(IEnumerable<CurveSegment> profile, IEnumerable<ITrimmedCurve> curves)
+        {
+            var a = TcGeometry.GetBoundingBox(profile.Cast<ITrimmedCurve>());
+            var b = TcGeometry.GetBoundingBox(curves);
+            return !a.IsEmpty && !b.IsEmpty && a.MinCorner.X <= b.MaxCorner.X && b.MinCorner.X <= a.MaxCorner.X && a.MinCorner.Y <= b.MaxCorner.Y && b.MinCorner.Y <= a.MaxCorner.Y
+                && a.MinCorner.Z <= b.MaxCorner.Z + Accuracy.LinearResolution && b.MinCorner.Z <= a.MaxCorner.Z + Accuracy.LinearResolution;
+        }
+
+        public static IEnumerable<Graphic> GetCurveGraphics(IEnumerable<CurveSegment> curves, GraphicStyle style) =>
+            curves.Select(c => Graphic.Create(style, new Primitive[] { CurvePrimitive.Create(c) }));
+
+        // Moves the profile's start onto the point of the selected curve nearest to the picked point.
+        public static Vector GetTranslationVector(Point pickedPoint, IWireCurve selectedCurve, Point profileStart) =>
+            selectedCurve == null ? pickedPoint - profileStart : CurveSegment.Create(selectedCurve.Shape).ProjectPoint(pickedPoint).Point - profileStart;
+
+        public static Point GetReferencePointForReadout(IEnumerable<DesignEdge> edges, IDesignFace face) =>
+            edges.Select(e => e.Shape.StartPoint).DefaultIfEmpty(TcSpaceClaimFaceUtils.GetFaceCenterPoint(face)).First();
+
+        public static Point GetReferencePointForReadout(IEnumerable<IDesignCurve> curves, Frame frame) =>
+            curves.Select(c => c.Shape.StartPoint).DefaultIfEmpty(frame.Origin).First();
+
+        private static IEnumerable<DesignFace> PlanarFaces(Component component) =>
+            component?.Template.Bodies.SelectMany(b => b.Faces).Where(f => f.Shape.GetGeometry<Plane>() != null) ?? Enumerable.Empty<DesignFace>();
+
+        // The planar face of the active part that contains the point (or lies in the section plane).
+        public static IDesignFace GetSketcherDesignFace(Point point, Plane sectionPlane)
+        {
+            var component = new TcActiveComponentHelper().GetActiveComponent();
+            return PlanarFaces(component).FirstOrDefault(f => f.Shape.ContainsPoint(point));
+        }
+
+        public static IDesignFace GetSketcherDesignFace(Component component, Plane sectionPlane) =>
+            PlanarFaces(component).FirstOrDefault(f => sectionPlane == null || sectionPlane.IsCoincident(f.Shape.Geometry)) ?? PlanarFaces(component).FirstOrDefault();
+
+        public static IDesignFace GetSketcherDesignFace(Component component, Plane sectionPlane, Point point) =>
+            PlanarFaces(component).FirstOrDefault(f => f.Shape.ContainsPoint(point)) ?? GetSketcherDesignFace(component, sectionPlane);
+
+        public static IDesignFace GetSketcherDesignFace(Component component, Plane sectionPlane, IEnumerable<ITrimmedCurve> curves) =>
+            PlanarFaces(component).FirstOrDefault(f => curves.All(c => f.Shape.Geometry.ContainsPoint(c.StartPoint))) ?? GetSketcherDesignFace(component, sectionPlane);
+    }
+}

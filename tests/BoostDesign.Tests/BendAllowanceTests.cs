@@ -1,0 +1,47 @@
+using System;
+using SpaceClaim.Api.V16;
+using Valdano.DradaRio.AppFW.BaseFramework.TechInterfaces;
+using Valdano.DradaRio.AppFW.BaseFramework.Units;
+using Valdano.DradaRio.BoostDesign;
+using Valdano.DradaRio.BoostDesign.BendAllowanceCalculator;
+using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
+using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
+using Xunit;
+
+namespace BoostDesign.Tests
+{
+    public class BendAllowanceTests
+    {
+        // DIN 6935: k = 0.65 + 0.5 lg(r/s); the flat length of the bend zone is the neutral fibre's arc
+        // pi (180 - beta) / 180 (r + s/2 k) with beta the opening angle.
+        [Theory]
+        [InlineData(60.0)]
+        [InlineData(120.0)]
+        public void SingleBendGetsTheDinAllowance(double bendAngleDegrees)
+        {
+            double r = 0.002, s = 0.002, angle = bendAngleDegrees * Math.PI / 180;
+            Part part = Part.Create(Document.Create(), "Bent");
+            part.MakeSheetMetal(s);
+            var bend = new CylindricalBend(part, r, angle, null);
+            var feature = new TcCADBendFeature(new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(bend)), TeBendingMethod.AirBending,
+                default, new TcLength(s), default)
+            {
+                StrBendingType = "SINGLE_BENDING"
+            };
+
+            TiBendAllowanceDINCalculator calculator = TcBendAllowanceDINCalculatorFactory.GetInstance(feature);
+            calculator.GetBendDeductionRadiusCorrection(s, new TsCADBendFeatureToolTypeInfo { CadBendFeature = feature }, null, null, null,
+                TeBendTechnologyType.Virtual);
+
+            double k = 0.65 + 0.5 * Math.Log10(r / s);
+            Assert.Equal(angle * (r + s / 2 * k), bend.Allowance, 9);
+        }
+
+        [Fact]
+        public void UnknownBendingTypeHasNoCalculator()
+        {
+            var feature = new TcCADBendFeature(null, TeBendingMethod.AirBending, default, new TcLength(0.001), default) { StrBendingType = "single_bending" };
+            Assert.Throws<NotImplementedException>(() => TcBendAllowanceDINCalculatorFactory.GetInstance(feature));
+        }
+    }
+}
