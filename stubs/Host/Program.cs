@@ -15,7 +15,18 @@ namespace Host
         {
             string folder = Path.GetDirectoryName(typeof(Program).Assembly.Location);
             Assembly addIn = Assembly.LoadFrom(Path.Combine(folder, "Valdano.DradaRio.BoostDesign.dll"));
-            Type type = addIn.GetTypes().FirstOrDefault(t => !t.IsAbstract && typeof(IExtensibility).IsAssignableFrom(t));
+            Type[] types;
+            try
+            {
+                types = addIn.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // Types built on WPF do not load where the runtime has no WPF; the others do.
+                types = ex.Types.Where(t => t != null).ToArray();
+            }
+
+            Type type = types.FirstOrDefault(t => !t.IsAbstract && typeof(IExtensibility).IsAssignableFrom(t));
             if (type == null)
             {
                 Console.WriteLine("The add-in holds no class that implements IExtensibility: not loaded.");
