@@ -26,6 +26,7 @@ using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
 using Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders;
 using Valdano.DradaRio.ValdanoTechnologyInfra.ToolFilter;
 using Bend = SpaceClaim.Api.V16.Bend;
+using BendDeductionProvider = Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDeductionProvider;
 
 namespace Valdano.DradaRio.BoostDesign
 {

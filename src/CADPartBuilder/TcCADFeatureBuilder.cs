@@ -18,6 +18,7 @@ namespace Valdano.DradaRio.BoostDesign.CADPartBuilder
     using Valdano.DradaRio.ValdanoTechInfraInterface;
     using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
     using Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders;
+    using BendDeductionProvider = Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDeductionProvider;
 
     /// <summary>
     /// Builds the sheet-metal feature list of a part: fixes the reference face, reads bends and

@@ -107,7 +107,7 @@ namespace Valdano.DradaRio.BoostDesign.Commands
                         }
 
                         TcTaskTypeIdentification tid2 = new TcTaskTypeIdentification("Update_Cutting_Geometry_Plane_Warning_Task");
-                        TcCADParam cadParam = new TcCADParam(null, idFilter: 0);
+                        TcCADParam cadParam = new TcCADParam(null, bendIndex: 0);
                         session.TaskFactory.CreateAndExecuteTask(tid2, cadParam);
                     }
                     catch (Exception)

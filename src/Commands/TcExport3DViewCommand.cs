@@ -192,7 +192,7 @@ namespace Valdano.DradaRio.BoostDesign.Commands
             if (cadPart != null && cadPart.GetCuttinGeometryPlane() != null && cadPart.Component != null &&
                 !cadPart.Component.IsDeleted)
             {
-                isEnabled = !cadPart.Component.IsAssembly();
+                isEnabled = !cadPart.Component.IsAssembly;
 
                 // A part that already has bodies stays enabled only if those bodies came from an
                 // earlier thicken, so other solids are never overwritten.

@@ -47,7 +47,7 @@ namespace Valdano.DradaRio.BoostDesign.Commands
         {
             // Throws if no form is open, since index 0 is read before the null-conditional calls
             // below.
-            var form = Application.OpenForms[0];
+            var form = System.Windows.Forms.Application.OpenForms[0];
             // Empty context data means the user must pick a file; otherwise the data is taken as
             // the path to import.
             if (String.IsNullOrEmpty(context.Data))

@@ -12,6 +12,7 @@ namespace Valdano.DradaRio.BoostDesign.PunchTools
   using Valdano.DradaRio.ImportExport.Api;
   using Valdano.DradaRio.ImportExport.Api.SheetMetal;
   using SpaceClaimGeometry = global::SpaceClaim.Api.V16.Geometry;
+  using TcGeometry = Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.TcGeometry;
 
   public partial class TcPunchPreviewUserControl : UserControl
   {

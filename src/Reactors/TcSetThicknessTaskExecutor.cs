@@ -105,7 +105,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                     var thicknessCategoryProvider = new TcMaterialProviderFactory();
                     var rawMaterialBuilder = new TcRawMaterialBuilder(thicknessCategoryProvider);
                     TcRawMaterial rawMaterial = rawMaterialBuilder.BuildRawMaterialForThicknessChange(
-                        materialName, thickness.Value, boostDesign: true);
+                        materialName, thickness.Value, isUseNonNeutralMaterial: true);
                     // A null raw material means no stock matches this material and thickness, so
                     // the part is left untouched and only an error is reported.
                     if (rawMaterial != null)

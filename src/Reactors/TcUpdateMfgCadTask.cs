@@ -54,7 +54,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
 						updated = UnfoldPart(PDMManager);
 						// Tool types are assigned only if unfolding succeeded; the part is valid
 						// only when both steps succeed.
-						updated = updated && ExecuteToolTypeAssignment(synchronous: true);
+						updated = updated && ExecuteToolTypeAssignment(isValidateUnfold: true);
 						CadPart.IsValid = updated;
 						UpdateProblemStatus();
 					}

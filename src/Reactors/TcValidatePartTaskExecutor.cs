@@ -111,7 +111,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
 									unfolded = UnfoldPart(PDMManager);
 								}
 								progressTracker.Progress += 25;
-								valid = valid && unfolded && ExecuteToolTypeAssignment(synchronous: true);
+								valid = valid && unfolded && ExecuteToolTypeAssignment(isValidateUnfold: true);
 								CadPart.IsValid = valid;
 							}
 							// Material data is written back to the designed part only when raw

@@ -227,7 +227,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
 		protected override void OnReadoutEdited(Readout readout, int field, double value)
 		{
-			var updatedPoint = GetUpdatedReadoutPosition(readout, value);
+			var updatedPoint = GetUpdatedReadoutPosition(readout, value, mSketcherFace);
 			RenderRefPoint(updatedPoint);
 			EditCursorPosition(updatedPoint, this.Window);
 		}

@@ -1237,16 +1237,16 @@ namespace Valdano.DradaRio.BoostDesign.Tools
         tcEdge.RemovePropagatedAttribute( "CLICKED_POSITION", TeQualityAttributeType.PartInstanceBound );
       }
       selectedEdge.SetNumberAttribute("CLICKED_POSITION", position);
-      double projectedPoint = position;
+      double projectedPointPos = position;
       if ( isOuterLoop )
       {
         var bottomEdge = selectedEdge.GetOppositeEdge();
         if ( bottomEdge != null )
         {
-          projectedPoint = this.GetCurveEvaluationParamOnBottomEdge( selectedEdge, bottomEdge, position );
+          projectedPointPos = this.GetCurveEvaluationParamOnBottomEdge( selectedEdge, bottomEdge, position );
         }
       }
-      tcEdge.AddPropagatedAttribute( new TsQualtityAttribute( "CLICKED_POSITION", Convert.ToString( projectedPoint, CultureInfo.CurrentCulture ), TeQualityAttributeType.PartInstanceBound ) );
+      tcEdge.AddPropagatedAttribute( new TsQualtityAttribute( "CLICKED_POSITION", Convert.ToString( projectedPointPos, CultureInfo.CurrentCulture ), TeQualityAttributeType.PartInstanceBound ) );
     }
 
     /// <summary>

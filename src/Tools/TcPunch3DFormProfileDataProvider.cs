@@ -24,6 +24,7 @@ using SpaceClaim.Api.V16.Geometry;
 using Valdano.DradaRio.BoostDesign.Resources;
 using SpaceClaim.Api.V16.Extensibility;
 using Point = SpaceClaim.Api.V16.Geometry.Point;
+using Vector = SpaceClaim.Api.V16.Geometry.Vector;
 using Valdano.DradaRio.TechnologyUtility;
 
 namespace Valdano.DradaRio.BoostDesign.Tools

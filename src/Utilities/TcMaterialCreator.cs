@@ -30,13 +30,13 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
         /// <param name="thickness">The material thickness.</param>
         /// <param name="isUseNonNeutralMaterial">if material is nonneutral then user can select the nonneutral material "true".</param>
         /// <param name="rawMatDbInfo">Full material information from the database.</param>
-        /// <param name="isUnitSystemDependent">if true, only raw materials matching the current unit system are considered. Note: Default value is true</param>
+        /// <param name="forThicknessChange">if true, only raw materials matching the current unit system are considered. Note: Default value is true</param>
         /// <returns>A technology material.</returns>
-        public static TcMaterial CreateMaterial(long rawMaterialId, string materialName, double thickness, bool isUseNonNeutralMaterial, out TiRawMaterialInfo rawMatDbInfo, bool isUnitSystemDependent = true)
+        public static TcMaterial CreateMaterial(long rawMaterialId, string materialName, double thickness, bool isUseNonNeutralMaterial, out TiRawMaterialInfo rawMatDbInfo, bool forThicknessChange = true)
         {
             // An empty sequence here means the name or id was not found, the unit-system filter
             // removed everything, or a database error was already logged and reported.
-            var filteredRawMaterials = GetFilteredRawMaterialInfos(materialName, rawMaterialId, isUnitSystemDependent);
+            var filteredRawMaterials = GetFilteredRawMaterialInfos(materialName, rawMaterialId, forThicknessChange);
             var rawMaterialInfo = GetRawMaterialInfo(filteredRawMaterials, thickness, isUseNonNeutralMaterial);
 
             // The material is built even when no thickness match was chosen. It then falls back to

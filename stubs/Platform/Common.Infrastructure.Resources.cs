@@ -9,4 +9,8 @@ namespace Valdano.DradaRio.Common.Infrastructure.Resources
 
 namespace Valdano.DradaRio.Common.Infrastructure.Resources.Images
 {
+    // The add-in imports this namespace without calling anything in it; this type keeps the namespace in the stubs assembly.
+    internal static class NamespaceAnchor
+    {
+    }
 }

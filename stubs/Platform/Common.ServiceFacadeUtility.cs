@@ -60,6 +60,8 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtility
             ThicknessUnit = r.Enum<TeUnitSystem>("Unit"),
             IsNeutral = r.Flag("IsNeutral"),
             IsBendMaterial = r.Flag("IsBend"),
+            PreferredLowerToolGroups = r.Text("PreferredLowerToolGroups").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList(),
+            PreferredUpperToolGroups = r.Text("PreferredUpperToolGroups").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList(),
         }).Where(r => r.Material != null).ToList());
     }
 
@@ -96,7 +98,7 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtility
             tool.ToolRadius = TcLengthQuantity.FromMilliMeter(row.Number("Radius"));
             tool.ToolWidth = TcLengthQuantity.FromMilliMeter(row.Number("Width"));
             tool.HeightFinishedZ = TcLengthQuantity.FromMilliMeter(row.Number("HeightZ"));
-            tool.WorkingHeight = row.Number("WorkingHeight") / 1000.0;
+            tool.WorkingHeight = TcLengthQuantity.FromMilliMeter(row.Number("WorkingHeight"));
             return tool;
         }
     }
@@ -123,7 +125,7 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtility
             Punch3DFormType = r.Enum<TePunch3DFormType>("FormType"),
             FormingDirection = r.Enum<TeFormingDirection>("Direction"),
             IsActive = r.Flag("Active"),
-            PunchTool = new TcPunchTool { IdentNumber = r.Integer("PunchToolIdent") },
+            PunchTool = new TcPunchTool { IdentNumber = r.Text("PunchToolIdent") },
             Template = r.Text("Template"),
             Representation2D = r.Text("Representation2D"),
             Parameters = r.Text("Parameters"),

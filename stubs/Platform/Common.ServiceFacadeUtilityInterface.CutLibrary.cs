@@ -28,6 +28,24 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.CutLibrary
 
     // TeFormingProfile lives in SpaceClaimInfra.SpaceClaimInfraInterface: every add-in file that names it imports that namespace (moved by h4).
 
+    public interface TiPunch3DForm
+    {
+        long Id { get; }
+        string Name { get; }
+        string DisplayName { get; }
+        string Description { get; }
+        string DisplayDescription { get; }
+        string Text { get; }
+        string Type { get; }
+        TePunch3DFormType Punch3DFormType { get; }
+        TeFormingDirection FormingDirection { get; }
+        bool IsActive { get; }
+        string Parameters { get; }
+        string Template { get; }
+        string Representation2D { get; }
+        TiPunchTool PunchTool { get; }
+    }
+
     public interface TiCutTool
     {
         string Id { get; }
@@ -56,6 +74,7 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.CutLibrary
     {
         IEnumerable<TiCutTool> GetAllCutTools();
         IEnumerable<TiCutToolList> GetAllCutToolLists();
+        IEnumerable<TiCutTool> GetToolsFromToolListByToolType(string toolListName, TeCutToolType toolType);
     }
 
     public interface TiCutToolUtilityFacade
@@ -129,6 +148,13 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.CutLibrary
         public IEnumerable<TiCutTool> GetAllCutTools() => mTools;
 
         public IEnumerable<TiCutToolList> GetAllCutToolLists() => mLists;
+
+        // The tools of the named list (of every unit system) that have the given type.
+        public IEnumerable<TiCutTool> GetToolsFromToolListByToolType(string toolListName, TeCutToolType toolType) =>
+            mLists.Where(l => l.Name == toolListName)
+                .SelectMany(l => Enum.GetValues(typeof(TeUnitSystem)).Cast<TeUnitSystem>().SelectMany(u => l.GetTools(u, false)))
+                .Where(t => t.CutToolType == toolType)
+                .ToList();
     }
 
     public static class TcCutToolCacheBuilder

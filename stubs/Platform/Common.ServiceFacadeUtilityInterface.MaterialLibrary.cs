@@ -33,6 +33,8 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.MaterialLibrary
         bool IsNonNeutral { get; }
         bool IsBendMaterial { get; }
         TiMaterialInfo Material { get; }
+        IEnumerable<string> PreferredLowerToolGroups { get; }
+        IEnumerable<string> PreferredUpperToolGroups { get; }
     }
 
     public interface TiMaterialUtilityFacade
@@ -71,5 +73,7 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.MaterialLibrary
         public bool IsNonNeutral => !IsNeutral;
         public bool IsBendMaterial { get; set; }
         public TiMaterialInfo Material { get; set; }
+        public IEnumerable<string> PreferredLowerToolGroups { get; set; } = new List<string>();
+        public IEnumerable<string> PreferredUpperToolGroups { get; set; } = new List<string>();
     }
 }

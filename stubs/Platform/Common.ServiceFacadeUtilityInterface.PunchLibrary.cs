@@ -1,4 +1,6 @@
 // Replacement for the maker's platform (Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.PunchLibrary): a small working replacement holding only the members the add-in calls.
+using Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.CutLibrary;
+
 namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.PunchLibrary
 {
     public enum TePunch3DFormType
@@ -45,30 +47,12 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.PunchLibrary
 
     public interface TiPunchTool
     {
-        long IdentNumber { get; }
-    }
-
-    public interface TiPunch3DForm
-    {
-        long Id { get; }
-        string Name { get; }
-        string DisplayName { get; }
-        string Description { get; }
-        string DisplayDescription { get; }
-        string Text { get; }
-        string Type { get; }
-        TePunch3DFormType Punch3DFormType { get; }
-        TeFormingDirection FormingDirection { get; }
-        bool IsActive { get; }
-        string Parameters { get; }
-        string Template { get; }
-        string Representation2D { get; }
-        TiPunchTool PunchTool { get; }
+        string IdentNumber { get; }
     }
 
     public class TcPunchTool : TiPunchTool
     {
-        public long IdentNumber { get; set; }
+        public string IdentNumber { get; set; }
     }
 
     public class TcPunch3DForm : TiPunch3DForm

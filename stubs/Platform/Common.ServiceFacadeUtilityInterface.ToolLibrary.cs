@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.BendLibrary;
 using Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.Foundation;
+using Valdano.DradaRio.SpaceClaimInfra.SpaceClaimInfraInterface;
 
 namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.ToolLibrary
 {
@@ -15,6 +16,9 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.ToolLibrary
         }
 
         public string Name { get; }
+
+        // The bend method this name stands for, when it is one; null otherwise.
+        public TeBendMethod? EnumName => Enum.TryParse(Name, true, out TeBendMethod value) ? value : (TeBendMethod?)null;
 
         public override string ToString() => Name;
     }
@@ -44,7 +48,7 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.ToolLibrary
         TcNamedItem DefaultBendMethod { get; }
         TcNamedItem ToolCategory { get; }
         TcNamedItem BendToolPosition { get; }
-        double WorkingHeight { get; }
+        TcLengthQuantity WorkingHeight { get; }
     }
 
     public interface TiLightWeightBendToolUpper : TiLightWeightBendTool
@@ -90,7 +94,7 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.ToolLibrary
         public TcAngleQuantity ToolAngle => Angle;
         public TcLengthQuantity DieWidth => ToolWidth;
         public TcLengthQuantity HeightFinishedZ { get; set; }
-        public double WorkingHeight { get; set; }
+        public TcLengthQuantity WorkingHeight { get; set; }
 
         public override string ToString() => Name;
     }

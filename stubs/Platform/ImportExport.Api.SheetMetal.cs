@@ -128,6 +128,11 @@ namespace Valdano.DradaRio.ImportExport.Api.SheetMetal
         public string Text { get; set; }
         public System.Windows.Point Center { get; set; }
         public double Height { get; set; }
+        public double Angle { get; set; }
+        public LocationPoint Orientation { get; set; } = LocationPoint.Center;
+
+        // Texts are kept by their centre, which is where they are placed whatever their anchor.
+        public System.Windows.Point GetPositionForLocation() => Center;
     }
 
     public class TcMarker
@@ -147,7 +152,63 @@ namespace Valdano.DradaRio.ImportExport.Api.SheetMetal
     {
         public TeContourKind Kind { get; set; }
         public bool IsOuter => Kind == TeContourKind.Outer;
+        public bool IsOpen => Kind == TeContourKind.Open;
         public List<TiContourElement> Elements { get; } = new List<TiContourElement>();
+
+        // The area centroid of the polygon through the elements' points (arcs sampled); a single circle gives its centre,
+        // a contour without area the mean of its points.
+        public TsGeoPoint ContourCenterOfGravity
+        {
+            get
+            {
+                if (Elements.Count == 1 && Elements[0] is TcCircleElement circle)
+                {
+                    return circle.Center;
+                }
+
+                var points = new List<TsGeoPoint>();
+                foreach (var element in Elements)
+                {
+                    if (element is TcLineElement line)
+                    {
+                        points.Add(line.Start);
+                    }
+                    else if (element is TcArcElement arc)
+                    {
+                        double start = arc.Clockwise ? arc.EndAngle : arc.StartAngle, sweep = arc.EndAngle - arc.StartAngle;
+                        for (int i = 0; i < 8; i++)
+                        {
+                            double a = arc.Clockwise ? start - sweep * i / 8 : start + sweep * i / 8;
+                            points.Add(new TsGeoPoint(arc.Center.X + arc.Radius * Math.Cos(a), arc.Center.Y + arc.Radius * Math.Sin(a)));
+                        }
+                    }
+                    else if (element is TcCircleElement c)
+                    {
+                        points.Add(c.Center);
+                    }
+                }
+
+                if (points.Count == 0)
+                {
+                    return new TsGeoPoint(0, 0);
+                }
+
+                double area = 0, cx = 0, cy = 0;
+                for (int i = 0; i < points.Count; i++)
+                {
+                    var p = points[i];
+                    var q = points[(i + 1) % points.Count];
+                    double cross = p.X * q.Y - q.X * p.Y;
+                    area += cross;
+                    cx += (p.X + q.X) * cross;
+                    cy += (p.Y + q.Y) * cross;
+                }
+
+                return Math.Abs(area) < 1e-12
+                    ? new TsGeoPoint(points.Average(p => p.X), points.Average(p => p.Y))
+                    : new TsGeoPoint(cx / (3 * area), cy / (3 * area));
+            }
+        }
     }
 
     public struct TsBendData
@@ -161,6 +222,7 @@ namespace Valdano.DradaRio.ImportExport.Api.SheetMetal
 
         public IEnumerable<TcLineElement> Lines { get; }
         public double Angle { get; }
+        public double BendingAngle => Angle;
         public double InnerRadius { get; }
     }
 

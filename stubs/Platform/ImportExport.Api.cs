@@ -166,6 +166,8 @@ namespace Valdano.DradaRio.ImportExport.Api
         public IDictionary<string, double> NumberAttributes { get; }
         public Color? CurveColor { get; private set; }
         public string Moniker { get; }
+        public Moniker<IDesignEdge> EdgeObjMoniker => new Moniker<IDesignEdge>(Moniker);
+        public Moniker<IDesignCurve> CurveObjMoniker => new Moniker<IDesignCurve>(Moniker);
 
         public void SetCurveColor(Color color) => CurveColor = color;
     }

@@ -97,5 +97,9 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
     {
         public TcAffineFrame(SpaceClaim.Api.V16.Geometry.Frame frame) { Frame = frame; }
         public SpaceClaim.Api.V16.Geometry.Frame Frame { get; }
+
+        // Without a frame the world axes stand.
+        public Direction DirX => Frame?.DirX ?? Direction.DirX;
+        public Direction DirY => Frame?.DirY ?? Direction.DirY;
     }
 }

@@ -239,7 +239,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public static Vector GetTranslationVector(Point pickedPoint, IWireCurve selectedCurve, Point profileStart) =>
             selectedCurve == null ? pickedPoint - profileStart : CurveSegment.Create(selectedCurve.Shape).ProjectPoint(pickedPoint).Point - profileStart;
 
-        public static Point GetReferencePointForReadout(IEnumerable<DesignEdge> edges, IDesignFace face) =>
+        public static Point GetReferencePointForReadout(IEnumerable<IDesignEdge> edges, IDesignFace face) =>
             edges.Select(e => e.Shape.StartPoint).DefaultIfEmpty(TcSpaceClaimFaceUtils.GetFaceCenterPoint(face)).First();
 
         public static Point GetReferencePointForReadout(IEnumerable<IDesignCurve> curves, Frame frame) =>

@@ -18,6 +18,8 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDedu
         public double BendRadiusCorrection { get; set; }
         public double KFactor { get; set; }
         public bool IsDefualtBendDeductionAssigned { get; set; }
+        public bool IsAssignmentSuccessful { get; set; }
+        public TeUnfoldStrategyType UnfoldStrategyType { get; set; }
     }
 
     public struct TsBendFactorParamsProvider

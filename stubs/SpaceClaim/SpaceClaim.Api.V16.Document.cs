@@ -28,7 +28,7 @@ namespace SpaceClaim.Api.V16
         void SetNumberAttribute(string name, double value);
         bool TryGetNumberAttribute(string name, out double value);
         void RemoveNumberAttribute(string name);
-        Color GetColor(object context = null);
+        Color? GetColor(object context = null);
     }
 
     public interface IHasUnits
@@ -172,10 +172,24 @@ namespace SpaceClaim.Api.V16
 
         public Color? Color { get; set; }
         public bool? IsVisible { get; set; }
-        public Color GetColor(object context = null) => Color ?? System.Drawing.Color.Empty;
+        public Color? GetColor(object context = null) => Color;
         public void SetColor(object context, Color? color) => Color = color;
         public void SetVisibility(object context, bool? visible) => IsVisible = visible;
         public override string ToString() => Moniker;
+    }
+
+    // A kept reference to a document object: resolves to the live object of that moniker in a document, or null.
+    public class Moniker<T> where T : class, IDocObject
+    {
+        public Moniker(string id)
+        {
+            Id = id;
+        }
+
+        public string Id { get; }
+        public static Moniker<T> FromString(string id) => new Moniker<T>(id);
+        public T Resolve(Document document) => document?.GetDescendants<T>().FirstOrDefault(o => o.Moniker == Id);
+        public override string ToString() => Id;
     }
 
     public class Document : DocObject, IHasUnits
@@ -438,7 +452,7 @@ namespace SpaceClaim.Api.V16
         new DesignFace Master { get; }
         new IDesignBody Parent { get; }
         Face Shape { get; }
-        IEnumerable<IDesignEdge> Edges { get; }
+        ICollection<IDesignEdge> Edges { get; }
     }
 
     public class DesignFace : DocObject, IDesignFace
@@ -453,8 +467,8 @@ namespace SpaceClaim.Api.V16
         public new DesignBody Parent => (DesignBody)base.Parent;
         IDesignBody IDesignFace.Parent => Parent;
         public new DesignFace Master => this;
-        public IEnumerable<DesignEdge> Edges => Shape.Edges.Select(e => Parent.GetDesignEdge(e)).Where(e => e != null);
-        IEnumerable<IDesignEdge> IDesignFace.Edges => Edges;
+        public ICollection<DesignEdge> Edges => Shape.Edges.Select(e => Parent.GetDesignEdge(e)).Where(e => e != null).ToList();
+        ICollection<IDesignEdge> IDesignFace.Edges => Edges.ToList<IDesignEdge>();
         public IEnumerable<DesignFace> AdjacentFaces => Shape.AdjacentFaces.Select(f => Parent.GetDesignFace(f)).Where(f => f != null);
         public double Area => Shape.Area;
         public double Perimeter => Shape.Perimeter;
@@ -531,6 +545,18 @@ namespace SpaceClaim.Api.V16
         }
 
         public Point Position { get; }
+    }
+
+    // An add-in's object in the document; Type names the add-in class that owns it.
+    public class CustomObject : DocObject
+    {
+        public CustomObject(DocObject parent, string type)
+            : base(parent)
+        {
+            Type = type;
+        }
+
+        public string Type { get; }
     }
 
     public class DesignCurve : DocObject, IDesignCurve

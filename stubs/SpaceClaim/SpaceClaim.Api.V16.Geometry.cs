@@ -286,6 +286,9 @@ namespace SpaceClaim.Api.V16.Geometry
         public Direction DirY { get; }
         public Direction DirZ { get; }
         public static Frame World => new Frame(Point.Origin, Direction.DirX, Direction.DirY, Direction.DirZ);
+
+        // A frame used as a placement is the mapping from world axes onto it.
+        public static implicit operator Matrix(Frame frame) => Matrix.CreateMapping(frame);
         public Line AxisX => Line.Create(Origin, DirX);
         public Line AxisY => Line.Create(Origin, DirY);
         public Line AxisZ => Line.Create(Origin, DirZ);
@@ -733,6 +736,9 @@ namespace SpaceClaim.Api.V16.Geometry
 
         public Plane Plane { get; }
         public IList<ITrimmedCurve> Boundary { get; }
+
+        public static Profile operator *(Matrix m, Profile p) =>
+            new Profile(p.Plane?.CreateTransformedCopy(m), p.Boundary.Select(c => (ITrimmedCurve)CurveSegment.Create(c).CreateTransformedCopy(m)));
     }
 
     // A rectangle of the given width (along the plane's U) and height, centred at a plane point and turned by an angle.

@@ -149,6 +149,14 @@ namespace SpaceClaim.Api.V16
         }
 
         public void AddButtonGroup(int group, params Extensibility.CommandCapsule[] capsules) => AddButtonGroup(group, capsules.Select(c => c.Command).ToArray());
+
+        // A group of plain buttons, as many as given.
+        public void AddButtonGroup(ButtonGroup kind, params Command[] commands) => AddButtonGroup(commands.Length, commands);
+    }
+
+    public enum ButtonGroup
+    {
+        Buttons,
     }
 
     public class Readout

@@ -257,6 +257,51 @@ namespace SpaceClaim.Api.V16
         public override string ToString() => Name;
     }
 
+    public static class Api
+    {
+        private static readonly HashSet<object> keptAlive = new HashSet<object>();
+
+        // Objects kept alive are referenced here until released with keepAlive false.
+        public static void KeepAlive(object obj, bool keepAlive)
+        {
+            if (obj == null)
+            {
+                return;
+            }
+
+            if (keepAlive)
+            {
+                keptAlive.Add(obj);
+            }
+            else
+            {
+                keptAlive.Remove(obj);
+            }
+        }
+    }
+
+    // Progress of a long operation in count steps; shown after the delay (ms). The stand-in holds what is set.
+    public sealed class ProgressTracker : IDisposable
+    {
+        private ProgressTracker(int count, int delay)
+        {
+            Count = count;
+            Delay = delay;
+        }
+
+        public static ProgressTracker Create(int count, int delay) => new ProgressTracker(count, delay);
+
+        public int Count { get; }
+        public int Delay { get; }
+        public bool UsePopupWindow { get; set; }
+        public string Title { get; set; }
+        public string Message { get; set; }
+        public int Progress { get; set; }
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose() => IsDisposed = true;
+    }
+
     public static class WriteBlock
     {
         public static bool IsActive { get; private set; }
