@@ -138,7 +138,7 @@ namespace Valdano.DradaRio.BoostDesign.Commands
         /// </summary>
         private static string GetFileType(string fileType, string extn)
         {
-            return string.Format("{0} ({1})|{2}", fileType, extn.TrimEnd(';'), extn);
+            return string.Format("{0} ({1})|{2}", fileType.Split('|')[0], extn.TrimEnd(';'), extn);
         }
     }
 }

@@ -184,8 +184,13 @@ namespace Valdano.DradaRio.AppFW.UserTaskFramework
 
             mSessions[document] = session;
             TcComponentRegistry.Instance.GetRegisteredComponent<TiDataSessionManager>()?.AddDataSession(session);
+            // The document's order and design nodes: the designed part the reactors of the document work from.
+            workflowController.PDMManager.SetData(CoreComponents.ReactorFramework.Reactors.TcPDMManager.ChildUri(rootPartUri, "OrderInfo"),
+                new ValdanoTechnologyInfra.ProcessDataModel.TcOrderInfo { OrderId = new Uri("order:///" + Guid.NewGuid().ToString("N")) });
+            workflowController.PDMManager.SetData(rootPartUri, new TechnologyUtility.TcDesignedPart());
             workflowController.StartReactors();
             OnStarted(session);
+            (session as TcDataSessionBase)?.CreatePersistedCustomObject();
             return session;
         }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.Foundation;
 using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 
 namespace Valdano.DradaRio.CoreComponents.Interface.QualityAttribute
@@ -72,10 +73,22 @@ namespace Valdano.DradaRio.CoreComponents.Interface.QualityAttribute
         public IList<TiQualityAttributeSpecification> GroupElements { get; }
     }
 
-    // The quality attribute groups registered for object types and contexts, and the input data of their attributes.
+    // The quality attribute groups registered for object types and contexts, and the input data of their attributes;
+    // the groups of the attribute library are read from Data/QualityAttributes.csv.
     public static class TcMetaInfoProvider
     {
-        private static readonly List<Tuple<Type, string, TcQualityGroupInfo>> Groups = new List<Tuple<Type, string, TcQualityGroupInfo>>();
+        private static readonly List<Tuple<Type, string, TcQualityGroupInfo>> Groups = ReadGroups();
+
+        private static List<Tuple<Type, string, TcQualityGroupInfo>> ReadGroups() =>
+            TcLibraryData.Read("QualityAttributes.csv")
+                .GroupBy(r => Tuple.Create(r.Text("ObjectType"), r.Text("Context"), r.Text("Group")))
+                .Select(g => Tuple.Create(typeof(TcMetaInfoProvider).Assembly.GetType(g.Key.Item1), g.Key.Item2, new TcQualityGroupInfo(g.Key.Item3, g.Select(r =>
+                    (TiQualityAttributeSpecification)new TcQualityAttributeSpecification(new TcQualityAttributeInfo(r.Text("Key"), r.Enum<TeQualityAttributeType>("Type")), r.Text("Default"),
+                        Values(r.Text("InputData")), Values(r.Text("LocalizedInputData")))))))
+                .Where(group => group.Item1 != null)
+                .ToList();
+
+        private static IEnumerable<string> Values(string list) => list.Length == 0 ? null : list.Split(',').Select(v => v.Trim());
 
         public static void RegisterAttributeGroup(Type objectType, string context, TcQualityGroupInfo group) => Groups.Add(Tuple.Create(objectType, context ?? string.Empty, group));
 

@@ -103,12 +103,12 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
         }
     }
 
-    // Reads DfMRules.xml beside the add-in: <DfMRules><Rule Name=".." TaskId=".." HardCoded="true" RunDuringValidation="true" FileName=".."/></DfMRules>
+    // Reads the add-in's DfMRules.xml (shipped beside the add-in assembly): <DfMRules><Rule Name=".." TaskId=".." HardCoded="true" RunDuringValidation="true" FileName=".."/></DfMRules>
     public static class TcDfmRuleInfoReader
     {
         public const string RuleFileName = "DfMRules.xml";
 
-        public static string RuleFilePath => Path.Combine(Path.GetDirectoryName(typeof(TcDfmRuleInfoReader).Assembly.Location) ?? ".", RuleFileName);
+        public static string RuleFilePath => Path.Combine(Path.GetDirectoryName(Valdano.DradaRio.SystemFW.Helper.TcAssemblyHelper.RootAssembly.Location) ?? ".", RuleFileName);
 
         public static void ReadRuleXML()
         {
@@ -197,11 +197,14 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
             }
             var param = new TcDFMRulesParam(geometryEntities.ToList(), new List<TiSerializable>());
             TcDfMHelper.ClearReportedDfMProblems(taskFactory, null);
-            foreach (var rule in TcDfMRuleRepository.Instance.AllRules.Where(r => r.TaskId != null))
+            // A rule whose command the user has unchecked is left out.
+            foreach (var rule in TcDfMRuleRepository.Instance.AllRules.Where(r => r.TaskId != null && IsEnabled(r)))
             {
                 taskFactory.CreateAndQueueTask(rule.TaskId, param);
             }
         }
+
+        private static bool IsEnabled(TiDfMRule rule) => !(SpaceClaim.Api.V16.Command.GetCommand(rule.Name) is SpaceClaim.Api.V16.Command command) || command.Capsule == null || command.IsChecked;
     }
 
     public class TcParallelBendSet

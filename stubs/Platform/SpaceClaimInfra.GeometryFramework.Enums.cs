@@ -8,7 +8,13 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
 
 
-    public enum TeToolInteractionContextMode { Face, Plane, Both, CadFace, CadPlane, SketchFace, SectionPlane, DesignPlane, EditMode, Contour2DPlane, Close2DPlaneProfileOn, Close3DPlaneProfileOn }
+    // What lies under a tool's cursor: a face of the part (one value, several names) or a 2D datum plane (likewise); the default is the section plane alone.
+    public enum TeToolInteractionContextMode
+    {
+        SectionPlane, EditMode, Face, Plane,
+        Both = Face, CadFace = Face, SketchFace = Face, Close3DPlaneProfileOn = Face,
+        CadPlane = Plane, DesignPlane = Plane, Contour2DPlane = Plane, Close2DPlaneProfileOn = Plane,
+    }
 
     public enum TeQualityAttributeType { Text, String, Number, Double, Point, Array, Internal, PartEntryBound, PartInstanceBound }
 

@@ -44,7 +44,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.FoilRemovalTemplate
     {
         public const string ProcessTypeAttribute = "PROCESS_TYPE";
 
-        // A row of Quantity teeth of the given height whose flanks lean by Angle, in the frame's XY plane turned by Orientation.
+        // One period of the profile (the tool chains Quantity copies): a tooth of the given height whose flanks lean by Angle,
+        // in the frame's XY plane turned by Orientation.
         public static IEnumerable<CurveSegment> GetFoilRemovalProfile(TsFoilRemovalProfileData data, TcAffineFrame frame)
         {
             if (data.Quantity < 1 || data.Height <= 0 || data.Angle <= 0 || data.Angle >= Math.PI / 2)
@@ -52,13 +53,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.FoilRemovalTemplate
                 throw new TcFoilRemovalException("Foil removal profile needs a positive height, a quantity of at least one and an angle between 0 and 90 degrees.");
             }
             double flank = data.Height * Math.Tan(data.Angle);
-            var points = new List<Point>();
-            for (int i = 0; i < data.Quantity; i++)
-            {
-                points.Add(Point.Create(2 * flank * i, 0, 0));
-                points.Add(Point.Create(2 * flank * i + flank, data.Height, 0));
-            }
-            points.Add(Point.Create(2 * flank * data.Quantity, 0, 0));
+            var points = new List<Point> { Point.Origin, Point.Create(flank, data.Height, 0), Point.Create(2 * flank, 0, 0) };
             var place = Matrix.CreateMapping(frame.Frame ?? Frame.World) * Matrix.CreateRotation(Frame.World.AxisZ, data.Orientation);
             return points.Zip(points.Skip(1), (a, b) => CurveSegment.Create(place * a, place * b)).ToList();
         }

@@ -12,7 +12,9 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 {
     public static class TcModeler
     {
-        public static ITrimmedCurve CreateTrimmedCurve(TiContourElement element, double z) => element.CreateTrimmedCurve(z);
+        // A drawing's elements are in millimetres (file units); the model is in metres.
+        public static ITrimmedCurve CreateTrimmedCurve(TiContourElement element, double z) =>
+            element is TcContourElement e ? e.CreateTrimmedCurve(z, Valdano.DradaRio.ImportExport.Api.TcGeoFile.ToMeter(Valdano.DradaRio.ImportExport.Api.TeLengthUnit.Millimeter)) : element.CreateTrimmedCurve(z);
 
         // Texts of a drawing carry no font: the system's default font is used.
         public static string GetFontName(TcText text) => System.Drawing.SystemFonts.DefaultFont.Name;

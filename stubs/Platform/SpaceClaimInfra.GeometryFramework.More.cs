@@ -52,8 +52,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         // The stand-in host knows only planes as analytic surfaces, so every non-planar face counts as a bend (cylinder/cone) face.
         public static bool IsCylinderOrConeFace(this DesignFace face) => face != null && face.Shape.GetGeometry<Plane>() == null;
 
-        // The faces sharing an edge with the face; with includeSelf the face itself is among them.
-        public static IEnumerable<DesignFace> GetConnectedFaces(this DesignFace face, bool includeSelf) => Tc2DProcessingUtility.GetConnectedFaces(face, includeSelf);
+        public static IEnumerable<DesignFace> GetConnectedFaces(this DesignFace face, bool includeBendFaces) => Tc2DProcessingUtility.GetConnectedFaces(face, includeBendFaces);
 
         // Two trimmed curves coincide when their carriers do and they cover the same stretch (same ends, either way round).
         public static bool IsCoincident(this ITrimmedCurve curve, ITrimmedCurve other) =>

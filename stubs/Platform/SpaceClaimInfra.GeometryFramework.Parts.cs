@@ -53,7 +53,14 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public IEnumerable<TcSheetMetalBend> GetSheetMetalBends() => (SCPart.SheetMetal?.Bends ?? Enumerable.Empty<Bend>()).Select(b => new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(b)));
         // A form's faces are the part's faces lying over its profile's box.
         public IEnumerable<TcSheetMetalForm> GetSheetMetalForms() =>
-            (SCPart.SheetMetal?.Forms ?? Enumerable.Empty<SheetMetalForm>()).Select(f => new TcSheetMetalForm(f, FormFaces(f)));
+            (SCPart.SheetMetal?.Forms ?? Enumerable.Empty<SheetMetalForm>()).Select(f => CreateForm(f, FormFaces(f).ToList()));
+
+        // A form whose faces stand off its profile's plane has a height: the largest distance of a face centre from that plane.
+        private static TcSheetMetalForm CreateForm(SheetMetalForm form, List<DesignFace> faces)
+        {
+            double height = form.Profile?.Plane == null ? 0 : faces.Select(f => Math.Abs(form.Profile.Plane.SignedDistance(TcSpaceClaimFaceUtils.GetFaceCenterPoint(f)))).DefaultIfEmpty(0).Max();
+            return Accuracy.LengthIsPositive(height) ? new Forms.TcHeightForm(form, faces, height) : new TcSheetMetalForm(form, faces);
+        }
 
         private IEnumerable<DesignFace> FormFaces(SheetMetalForm form)
         {
@@ -183,13 +190,13 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
     public static class TcPartExtensions
     {
-        // A part holds 2D sketches when it or its components' parts have curves and no bodies.
+        // A part holds 2D sketches when it or its components' parts have curves (free or on datum planes) and no bodies.
         public static DesignFace GetAnchorFace(this Part part) => TcSpaceClaimUtils.GetAnchorFace(part);
 
         public static bool Has2DSketches(this Part part)
         {
             var parts = new[] { part }.Concat(part.Components.Select(c => c.Template)).ToList();
-            return parts.Any(p => p.Curves.Any()) && !parts.Any(p => p.Bodies.Any());
+            return parts.Any(p => p.Curves.Any() || p.DatumPlanes.Any(d => d.Curves.Any())) && !parts.Any(p => p.Bodies.Any());
         }
 
         public const string ImportErrorAttribute = "IMPORT_ERROR";

@@ -21,7 +21,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             EndPt = edges.Any() ? edges.Last().Shape.EndPoint : (Point?)null;
             ClickedPoint = null;
             ConnectionPoint = null;
-            ConnectElements = StartPt.HasValue && EndPt.HasValue && (StartPt.Value - EndPt.Value).Magnitude <= Accuracy.LinearResolution;
+            ConnectElements = !(StartPt.HasValue && EndPt.HasValue && (StartPt.Value - EndPt.Value).Magnitude <= Accuracy.LinearResolution);
         }
 
         public TsSequenceElementData(int sequenceNo, Point? clickedPoint, Point? connectionPoint, bool connectElements) : this(sequenceNo, null)
@@ -39,7 +39,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public bool ConnectElements { get; }
         public Point? StartPt { get; }
         public Point? EndPt { get; }
-        public bool IsOpenContour => !ConnectElements;
+        // Connected at its end point: an open contour (the add-in passes connectElements = !IsClosedLoop()).
+        public bool IsOpenContour => ConnectElements;
         public IEnumerable<DesignEdge> ContourEdges { get; }
         public bool IsOuterLoop => IsOuter(ContourEdges.ToList());
 

@@ -34,15 +34,19 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
     public static class Tc2DProcessingUtility
     {
-        // Faces reachable from the anchor face through shared edges.
-        public static IEnumerable<DesignFace> GetConnectedFaces(DesignFace anchorFace, bool includeAnchorFace = true)
+        // The faces of the anchor face's side of the sheet, reached over shared edges: a face touching the opposite face of
+        // one already reached is a thickness face and is not entered. The anchor face is among them; bend (non-planar)
+        // faces are walked through and given back only with includeBendFaces.
+        public static IEnumerable<DesignFace> GetConnectedFaces(DesignFace anchorFace, bool includeBendFaces = true)
         {
+            var aspect = anchorFace.Parent.Parent.SheetMetal;
             var result = new List<DesignFace> { anchorFace };
             for (int i = 0; i < result.Count; i++)
             {
-                result.AddRange(result[i].AdjacentFaces.Where(f => !result.Contains(f)));
+                var opposites = result.Select(f => aspect?.GetOppositeFace(f)).Where(f => f != null).ToList();
+                result.AddRange(result[i].AdjacentFaces.Where(f => !result.Contains(f) && !opposites.Contains(f) && !f.AdjacentFaces.Any(opposites.Contains)).ToList());
             }
-            return includeAnchorFace ? result : result.Skip(1).ToList();
+            return includeBendFaces ? result : result.Where(f => f.Shape.GetGeometry<Plane>() != null).ToList();
         }
 
         public static IEnumerable<DesignCurve> GetAllCurvesInPart()

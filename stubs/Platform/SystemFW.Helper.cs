@@ -57,10 +57,27 @@ namespace Valdano.DradaRio.SystemFW.Helper
                     types = ex.Types.Where(t => t != null).ToArray();
                 }
 
-                foreach (var type in types.Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && t.IsPublic && contract.IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null))
+                foreach (var type in types.Where(t => IsImplementation(t, contract)))
                 {
                     yield return type;
                 }
+            }
+        }
+
+        /// <summary>False also for a type that cannot be loaded here (for instance one built on a UI library the runtime lacks).</summary>
+        private static bool IsImplementation(Type type, Type contract)
+        {
+            try
+            {
+                return type.IsClass && !type.IsAbstract && !type.ContainsGenericParameters && type.IsPublic && contract.IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
+            catch (FileNotFoundException)
+            {
+                return false;
             }
         }
     }
