@@ -333,7 +333,7 @@ namespace Valdano.DradaRio.BoostDesign.CADPartBuilder
 
             if (formParameters.HasParameter("FormOutline"))
             {
-                feature3DFormParameters.FormOutline = TcPunch3DFormInfoProvider.GetFormProfileOutline(formParameters.GetValue("FormOutline"));
+                feature3DFormParameters.FormOutline = (TeFormingProfile)Enum.Parse(typeof(TeFormingProfile), formParameters.GetValue("FormOutline"));
             }
 
             return feature3DFormParameters;

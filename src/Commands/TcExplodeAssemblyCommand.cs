@@ -75,7 +75,7 @@ namespace Valdano.DradaRio.BoostDesign.Commands
                 : new TcDissolveAssemblyTaskParam(storagePath, context.Data);
 
             var task =
-             parentDataSession.TaskFactory.CreateAndExecuteTask(new TcTaskTypeIdentification("Dissolve_Assembly_Task"), taskParam);
+             parentDataSession.TaskFactory.CreateAndExecuteTask(new TcTaskTypeIdentification("Dissolve_Assembly"), taskParam);
 
             var bulletin = TcComponentRegistry.Instance.GetRegisteredComponent<TiTaskBulletin>();
             // The callback is registered on the running token if one exists, so completion is

@@ -56,7 +56,7 @@ namespace Valdano.DradaRio.BoostDesign.SheetMetalHandlers
             {
                 // Failures are reported only as an info message, so bend creation itself never
                 // fails because of default tool types.
-System.Console.WriteLine("DBG " + ex);                TcMessageUtility.ReportStatus(ex.Message, Common.Infrastructure.Logging.TeMessageType.INFO_MESSAGE);
+                TcMessageUtility.ReportStatus(ex.Message, Common.Infrastructure.Logging.TeMessageType.INFO_MESSAGE);
             }
         }
 

@@ -41,6 +41,7 @@ namespace Host
             }
 
             ((ICommandExtensibility)extensibility).Initialize();
+            Application.CompleteStartup();
             Console.WriteLine(((IRibbonExtensibility)extensibility).GetCustomUI());
             foreach (string name in args)
             {

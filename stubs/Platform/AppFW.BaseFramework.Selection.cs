@@ -161,7 +161,18 @@ namespace Valdano.DradaRio.AppFW.BaseFramework.Selection
             }
         }
 
-        private void OnHostSelectionChanged(object sender, EventArgs e) =>
+        // The host selection is handed on: the CAD part's form features whose host forms the user selected become the selection.
+        private void OnHostSelectionChanged(object sender, EventArgs e)
+        {
+            var picked = mWindow.ActiveContext.Selection.Select(o => o.Master).ToList();
+            var forms = DataScope?.GetPDMObject<Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel.TcCADPart>()?.Forms
+                .Where(f => picked.Contains(f.SheetMetalForm?.SheetMetalForm)).ToList();
+            if (forms != null && forms.Any())
+            {
+                Select(forms);
+            }
+
             SpaceClaimSelectionChanged?.Invoke(this, new TcSelectionEventArgs(null));
+        }
     }
 }

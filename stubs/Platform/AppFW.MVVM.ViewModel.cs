@@ -75,7 +75,7 @@ namespace Valdano.DradaRio.AppFW.MVVM.ViewModel
     /// Connect activates the view models and listens to the workflow's PDM manager, the user task generator and the
     /// context menu; DisConnect stops that.
     /// </summary>
-    public abstract class TcDataSessionBase : TiDataSession
+    public abstract class TcDataSessionBase : TiDataSession, ViewManagement.TiCanSave
     {
         protected TcDataSessionBase(Guid sessionId, TiDataScope dataScope, TiInteractionResourceManager interactionResourceManager, TiTaskFactory taskFactory,
             TiAssociationManager associationManager, TcWorkflowController workflowController)
@@ -206,6 +206,25 @@ namespace Valdano.DradaRio.AppFW.MVVM.ViewModel
         }
 
         public IList<TiUserTask> UserTasks { get; } = new List<TiUserTask>();
+
+        /// <summary>The parts saved from this session's document into its solution, with the assembly structure saved last.</summary>
+        public IList<SpaceClaimInfra.GeometryFramework.TcPartInfo> SavedParts { get; } = new List<SpaceClaimInfra.GeometryFramework.TcPartInfo>();
+
+        public byte[] SavedAssemblyXml { get; private set; }
+
+        public void CreateParts(ICollection<SpaceClaimInfra.GeometryFramework.TcPartInfo> parts)
+        {
+            foreach (var part in parts)
+            {
+                SavedParts.Add(part);
+            }
+        }
+
+        public void SaveAssembly(DocumentManagement.TiDocument solutionDocument, ICollection<SpaceClaimInfra.GeometryFramework.TcPartInfo> parts, byte[] assemblyXml)
+        {
+            CreateParts(parts);
+            SavedAssemblyXml = assemblyXml;
+        }
     }
 
     public interface TiDataSessionManager

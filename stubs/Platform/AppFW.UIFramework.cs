@@ -19,11 +19,12 @@ namespace Valdano.DradaRio.AppFW.UIFramework
     {
         PropertyPanel,
         Bend,
-        CADContainer,
-        TC_INSTANCEVIEW,
         cApplicationSettingsPropertiesContext,
-        cFeatureContext,
-        cPartPropertiesContext
+        // The part's and the bend feature's property states are asked for under these names too.
+        CADContainer = Bend,
+        TC_INSTANCEVIEW = PropertyPanel,
+        cFeatureContext = Bend,
+        cPartPropertiesContext = PropertyPanel
     }
 
     public enum TePanelType

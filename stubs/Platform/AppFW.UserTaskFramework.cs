@@ -163,7 +163,7 @@ namespace Valdano.DradaRio.AppFW.UserTaskFramework
 
             var tiDocument = TcComponentRegistry.Instance.GetRegisteredComponent<TiDocumentManager>()?.GetDocument(document);
             var rootPartUri = tiDocument?.Uri ?? new Uri("document:///" + Guid.NewGuid().ToString("N"));
-            var workflowController = TcWorkflowController.CreateForDocument(rootPartUri, TcAssemblyHelper.RootAssembly);
+            var workflowController = TcWorkflowController.CreateForDocument(rootPartUri, TcAssemblyHelper.RootAssembly, typeof(TcTechnologyAgentBase).Assembly);
             var dataScope = new TcDataScope(workflowController.PDMManager, rootPartUri);
             var interactionResourceManager = new TcInteractionResourceManager(dataScope);
             var associationManager = new TcAssociationManager();
@@ -211,6 +211,12 @@ namespace Valdano.DradaRio.AppFW.UserTaskFramework
             {
                 mSessions.Remove(document);
                 TcComponentRegistry.Instance.GetRegisteredComponent<TiDataSessionManager>()?.RemoveDataSession(session);
+
+                // The closed document leaves the document manager, and its part tracker ends with it.
+                var documentManager = TcComponentRegistry.Instance.GetRegisteredComponent<TiDocumentManager>();
+                var tiDocument = documentManager?.GetDocument(document);
+                TcComponentRegistry.Instance.GetRegisteredComponent<SpaceClaimInfra.GeometryFramework.TiCadPartTrackerRepo>()?.Remove(tiDocument);
+                documentManager?.RemoveDocument(tiDocument);
             }
         }
     }

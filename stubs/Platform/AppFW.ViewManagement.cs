@@ -116,6 +116,7 @@ namespace Valdano.DradaRio.AppFW.ViewManagement
     public class TcFormParameters : TiPropertyParameters
     {
         private static readonly string[] AngleNames = { "alpha", "beta" };
+        private static readonly string[] PlainNumberNames = { "ToolId", "FormDirection" };
 
         public IDictionary<string, string> PropertyParameters { get; } = new Dictionary<string, string>();
 
@@ -127,11 +128,11 @@ namespace Valdano.DradaRio.AppFW.ViewManagement
 
         public bool HasParameter(string name) => PropertyParameters.ContainsKey(name);
 
-        /// <summary>The value as the user reads it: angles in degrees, other numbers as lengths in the user unit, texts as they are.</summary>
+        /// <summary>The value as the user reads it: angles in degrees, other numbers as lengths in the user unit, texts and identifiers (tool id, direction) as they are.</summary>
         public string GetDisplayValue(string name)
         {
             var value = GetValue(name);
-            if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number))
+            if (PlainNumberNames.Contains(name) || !double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number))
             {
                 return value;
             }

@@ -9,15 +9,17 @@ using Valdano.DradaRio.SpaceClaimInfra.SpaceClaimInfraInterface;
 
 namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.CutLibrary
 {
+    // The ribbon's "all punches" list is the multi-line type (every tool, single-stroke ones when restricted); its oblong list the oblong type.
     public enum TeCutToolType
     {
-        eAllPunches, eSquarePunch, eFormPunch, eOblongPunch, eMarkingPunch, eMultiBendPunch, eRectangularPunch, eRoundPunch,
+        eSquarePunch, eFormPunch, eMarkingPunch, eMultiBendPunch, eRectangularPunch, eRoundPunch,
         eEmbossingPunch, Oblong, MLine, LoadSensing, OpeningTool, CheckingTool, KissTool, InnerPlungeAndCheckPlunge, NotchSmash,
         CounterStamp, TurnTool, CheckingAndCompensationPlunge, DownsetTool, JogShutterTool, NibblingTool, ThreadFormingTool,
         MarkingTool, EmbossingTool, CircularOblong, eTangentNotcher, eOpenEndPunch, eRoundAndChip, eShearCut, eNibblingTool,
         eProfileCutting, eConventionalTool, eEngravingLamp, eEngravingLaserKrs, eSlittingTool, eClinchPressingTool,
         eBracketClinchTool, eBracketClinchToolMatrix, eHemmingTool, eRollClinchTool, eFlangingTool, eLaserCutKrs,
         SquareNotchPunch, RoundNotchPunch, Punch2Point, PunchRectangular, PunchCircular, PunchFlat, CutTool,
+        eAllPunches = MLine, eOblongPunch = Oblong,
     }
 
     public enum TeCutToolDimensions

@@ -83,7 +83,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
     public static partial class TcSpaceClaimUtils
     {
-        public const string ExportPlaneName = "2D_EXPORT_PLANE";
+        public const string ExportPlaneName = "2D Export Plane";
 
         // Master geometry is drawn where the active component sits.
         public static Matrix ComponentPlacement => new TcActiveComponentHelper().GetActiveComponent()?.Placement ?? Matrix.Identity;

@@ -109,7 +109,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.FormToolProfiles
         public void SetBendLineDict(Dictionary<TcBend, List<CurveSegment>> bendLines) => BendLineDict = bendLines ?? new Dictionary<TcBend, List<CurveSegment>>();
     }
 
-    public class TsFormProfile
+    // A value: its default (no profile generated yet) has no contours, curves or bend lines (null).
+    public struct TsFormProfile
     {
         private readonly List<TsProfileContour> mContours;
 
@@ -131,10 +132,10 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.FormToolProfiles
         public Plane SectionPlane { get; set; }
         public Dictionary<TcBend, List<CurveSegment>> BendLineDict { get; }
         public IEnumerable<TsProfileContour> ProfileContours => mContours;
-        public IEnumerable<TsProfileContour> ProcessingContours => mContours.Where(c => !c.IsOpen);
-        public IEnumerable<TcCurveElement> ProfileCurves => mContours.SelectMany(c => c.ContourCurves);
+        public IEnumerable<TsProfileContour> ProcessingContours => mContours?.Where(c => !c.IsOpen);
+        public IEnumerable<TcCurveElement> ProfileCurves => mContours?.SelectMany(c => c.ContourCurves);
         public IEnumerable<TsProfileContour> Get2DPrfofileContours() => mContours;
-        public void ClearContours() => mContours.Clear();
+        public void ClearContours() => mContours?.Clear();
     }
 
     // Makes a profile's curves: a circle of the radius, a rectangle L1 x L2 (two of them, spaced, for a double rectangle),

@@ -78,8 +78,10 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public bool Has2DExportPlane() => TcSpaceClaimUtils.Has2DExportPlane(this);
         public DatumPlane Get2DExportPlane() => TcSpaceClaimUtils.Get2DExportPlane(this);
 
+        // A part holding just one component and no bodies of its own is simplified (its content is that component's part).
         public TePartState GetPartState() =>
             SCPart.Components.Count() > 1 ? TePartState.Assembly
+            : SCPart.Components.Count() == 1 && !SCPart.Bodies.Any() ? TePartState.SIMPLIFIED
             : IsSheetMetalPart ? TePartState.SheetMetalPart
             : SCPart.Bodies.Any() ? TePartState.SolidPart
             : TePartState.NoPart;
@@ -132,9 +134,11 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
         public void DeleteSheetMetal() => Part.SheetMetal = null;
 
+        // Stale anchor markings go: every face but the part's anchor face (the one GetFlodedPartAnchorFace gives) loses the attribute.
         public void RemoveAnchorFaceAttributeFromFaces()
         {
-            foreach (var face in Part.Bodies.SelectMany(b => b.Faces))
+            var anchor = GetFlodedPartAnchorFace()?.DesignFace;
+            foreach (var face in Part.Bodies.SelectMany(b => b.Faces).Where(f => f != anchor))
             {
                 face.RemoveTextAttribute(TcSpaceClaimFaceUtils.AnchorFaceAttribute);
             }
@@ -223,7 +227,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
     public static class TcSpaceClaimComponentUtils
     {
-        public static bool IsEmptyComponent(Component component) => component == null || (!component.Template.Bodies.Any() && !component.Template.Curves.Any() && !component.Template.Components.Any());
+        public static bool IsEmptyComponent(Component component) => component == null || (!component.Template.Bodies.Any() && !component.Template.Curves.Any() && !component.Template.DatumPlanes.Any(d => d.Curves.Any()) && !component.Template.Components.Any());
         public static bool IsEmptyComponent(TcComponent component) => component == null || IsEmptyComponent(component.Component);
         public static bool IsAssembly(TcComponent component) => component.IsAssembly;
         public static bool IsAssembly(TcComponent component, bool includeEmpty) => component.Component.Template.Components.Any(c => includeEmpty || !IsEmptyComponent(c));
@@ -391,5 +395,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
     public interface TiCadPartTrackerRepo
     {
         void Deactivate(string partName);
+
+        void Remove(Valdano.DradaRio.AppFW.DocumentManagement.TiDocument document);
     }
 }

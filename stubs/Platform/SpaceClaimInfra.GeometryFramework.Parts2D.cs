@@ -131,6 +131,19 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public static IEnumerable<TcPartInfo> CreatePartInfo(IEnumerable<Component> components, string extension, double thickness = 0,
             string materialName = null, string rawMaterialName = null, bool mirroring = false, string suffix = "")
         {
+            if (Directory.Exists(extension))
+            {
+                // Given the folder the components were exploded into, each part info carries the component's file from there.
+                foreach (var component in components)
+                {
+                    foreach (var file in Directory.GetFiles(extension, component.Template.Name + ".*"))
+                    {
+                        yield return new TcPartInfo(Path.GetFileName(file), File.ReadAllBytes(file), materialName, component);
+                    }
+                }
+                yield break;
+            }
+
             var ext = extension.StartsWith(".", StringComparison.Ordinal) ? extension : "." + extension;
             foreach (var component in components)
             {

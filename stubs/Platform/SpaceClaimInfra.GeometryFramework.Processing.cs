@@ -17,11 +17,18 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public static bool Touch(ITrimmedCurve a, ITrimmedCurve b) =>
             new[] { a.StartPoint, a.EndPoint }.Any(p => (p - b.StartPoint).Magnitude <= Accuracy.LinearResolution || (p - b.EndPoint).Magnitude <= Accuracy.LinearResolution);
 
-        // The curves reachable from the seeds through shared end points.
+        private static bool Near(Point a, Point b) => (a - b).Magnitude <= Accuracy.LinearResolution;
+
+        // Same stretch of curve: same ends (either way round) and the same mid point.
+        public static bool Same(ITrimmedCurve a, ITrimmedCurve b) =>
+            (Near(a.StartPoint, b.StartPoint) && Near(a.EndPoint, b.EndPoint) || Near(a.StartPoint, b.EndPoint) && Near(a.EndPoint, b.StartPoint))
+            && Near(CurveSegment.Create(a).MidPoint, CurveSegment.Create(b).MidPoint);
+
+        // The curves reachable from the seeds through shared end points; a curve that is a seed over again is not added.
         public static List<T> Connected<T>(IEnumerable<T> seeds, IEnumerable<T> all, Func<T, ITrimmedCurve> shape)
         {
             var result = seeds.ToList();
-            var rest = all.Except(result).ToList();
+            var rest = all.Where(c => !result.Any(r => Equals(r, c) || Same(shape(r), shape(c)))).ToList();
             for (int i = 0; i < result.Count; i++)
             {
                 var touching = rest.Where(c => Touch(shape(result[i]), shape(c))).ToList();

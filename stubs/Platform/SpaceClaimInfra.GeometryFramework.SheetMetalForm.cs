@@ -25,7 +25,15 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public SheetMetalForm SheetMetalForm { get; }
         public IEnumerable<TcFace> FormFaces { get; }
         public TcFace FormFace => FormFaces.FirstOrDefault();
-        public TsFormParameters FormParameters { get; set; }
+        private TsFormParameters? mFormParameters;
+
+        // As set, else measured from the form: its outline (one circle: round, diameter; four lines: rectangle with
+        // length and width, or square with length) and its height (the farthest point of its faces from the profile plane).
+        public TsFormParameters FormParameters
+        {
+            get => mFormParameters ?? Measure();
+            set => mFormParameters = value;
+        }
         public TeFormingType FormingType => Parse("FORMING_TYPE", TeFormingType.None);
         public TeFormingType FormType => FormingType;
         public TePunch3DFormType GetPunchFormType() => Parse("PUNCH_FORM_TYPE", TePunch3DFormType.UNDEFINED);
@@ -42,6 +50,36 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             }
             double offset = FormFaces.Average(f => plane.SignedDistance(f.GetFaceMidPoint().Point));
             return TcAccuracy.IsLengthZero(offset) ? TeFormingDirection.NEUTRAL : offset > 0 ? TeFormingDirection.UP : TeFormingDirection.DOWN;
+        }
+
+        private TsFormParameters Measure()
+        {
+            var parameters = new TsFormParameters { FormOutline = TeFormingProfile.UNKNOWN };
+            var profile = SheetMetalForm?.Profile;
+            if (profile == null)
+            {
+                return parameters;
+            }
+            var boundary = profile.Boundary.ToList();
+            if (boundary.Count == 1 && boundary[0].Geometry is Circle circle)
+            {
+                parameters.FormOutline = TeFormingProfile.Round;
+                parameters.Diameter = new TsFormParameter(2 * circle.Radius, true);
+            }
+            else if (boundary.Count == 4 && boundary.All(c => c.Geometry is Line))
+            {
+                var sides = boundary.Select(c => (c.EndPoint - c.StartPoint).Magnitude).ToList();
+                bool square = TcAccuracy.EqualLengths(sides.Min(), sides.Max());
+                parameters.FormOutline = square ? TeFormingProfile.Square : TeFormingProfile.Rectangular;
+                parameters.Length = new TsFormParameter(sides.Max(), true);
+                parameters.Width = square ? parameters.Width : new TsFormParameter(sides.Min(), true);
+            }
+            var points = SheetMetalForm.Faces.SelectMany(f => f.Shape.Edges).SelectMany(e => new[] { e.StartPoint, e.EndPoint }).ToList();
+            if (points.Any())
+            {
+                parameters.Height = new TsFormParameter(points.Max(p => Math.Abs(profile.Plane.SignedDistance(p))), true);
+            }
+            return parameters;
         }
 
         private T Parse<T>(string attribute, T fallback) where T : struct => GetTextAttribute(attribute, out var text) && Enum.TryParse(text, out T value) ? value : fallback;

@@ -311,6 +311,8 @@ namespace Valdano.DradaRio.SystemFW.Helper
         public static void InitializeDataProviders()
         {
             var settings = TcUnityHelper.ResolveInterface<TiSettings>(ContainerName);
+            // The tool library's facade, served to TcDataProviderFactory.GetProvider.
+            TcComponentRegistry.Instance.RegisterInstance(new Common.ServiceFacadeUtility.TcToolUtilityFacade());
             TcLogger.LogMessage($"Data providers initialized (settings: {settings?.GetType().Name ?? "none"})", TeLoggingLevel.Info, TeLoggingCategory.SystemFw);
         }
     }

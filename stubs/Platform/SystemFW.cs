@@ -92,6 +92,7 @@ namespace Valdano.DradaRio.SystemFW
             RegisterInstance(new TcSpaceClaimUndoManager());
             RegisterInstance(new TcSpaceClaimOptionsUpdater());
             RegisterInstance(new TcFourierDataProvider());
+            RegisterInstance(new TcCommitedMaterialInfoProvider());
             RegisterInstance<TiWrapperObjectRepository<TcPdmDocObjectWrapper>>(new TcWrapperObjectRepository<TcPdmDocObjectWrapper>(wrapper => wrapper.PDMObject));
         }
 

@@ -12,13 +12,14 @@ namespace Valdano.DradaRio.ValdanoTechInfraInterface
         Catia,
         CADPart,
         GeometryError,
-        CADError,
         PARTERROR,
         RAWMATERIALERROR,
         GEOMETRYERROR,
         PARTMANUFACTURABILITYWARNING,
         UNFOLDPROBLEM,
-        InvalidOperation
+        InvalidOperation,
+        // The unfold problems, asked for under this name too.
+        CADError = UNFOLDPROBLEM
     }
 
     public enum TeCADPartState

@@ -188,7 +188,10 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public TcMaterial Material { get; set; }
         public TcRawMaterial RawMaterial { get; set; }
         public string MaterialName => Material?.Name;
-        public TcLength GeometryThickness { get; set; }
+        // The thickness the property panel shows and edits under this name.
+        public TcLength MaterialThickness => GetThickness();
+        // The sheet-metal thickness of the part's geometry; zero without sheet-metal geometry (a 2D part, an open body).
+        public TcLength GeometryThickness => new TcLength(Component?.Template?.SheetMetal?.Thickness ?? 0);
         public double ImportedPartThickness { get; set; }
         public string DesignToolList { get; set; }
         public string OriginalFile { get; set; }
@@ -245,10 +248,10 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public void Delete() => IsDeleted = true;
         public void SetVisible(bool visible) => IsVisible = visible;
         public void SetColor(Color color) => Color = color;
-        // The raw material's thickness first, then the material's, the geometry's and the sheet-metal thickness of the part.
+        // The raw material's thickness first, then the material's, the part's sheet-metal thickness, the imported one.
         public TcLength GetThickness() =>
             RawMaterial?.RawMaterialThickness ?? (Material?.Thickness != null && Material.Thickness.Value > 0 ? Material.Thickness : null)
-            ?? GeometryThickness ?? new TcLength(Component?.Template?.SheetMetal?.Thickness ?? ImportedPartThickness);
+            ?? new TcLength(Component?.Template?.SheetMetal?.Thickness ?? ImportedPartThickness);
         public void ApplyMaterial(TcRawMaterial rawMaterial) => AssignMaterial(rawMaterial, rawMaterial?.Material);
         public void ApplyMaterial(TcMaterial material) => Material = material;
 

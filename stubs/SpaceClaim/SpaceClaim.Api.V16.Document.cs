@@ -83,7 +83,8 @@ namespace SpaceClaim.Api.V16
 
         public DocObject Parent { get; private set; }
         IDocObject IDocObject.Parent => Parent;
-        public IDocObject Root => Parent == null ? this : Parent.Root;
+        // Parts are the roots of the object hierarchy: the document that holds them is not one of its objects.
+        public IDocObject Root => Parent == null || Parent is Document ? this : Parent.Root;
         public Document Document => GetDocument();
         public DocObject Master => this;
         public bool IsDeleted { get; private set; }
@@ -111,7 +112,9 @@ namespace SpaceClaim.Api.V16
         }
 
         public IEnumerable<T> GetChildren<T>() where T : class, IDocObject => Children.OfType<T>();
-        public IEnumerable<T> GetDescendants<T>() where T : class, IDocObject => Children.SelectMany(c => (c is T t ? new[] { t } : new T[0]).Concat(c.GetDescendants<T>()));
+        // This object (when of the type) and all under it; a component's content (its template part) is under the component.
+        public IEnumerable<T> GetDescendants<T>() where T : class, IDocObject =>
+            (this is T self ? new[] { self } : new T[0]).Concat(Children.Concat(this is Component c && c.Template != null ? new DocObject[] { c.Template } : new DocObject[0]).SelectMany(o => o.GetDescendants<T>()));
 
         public T GetAncestor<T>() where T : class, IDocObject
         {

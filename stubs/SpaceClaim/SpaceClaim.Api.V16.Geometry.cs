@@ -664,7 +664,8 @@ namespace SpaceClaim.Api.V16.Geometry
                 return false;
             }
 
-            point = line.PointAt(-SignedDistance(line.Origin) / denom);
+            // The hit is put onto the plane, so it lies in it exactly.
+            point = ProjectPoint(line.PointAt(-SignedDistance(line.Origin) / denom)).Point;
             return true;
         }
         public override bool IsCoincident(Surface other) => other is Plane p && p.Frame.DirZ.IsParallel(Frame.DirZ) && Accuracy.LengthIsZero(SignedDistance(p.Frame.Origin));

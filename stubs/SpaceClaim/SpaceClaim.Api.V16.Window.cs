@@ -32,8 +32,13 @@ namespace SpaceClaim.Api.V16
             get => selection;
             set
             {
+                // The host tells of a change only when the selected set is another one.
+                var old = selection;
                 selection = value?.ToList() ?? new List<IDocObject>();
-                Window.OnSelectionChanged();
+                if (old.Count != selection.Count || old.Except(selection).Any())
+                {
+                    Window.OnSelectionChanged();
+                }
             }
         }
 

@@ -44,6 +44,17 @@ namespace SpaceClaim.Api.V16
             }
         }
 
+        // Host side: the host's main form is open (add-ins post work to it with BeginInvoke), and the host runs the work posted to it.
+        public static void ShowMainForm()
+        {
+            if (System.Windows.Forms.Application.OpenForms.Count == 0)
+            {
+                new System.Windows.Forms.Form { ShowInTaskbar = false, Opacity = 0 }.Show();
+            }
+        }
+
+        public static void DoEvents() => System.Windows.Forms.Application.DoEvents();
+
         public static void AddOptionsPage(object page) => OptionsPages.Add(page);
         public static void AddSelectionHandler<T>(object handler) where T : class => SelectionHandlers.Add(new KeyValuePair<Type, object>(typeof(T), handler));
         public static void AddFileHandler(FileHandler handler) => FileHandlers.Add(handler);

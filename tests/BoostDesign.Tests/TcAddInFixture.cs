@@ -5,7 +5,8 @@ using Xunit;
 namespace BoostDesign.Tests
 {
     /// <summary>
-    /// Starts the add-in as the host does — Connect(), which ends in the licence check, then Initialize() — once
+    /// Starts the add-in as the host does — Connect(), which ends in the licence check, then Initialize() and the
+    /// host's end of start-up (the add-in's OnInitialized) — once
     /// for all tests that run behind the licence check.
     /// </summary>
     public sealed class TcAddInFixture
@@ -15,6 +16,7 @@ namespace BoostDesign.Tests
             Application = new TcApplication();
             Connected = Application.Connect();
             Application.Initialize();
+            SpaceClaim.Api.V16.Application.CompleteStartup();
         }
 
         public TcApplication Application { get; }

@@ -103,7 +103,7 @@ namespace Valdano.DradaRio.BoostDesign.PropertyPanel.ShowStrategy
                 var dictionary = TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.PropertyPanel);
                 dictionary["BendTable"].Visibility = true;
                 dictionary["OriginalFile"].Visibility = true;
-                dictionary["MaterialName"].StandardValues = materialProvider.GetMaterialNames().ToList();
+                dictionary["MaterialName"].StandardValues = materialProvider.GetMaterialExternalNames().ToList();
                 // Material is editable only for a sheet-metal part that is not dirty and when
                 // IsGAMSheetmetal is false.
                 dictionary["MaterialName"].IsReadOnly = !(cadPart.CadPartGeometry.IsSheetMetalPart) || TcPropertyPageUtility.IsGAMSheetmetal() || cadPart.IsDirty;

@@ -52,7 +52,7 @@ namespace System.Windows.Media.Animation
 {
     public abstract class Animatable : Freezable
     {
-        // Only so that the sealed classes above compile (Freezable.CreateInstanceCore is abstract); never called.
-        protected override Freezable CreateInstanceCore() => throw new NotSupportedException();
+        // Freezable.CreateInstanceCore is abstract: a new instance of the same type.
+        protected override Freezable CreateInstanceCore() => (Freezable)Activator.CreateInstance(GetType(), true);
     }
 }

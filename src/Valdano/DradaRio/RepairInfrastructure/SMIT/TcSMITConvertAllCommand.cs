@@ -53,7 +53,7 @@ namespace Valdano.DradaRio.RepairInfrastructure.SMIT
                 for (var i = currentIndex; i < count; i++)
                 {
                     // Info to update messages on overlay window.
-                    progressTracker.Message = string.Format(CadViewResources.ConvertAllProgressStatusMsg, j, pendingCount);
+                    progressTracker.Message = string.Format(CadViewResources.ConvertAllProgressStatusMsg, ViewModel.ExplodableParts.ElementAt(i).Name, j, pendingCount);
 
                     // Actual logic to fetch.
                     var currentPart = ViewModel.ExplodableParts.ElementAt(i);

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.Linq;
+using SpaceClaim.Api.V16;
+using SpaceClaim.Api.V16.Geometry;
+using SpaceClaim.Api.V16.Modeler;
+
+namespace BoostDesign.Tests
+{
+    /// <summary>Input made through the host stand-in: a flat sheet (top face at z = thickness) in a component of a new window's document.</summary>
+    public sealed class PunchAndFormInput
+    {
+        public const double Width = 0.1, Height = 0.06, Thickness = 0.002;
+
+        public PunchAndFormInput()
+        {
+            Document = Document.Create();
+            Part = Part.Create(Document, "Sheet");
+            var body = new Body();
+            var top = Plane.Create(Frame.Create(Point.Create(0, 0, Thickness), Direction.DirX, Direction.DirY));
+            var corners = new[] { Point.Create(0, 0, 0), Point.Create(Width, 0, 0), Point.Create(Width, Height, 0), Point.Create(0, Height, 0) };
+            var topEdges = Edges(body, corners, Thickness);
+            var bottomEdges = Edges(body, corners, 0);
+            body.AddFace(top, new[] { topEdges });
+            body.AddFace(Plane.Create(Frame.Create(Point.Origin, Direction.DirX, -Direction.DirY)), new[] { bottomEdges });
+            DesignBody = DesignBody.Create(Part, "Sheet", body);
+            Part.ConvertToSheetMetal();
+            Component.Create(Document.MainPart, Part);
+            Window = Window.Create(Document);
+            Window.SceneContext.SectionPlane = top;
+        }
+
+        public Document Document { get; }
+        public Part Part { get; }
+        public DesignBody DesignBody { get; }
+        public Window Window { get; }
+        public DesignFace Top => DesignBody.Faces.First(f => f.Shape.Geometry is Plane p && p.Frame.Origin.Z > 0);
+
+        // The ray a user's click at (x, y) of the top face sends into the model.
+        public static Line Ray(double x, double y) => Line.Create(Point.Create(x, y, 1), -Direction.DirZ);
+
+        public void Close() => Document.Close();
+
+        // A round cup the user formed into the sheet: its top face lies height above the sheet, its profile is the rim circle on the sheet.
+        public SheetMetalForm AddCup(double x, double y, double radius, double height, string punchFormType)
+        {
+            var top = Plane.Create(Frame.Create(Point.Create(x, y, Thickness + height), Direction.DirX, Direction.DirY));
+            var cup = DesignBody.Create(Part, "Cup", Body.CreatePlanarBody(top, new[] { CurveSegment.Create(Circle.Create(top.Frame, radius)) })).Faces.Single();
+            var plane = Plane.Create(Frame.Create(Point.Create(x, y, Thickness), Direction.DirX, Direction.DirY));
+            var form = new SheetMetalForm(Part, new Profile(plane, new[] { CurveSegment.Create(Circle.Create(plane.Frame, radius)) }), Top, new[] { cup });
+            form.SetTextAttribute("PUNCH_FORM_TYPE", punchFormType);
+            Part.SheetMetal.AddForm(form);
+            return form;
+        }
+
+        private static List<Edge> Edges(Body body, Point[] corners, double z) =>
+            Enumerable.Range(0, 4).Select(i => body.AddEdge(CurveSegment.Create(Lift(corners[i], z), Lift(corners[(i + 1) % 4], z)))).ToList();
+
+        private static Point Lift(Point p, double z) => Point.Create(p.X, p.Y, z);
+    }
+}

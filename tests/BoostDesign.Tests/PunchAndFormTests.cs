@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using SpaceClaim.Api.V16;
+using Valdano.DradaRio.AppFW.MVVM.ViewModel;
+using Valdano.DradaRio.BoostDesign;
+using Valdano.DradaRio.BoostDesign.PunchTools;
+using Valdano.DradaRio.BoostDesign.Tools;
+using Valdano.DradaRio.Common.InfrastructureInterface.ProductEnvironment;
+using Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.CutLibrary;
+using Valdano.DradaRio.SystemFW;
+using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
+using Xunit;
+using Point = SpaceClaim.Api.V16.Geometry.Point;
+
+namespace BoostDesign.Tests
+{
+    [Collection("AddIn")]
+    public class PunchAndFormTests : IDisposable
+    {
+        private static TcPunchToolDrawingPath Folder => new TcPunchToolDrawingPath(TcComponentRegistry.Instance.GetRegisteredComponent<TiProductFolder>());
+        private readonly PunchAndFormInput mInput = new PunchAndFormInput();
+
+        public PunchAndFormTests(TcAddInFixture addIn)
+        {
+        }
+
+        public void Dispose() => mInput.Close();
+
+        private Tool Tool => mInput.Window.ActiveTool;
+
+        private static TcPunchToolViewModel ToolList(TeCutToolType type) => new TcPunchToolViewModel(Folder) { SelectedToolType = type, RestrictToSingleStrokeTools = true };
+
+        // What the punch tool type command does with the tool the user picks in its dialog (the WPF view).
+        private void Pick(TeCutToolType type, string toolId)
+        {
+            var viewModel = (TcPunchCreationToolViewModel)((TcPunchCreationTool)Tool).DataContext;
+            viewModel.SetPunchToolInfo(new TcPunchToolInfo(ToolList(type).FilteredTools.Single(t => t.ToolId == toolId).CutTool, Folder));
+            viewModel.CreateFormProfileData();
+            ((TcPunchCreationTool)Tool).UpdateRendering(viewModel.PunchProfile.ProfileReferencePoint);
+        }
+
+        private void Click(double x, double y)
+        {
+            Tool.MouseMove(System.Drawing.Point.Empty, PunchAndFormInput.Ray(x, y), MouseButtons.None);
+            Tool.MouseDown(System.Drawing.Point.Empty, PunchAndFormInput.Ray(x, y), MouseButtons.Left);
+        }
+
+        private static List<Point> Corners(SheetMetalForm form) => form.Profile.Boundary.Select(c => c.StartPoint).ToList();
+
+        [Fact]
+        public void PunchPlacesThePickedToolAsAFormWhereTheUserClicks()
+        {
+            TcAddInFixture.Execute("PunchCmd");
+            Assert.True(Command.GetCommand("PunchCmd").IsChecked);
+            Pick(TeCutToolType.eEmbossingPunch, "EM-1");
+            Click(0.05, 0.03);
+
+            Assert.NotNull(Tool.Rendering);
+            var form = mInput.Part.SheetMetal.Forms.Single().Master;
+            Assert.True(form.TryGetTextAttribute("FORM_TOOL_ID", out string id) && id == "EM-1");
+            Assert.True(form.TryGetTextAttribute("FORM_TOOL_TYPE", out string type) && type == "Embossing 1");
+            var corners = Corners(form);
+            Assert.Equal(0.012, corners.Max(p => p.X) - corners.Min(p => p.X), 9);
+            Assert.Equal(0.05, corners.Average(p => p.X), 9);
+            Assert.Equal(0.03, corners.Average(p => p.Y), 9);
+            Assert.All(corners, p => Assert.Equal(PunchAndFormInput.Thickness, p.Z, 9));
+        }
+
+        [Fact]
+        public void PunchWithoutAPickedToolPlacesNothing()
+        {
+            TcAddInFixture.Execute("PunchCmd");
+            Click(0.05, 0.03);
+            Assert.Empty(mInput.Part.SheetMetal.Forms);
+        }
+
+        [Theory]
+        [InlineData("45", 0, Math.PI / 4)]
+        [InlineData("abc", 0, 0.0)]
+        [InlineData(null, 360, Math.PI / 4)]
+        public void PunchOrientationTurnsTheProfile(string text, int wheel, double angle)
+        {
+            TcAddInFixture.Execute("PunchCmd");
+            Pick(TeCutToolType.eEmbossingPunch, "EM-1");
+            if (text != null)
+            {
+                Command.GetCommand("PunchSetOrientationCmd").EnterText(text);
+            }
+
+            mInput.Window.ActiveContext.CursorRay = PunchAndFormInput.Ray(0.05, 0.03);
+            Tool.MouseWheel(System.Drawing.Point.Empty, wheel);
+            Click(0.05, 0.03);
+
+            var corners = Corners(mInput.Part.SheetMetal.Forms.Single().Master);
+            double extent = 0.012 * (Math.Abs(Math.Cos(angle)) + Math.Abs(Math.Sin(angle)));
+            Assert.Equal(extent, corners.Max(p => p.X) - corners.Min(p => p.X), 9);
+        }
+
+        [Theory]
+        [InlineData("AllPunchToolsCommand", true)]
+        [InlineData("OblongPunchToolsCommand", true)]
+        [InlineData("RoundPunchToolsCommand", true)]
+        [InlineData("EmbossingPunchToolsCommand", true)]
+        [InlineData("RectanglePunchToolsCommand", false)]
+        [InlineData("FormPunchToolsCommand", false)]
+        public void PunchToolTypeCommandsAreEnabledWhenTheLibraryHasAnUnlockedToolOfTheirType(string commandName, bool enabled)
+        {
+            var command = Command.GetCommand(commandName);
+            command.Update();
+            Assert.Equal(enabled, command.IsEnabled);
+        }
+
+        [Theory]
+        [InlineData(TeCutToolType.eRoundPunch, false, null, "RD-10,RD-20")]
+        [InlineData(TeCutToolType.eRoundPunch, false, "20", "RD-20")]
+        [InlineData(TeCutToolType.eRectangularPunch, true, null, "RE-20x5")]
+        [InlineData(TeCutToolType.eOblongPunch, false, null, "CO-15x6,OB-20x8")]
+        [InlineData(TeCutToolType.eAllPunches, false, null, "CO-15x6,EM-1,OB-20x8,RD-10,RD-20,SQ-10")]
+        public void PunchToolListFiltersByTypeLockAndText(TeCutToolType type, bool locked, string text, string expected)
+        {
+            var list = ToolList(type);
+            list.FilterLockedTools = locked;
+            list.FilterText = text;
+            Assert.Equal(expected, string.Join(",", list.FilteredTools.Select(t => t.ToolId).OrderBy(id => id)));
+        }
+
+        [Theory]
+        [InlineData(null, "Cup circle 10,Extrusion 6,Louver 30x6")]
+        [InlineData("LOUVER", "Louver 30x6")]
+        [InlineData("ext6", "Extrusion 6")]
+        public void FormTemplateListShowsTheActiveLibraryFormsMatchingTheFilter(string filter, string expected)
+        {
+            var templates = new TcFormTemplatesViewModel { FilterText = filter };
+            Assert.Equal(expected, string.Join(",", templates.FilteredTemplates.Select(t => t.Name).OrderBy(n => n)));
+        }
+
+        [Fact]
+        public void ExportPunchFormProfileSavesTheSelectedFormAsATemplate()
+        {
+            var cup = mInput.AddCup(0.03, 0.03, 0.005, 0.002, "CUP_CIRCLE");
+            TcAddInFixture.Execute("ExportPunchFormProfileCommand");
+            Assert.True(Command.GetCommand("SelectEntitiesCmd").IsChecked);
+            mInput.Window.ActiveContext.Selection = new IDocObject[] { cup };
+            Tool.MouseMove(System.Drawing.Point.Empty, PunchAndFormInput.Ray(0.03, 0.03), MouseButtons.None);
+            Assert.True(Command.GetCommand("ExportPunchFormToolCompleteCmd").IsEnabled);
+            TcAddInFixture.Execute("ExportPunchFormToolCompleteCmd");
+
+            var path = Path.Combine(TcComponentRegistry.Instance.GetRegisteredComponent<TiProductFolder>().GetPunch3DFormsPath(), "Sheet_Form1.xml");
+            var parameters = XDocument.Load(path).Descendants("Parameter").ToDictionary(p => (string)p.Element("Name"), p => (double)p.Element("Value"));
+            File.Delete(path);
+            Assert.Equal(new Dictionary<string, double> { { "Height", 0.002 }, { "Diameter", 0.01 } }, parameters);
+        }
+
+        [Fact]
+        public void ExportPunchFormProfileTakesTheReferencePointWhereTheUserPicks()
+        {
+            mInput.Window.ActiveContext.Selection = new IDocObject[] { mInput.Top };
+            TcAddInFixture.Execute("ExportPunchFormProfileCommand");
+            TcAddInFixture.Execute("SelectReferencePointCmd");
+            Assert.False(Command.GetCommand("SelectEntitiesCmd").IsChecked);
+            mInput.Window.ActiveContext.CursorRay = PunchAndFormInput.Ray(0.01, 0.02);
+            Tool.KeyDown(Keys.None, Keys.Return);
+
+            var viewModel = (TcExportPunchFormProfileToolViewModel)((TcExportPunchFormProfileTool)Tool).DataContext;
+            Assert.Equal(Point.Create(0.01, 0.02, PunchAndFormInput.Thickness), viewModel.ReferencePoint);
+            Assert.True(Command.GetCommand("SelectEntitiesCmd").IsChecked);
+            Assert.Equal(new IDocObject[] { mInput.Top }, mInput.Window.ActiveContext.Selection);
+            Tool.MouseMove(System.Drawing.Point.Empty, PunchAndFormInput.Ray(0.01, 0.02), MouseButtons.None);
+            Assert.True(Command.GetCommand("ExportPunchFormToolCompleteCmd").IsEnabled);
+        }
+
+        [Theory]
+        [InlineData(0.005, 0.002, "5001")]
+        [InlineData(0.004, 0.002, null)]
+        [InlineData(0.005, -0.002, null)]
+        public void FormTemplateIdentificationGivesAFormTheLibraryToolOfItsSizeAndDirection(double radius, double height, string toolId)
+        {
+            Assert.NotNull(Session().DataScope.GetPDMObject<TcCADPart>()); // the part is built as opened, the cup formed after
+            var cup = mInput.AddCup(0.05, 0.03, radius, height, "CUP_CIRCLE");
+            TcAddInFixture.Execute("FormTemplateIdentificationCmd");
+            Assert.IsType<TcFormTemplateIdentificationTool>(Tool);
+            Assert.NotNull(Tool.Rendering);
+            TcAddInFixture.Execute("IdentifyFormToolCompleteCmd");
+
+            cup.TryGetTextAttribute("FORM_TOOL_ID", out string id);
+            Assert.Equal(toolId, id);
+            Assert.Equal(toolId == null, Tool.Rendering != null);
+        }
+
+        [Fact]
+        public void CompareFormProfilesGroupsTheSelectedFormsOfTheSameProfile()
+        {
+            var forms = new IDocObject[] { mInput.AddCup(0.02, 0.03, 0.005, 0.002, "CUP_CIRCLE"), mInput.AddCup(0.05, 0.03, 0.004, 0.002, "CUP_CIRCLE"), mInput.AddCup(0.08, 0.03, 0.005, 0.002, "CUP_CIRCLE") };
+            TcAddInFixture.Execute("CompareFormProfilesCommand");
+            Assert.False(Command.GetCommand("CompareFormProfileCompleteCmd").IsEnabled);
+            mInput.Window.ActiveContext.Selection = forms;
+            TcAddInFixture.Execute("CompareFormProfileCompleteCmd");
+
+            var groups = ((TcFormProfileCompareTool)Tool).DataContext.SameProfileGroups;
+            Assert.Equal(new[] { new List<int> { 1, 3 }, new List<int> { 2 } }, groups);
+        }
+
+        [Theory]
+        [InlineData("FormTemplateIdentificationCmd")]
+        [InlineData("CompareFormProfilesCommand")]
+        public void FormCommandsDoNothingOnAPartWithoutForms(string commandName)
+        {
+            TcAddInFixture.Execute(commandName);
+            Assert.False(Command.GetCommand(commandName).IsEnabled);
+            Assert.Null(Tool);
+        }
+
+        private static TiDataSession Session() => TcComponentRegistry.Instance.GetRegisteredComponent<TiDataSessionManager>().CurrentDataSession;
+    }
+}

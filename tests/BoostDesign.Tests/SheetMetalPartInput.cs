@@ -1,0 +1,38 @@
+using System.Linq;
+using SpaceClaim.Api.V16;
+using SpaceClaim.Api.V16.Geometry;
+using SpaceClaim.Api.V16.Modeler;
+using Valdano.DradaRio.AppFW.MVVM.ViewModel;
+using Valdano.DradaRio.SystemFW;
+
+namespace BoostDesign.Tests
+{
+    /// <summary>A sheet-metal part made as a user makes it in the host: a document in a window, a part with two flanges and a bend.</summary>
+    internal static class SheetMetalPartInput
+    {
+        public static Window NewWindow() => Window.Create(Document.Create());
+
+        public static DesignFace Flange(Part part, double x, double width)
+        {
+            var corners = new[] { Point.Create(x, 0, 0), Point.Create(x + width, 0, 0), Point.Create(x + width, 0.05, 0), Point.Create(x, 0.05, 0) };
+            var boundary = corners.Select((p, i) => (ITrimmedCurve)CurveSegment.Create(p, corners[(i + 1) % 4])).ToList();
+            return DesignBody.Create(part, "Flange", Body.CreatePlanarBody(Plane.Create(Frame.Create(corners[0], Direction.DirX, Direction.DirY)), boundary)).Faces.Single();
+        }
+
+        // A sheet-metal part in a component of the window's main part: two flanges joined by one bend.
+        public static Part BentPart(Window window, string name, double thickness = 0.002, double radius = 0.002)
+        {
+            Part part = Part.Create(window.Document, name);
+            Component.Create(window.Document.MainPart, part);
+            Flange(part, 0, 0.1);
+            DesignFace bendFace = Flange(part, 0.1, 0.01);
+            Flange(part, 0.11, 0.05);
+            part.MakeSheetMetal(thickness);
+            part.SheetMetal.AddBend(new CylindricalBend(part, radius, System.Math.PI / 2, new[] { bendFace }));
+            return part;
+        }
+
+        // The data session the platform starts for the window's document (the active window's).
+        public static TiDataSession Session(Window window) => TcComponentRegistry.Instance.GetRegisteredComponent<TiDataSessionManager>().CurrentDataSession;
+    }
+}

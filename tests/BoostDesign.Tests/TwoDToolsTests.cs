@@ -1,0 +1,214 @@
+using System.Linq;
+using SpaceClaim.Api.V16;
+using SpaceClaim.Api.V16.Display;
+using SpaceClaim.Api.V16.Geometry;
+using Valdano.DradaRio.BoostDesign.Tools;
+using Xunit;
+using static BoostDesign.Tests.TwoDToolsInput;
+
+namespace BoostDesign.Tests
+{
+    [Collection("AddIn")]
+    public class TwoDToolsTests
+    {
+        public TwoDToolsTests(TcAddInFixture addIn)
+        {
+        }
+
+        [Theory]
+        [InlineData("Total mark", null)]
+        [InlineData("Partial mark", 5.0)]
+        public void MarkBendMarksTheClickedBendWithTheChosenOptionAndUnmarkRemovesIt(string option, double? partialLengthMm)
+        {
+            Window window = NewWindow();
+            Bend bend = BentPart(window, "Bent");
+            TcAddInFixture.Execute("MarkBendCmd");
+            var tool = (TcMarkBendTool)window.ActiveTool;
+
+            OptionCommands(tool)[2].EnterText(option);
+            Click(tool, bend);
+            Assert.True(bend.TryGetTextAttribute("MarkBend", out string mark));
+            Assert.Equal(option, mark);
+            Assert.Equal(partialLengthMm, bend.TryGetTextAttribute("PartialMarkLength", out string length) ? double.Parse(length) : (double?)null);
+
+            ToolGuide(tool, 1).Execute();
+            Assert.False(OptionCommands(tool)[2].IsVisible);
+            Click(tool, bend);
+            Assert.False(bend.TryGetTextAttribute("MarkBend", out _) || bend.TryGetTextAttribute("PartialMarkLength", out _));
+            window.Close();
+        }
+
+        [Fact]
+        public void LayoutAssistantCopiesTheSelectionExpandedByItsNeighboursToANamedPart()
+        {
+            Window window = NewWindow();
+            Part main = window.Document.MainPart;
+            var first = Sketch(main, Rectangle(0, 0, 0.1, 0.05));
+            Sketch(main, Rectangle(0.2, 0, 0.1, 0.05));
+            TcAddInFixture.Execute("LayoutAssistantCmd");
+            var tool = (TcLayoutAssistantTool)window.ActiveTool;
+
+            ToolGuide(tool, 0).Execute();
+            window.ActiveContext.Selection = new IDocObject[] { first[0] };
+            ToolGuide(tool, 2).Execute();
+            OptionCommands(tool)[2].EnterText("Bracket");
+            ToolGuide(tool, 3).Execute();
+
+            Part bracket = window.Document.Parts.Single(p => p.Name == "Bracket");
+            Assert.Equal(new[] { first[0], first[1], first[3] }.Select(c => c.Shape.StartPoint), bracket.Curves.Select(c => c.Shape.StartPoint).OrderBy(p => p.Y).ThenBy(p => p.X));
+            Assert.Contains(main.Components, c => c.Template == bracket);
+            window.Close();
+        }
+
+        [Fact]
+        public void LayoutAssistantSavesEachConnectedGroupToAPartOfItsOwnAndDeletesTheSource()
+        {
+            Window window = NewWindow();
+            Part main = window.Document.MainPart;
+            var first = Sketch(main, Rectangle(0, 0, 0.1, 0.05));
+            var second = Sketch(main, Rectangle(0.2, 0, 0.1, 0.05));
+            TcAddInFixture.Execute("LayoutAssistantCmd");
+            Tool tool = window.ActiveTool;
+
+            ToolGuide(tool, 0).Execute();
+            window.ActiveContext.Selection = new IDocObject[] { first[0], second[0] };
+            Command complete = ToolGuide(tool, 3);
+            complete.Update();
+            Assert.False(complete.IsEnabled);
+            OptionCommands(tool)[5].Execute();
+            OptionCommands(tool)[4].Execute();
+            complete.Execute();
+
+            Assert.Equal(new[] { 1, 1 }, new[] { "Design1_1", "Design1_2" }.Select(n => window.Document.Parts.Single(p => p.Name == n).Curves.Count));
+            Assert.Equal(6, main.Curves.Count);
+            window.Close();
+        }
+
+        [Fact]
+        public void ThickenUpMakesANewPartOfTheProfileExpandedFromACurve()
+        {
+            Window window = NewWindow();
+            var curves = Sketch(window.Document.MainPart, Rectangle(0, 0, 0.1, 0.05));
+            TcAddInFixture.Execute("ThickenUpCmd");
+            var tool = (TcThickenUpTool)window.ActiveTool;
+
+            window.ActiveContext.Selection = new IDocObject[] { curves[0] };
+            ToolGuide(tool, 2).Execute();
+            ToolGuide(tool, 3).Execute();
+
+            Part made = window.Document.Parts.Single(p => p.Name == "Design1_1");
+            Assert.Equal(curves.Select(c => c.Shape.StartPoint).OrderBy(p => p.X).ThenBy(p => p.Y), made.Bodies.Single().Shape.Edges.Select(e => e.StartPoint).OrderBy(p => p.X).ThenBy(p => p.Y));
+            Assert.Equal(tool.DataContext.Materials.First(), made.Material.Name);
+            window.Close();
+        }
+
+        [Fact]
+        public void PartIdentificationMakesAComponentForEachClosedContour()
+        {
+            Window window = NewWindow();
+            Part sheet = Part.Create(window.Document, "Sheet");
+            Component.Create(window.Document.MainPart, sheet);
+            DatumPlane plane = DatumPlane.Create(sheet, "Sketch", Plane.PlaneXY);
+            Sketch(plane, Rectangle(0, 0, 0.1, 0.05));
+            Sketch(plane, Rectangle(0.2, 0, 0.05, 0.05));
+            TcAddInFixture.Execute("AutoIdentifyCmd");
+            var tool = (TcPartIdentificationTool)window.ActiveTool;
+
+            Assert.True(tool.Click(System.Drawing.Point.Empty, Line.Create(Point.Origin, Direction.DirZ)));
+            ToolGuide(tool, 0).Execute();
+
+            Assert.Equal(new[] { "Sheet_1", "Sheet_2" }, sheet.Components.Select(c => c.Template.Name).OrderBy(n => n));
+            Assert.All(sheet.Components, c => Assert.Equal(4, c.Template.Bodies.Sum(b => b.Shape.Edges.Count()) + c.Template.Curves.Count + c.Template.DatumPlanes.Sum(d => d.Curves.Count)));
+            window.Close();
+        }
+
+        [Fact]
+        public void TwoDTemplatePlacesTheTemplateContourOnTheSketchPlaneWhereClicked()
+        {
+            Window window = NewWindow();
+            Part sheet = Part.Create(window.Document, "Sheet");
+            Component.Create(window.Document.MainPart, sheet);
+            DatumPlane plane = DatumPlane.Create(sheet, "Sketch", Plane.PlaneXY);
+            Sketch(plane, Rectangle(0, 0, 0.1, 0.05));
+            window.SceneContext.SectionPlane = Plane.PlaneXY;
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "twodtemplate.vlg");
+            System.IO.File.WriteAllText(file, "DRGEO 1\nUNIT mm\nCONTOUR OUTER\nLINE 0 0 10 0\nLINE 10 0 10 10\nLINE 10 10 0 10\nLINE 0 10 0 0\n");
+            var tool = new Tc2DTemplateTool(Command.GetCommand("SelectVlgFileCmd"));
+            window.SetTool(tool);
+            var template = (Tc2DTemplateToolViewModel)tool.DataContext;
+            template.FilePath = file;
+            template.Read2DTemplateData();
+
+            TcAddInFixture.Execute("IntersectionOperationOption");
+            Assert.False(template.EnableUnionOperationOption);
+            TcAddInFixture.Execute("UnionOperationOption");
+            tool.MouseDown(System.Drawing.Point.Empty, Line.Create(Point.Create(0.05, 0.025, 1), -Direction.DirZ), System.Windows.Forms.MouseButtons.Left);
+
+            Assert.True(template.EnableUnionOperationOption);
+            Assert.Equal(Rectangle(0.05, 0.025, 0.01, 0.01).Select(c => c.StartPoint), plane.Curves.Skip(4).Select(c => c.Shape.StartPoint));
+            window.Close();
+        }
+
+        [Fact]
+        public void BendLineDefinitionMarksASelectedLoneLineAsBendLine()
+        {
+            Window window = NewWindow();
+            Part main = window.Document.MainPart;
+            Sketch(main, Rectangle(0, 0, 0.1, 0.05));
+            DesignCurve line = Sketch(main, new ITrimmedCurve[] { CurveSegment.Create(Point.Create(0.05, 0, 0), Point.Create(0.05, 0.05, 0)) }).Single();
+            TcAddInFixture.Execute("TwoDBendLineDefinitionCommand");
+            Tool tool = window.ActiveTool;
+
+            window.ActiveContext.Selection = new IDocObject[] { line };
+            Command complete = ToolGuide(tool, 0);
+            complete.Execute();
+
+            Assert.True(line.TryGetTextAttribute("BEND_LINE", out _));
+            complete.Update();
+            Assert.False(complete.IsEnabled);
+            window.Close();
+        }
+
+        [Theory]
+        [InlineData(0.0005, true)]
+        [InlineData(0.002, false)]
+        public void ReplaceThinSlitMarksTheClickedSlitContourOnlyWhenNarrowEnough(double slitWidth, bool marked)
+        {
+            Window window = NewWindow();
+            DatumPlane plane = DatumPlane.Create(window.Document.MainPart, "Sketch", Plane.PlaneXY);
+            Sketch(plane, Rectangle(0, 0, 0.1, 0.05));
+            var slit = Sketch(plane, Rectangle(0.04, 0.02, 0.02, slitWidth));
+            TcAddInFixture.Execute("ReplaceThinSlitCmd");
+            Tool tool = window.ActiveTool;
+
+            window.ActiveContext.Preselection = slit[0];
+            tool.MouseMove(System.Drawing.Point.Empty, Line.Create(Point.Origin, Direction.DirZ), System.Windows.Forms.MouseButtons.None);
+            Click(tool, slit[0]);
+
+            Assert.All(slit, c => Assert.Equal(marked, c.TryGetTextAttribute("Schlitzkontur", out _)));
+            window.Close();
+        }
+
+        [Theory]
+        [InlineData(0.1, 0)]
+        [InlineData(0.12, 6)]
+        public void GeometryCompareDrawsTheEdgesThatDiffer(double secondWidth, int differences)
+        {
+            Window window = NewWindow();
+            DesignFace a = PlanarFace(window.Document.MainPart, 0, 0, 0.1, 0.05);
+            DesignFace b = PlanarFace(window.Document.MainPart, 0.2, 0, secondWidth, 0.05);
+            TcAddInFixture.Execute("TwoDCompareCmd");
+            var tool = (Tc2DGeometryCompareTool)window.ActiveTool;
+
+            Click(tool, a);
+            window.ActiveContext.Selection = new IDocObject[] { a };
+            Click(tool, b);
+
+            Graphic drawn = tool.Rendering.Graphics.Single();
+            Assert.Equal(differences == 0 ? System.Drawing.Color.Green : System.Drawing.Color.Red, drawn.Style.LineColor);
+            Assert.Equal(differences == 0 ? 10 : differences, drawn.Primitives.Count);
+            Assert.Empty(window.ActiveContext.Selection);
+            window.Close();
+        }
+    }
+}
