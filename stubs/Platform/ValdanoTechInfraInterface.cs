@@ -213,7 +213,8 @@ namespace Valdano.DradaRio.ValdanoTechInfraInterface
     public enum TeWorkStep
     {
         Bend,
-        Bending,
+        // The bending work step, asked for under this name too.
+        Bending = Bend,
         DieBending,
         Alignment,
         MANUAL,

@@ -28,10 +28,12 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
     {
         public TeBendingMethod BendMethod { get; set; }
         public string StrBendingMethod { get; set; }
-        public string UpperToolType { get; set; }
-        public string LowerToolType { get; set; }
-        public string UpperToolCategory { get; set; }
-        public string LowerToolCategory { get; set; }
+        private readonly Dictionary<string, string> mToolAttributes = new Dictionary<string, string>();
+        public string UpperToolType { get => GetToolAttribute("UPPER_TOOL_TYPE"); set => mToolAttributes["UPPER_TOOL_TYPE"] = value; }
+        public string LowerToolType { get => GetToolAttribute("LOWER_TOOL_TYPE"); set => mToolAttributes["LOWER_TOOL_TYPE"] = value; }
+        public string UpperToolCategory { get => GetToolAttribute("UPPER_TOOL_GROUP"); set => mToolAttributes["UPPER_TOOL_GROUP"] = value; }
+        public string LowerToolCategory { get => GetToolAttribute("LOWER_TOOL_GROUP"); set => mToolAttributes["LOWER_TOOL_GROUP"] = value; }
+        protected virtual string GetToolAttribute(string name) => mToolAttributes.TryGetValue(name, out var value) ? value : null;
     }
 
     public class TsBendToolProperties
@@ -48,6 +50,10 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         private TcLength mManufacturingRadius;
         private TcAngle mPreBendAngle;
         private TcLength mLength;
+
+        // The tool types and groups of a bend are the text attributes the add-in writes on the bend.
+        protected override string GetToolAttribute(string name) =>
+            SheetMetalBend != null && SheetMetalBend.TryGetTextAttribute(name, out var value) && !string.IsNullOrEmpty(value) ? value : base.GetToolAttribute(name);
 
         public TcCADBendFeature(TcSheetMetalBend bend, TeBendingMethod bendingMethod, TeBendingType bendingType, TcLength thickness, TeWorkStep workStep)
         {

@@ -1,0 +1,151 @@
+using System.Linq;
+using SpaceClaim.Api.V16;
+using Valdano.DradaRio.AppFW.BaseFramework.Units;
+using Valdano.DradaRio.AppFW.UIFramework;
+using Valdano.DradaRio.BoostDesign;
+using Valdano.DradaRio.BoostDesign.PropertyPanel;
+using Valdano.DradaRio.TechnologyUtility;
+using Valdano.DradaRio.ProcessDataModel;
+using Valdano.DradaRio.SystemFW;
+using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
+using Valdano.DradaRio.UndoRedoClientFramework;
+using Valdano.DradaRio.ValdanoTechInfraInterface;
+using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
+using Xunit;
+
+namespace BoostDesign.Tests
+{
+    [Collection("AddIn")]
+    public class SheetMetalPartTests
+    {
+        private static TcDesignDataSession NewPart(out Part part)
+        {
+            Window window = SheetMetalPartInput.NewWindow();
+            part = SheetMetalPartInput.BentPart(window, "Bracket");
+            return (TcDesignDataSession)SheetMetalPartInput.Session(window);
+        }
+
+        private static TcCADPart CadPart(TcDesignDataSession session) => session.DataScope.GetPDMObject<TcCADPart>();
+
+        private static string[] Problems(TcDesignDataSession session) =>
+            session.WorkflowController.PDMManager.Problems.Select(p => p.ProblemId.TaskTypeID).ToArray();
+
+        // Selects the object, which the property panel then shows, and edits one of its properties there.
+        private static void Edit(TcDesignDataSession session, TcPDMObject pdmObject, string property, object value)
+        {
+            session.InteractionResourceManager.SelectionManager.Select(new[] { pdmObject });
+            TcComponentRegistry.Instance.GetRegisteredComponent<TiPropertyPageManager>()
+                .SetValue(new TcPropertyChangedEventArgs(new[] { pdmObject }, pdmObject.GetType().GetProperty(property), value, null));
+        }
+
+        [Fact]
+        public void PartIsBuiltForTheDocumentAndRevalidatedWhenItChanges()
+        {
+            TcDesignDataSession session = NewPart(out Part part);
+            TcCADPart cadPart = CadPart(session);
+            Assert.Single(cadPart.Bends);
+            Assert.Equal("St37", cadPart.MaterialName);
+            Assert.Equal(0.002, cadPart.RawMaterial.RawMaterialThickness.Value, 9);
+            Assert.Contains("SheetMetal_NoToolTypeAssigned", Problems(session));
+            Assert.False(cadPart.IsDirty);
+
+            SheetMetalPartInput.Flange(part, 0.2, 0.03);
+            TcComponentRegistry.Instance.GetRegisteredComponent<TiUndoRedoClientManager>().CreateCheckPoint("Pull");
+
+            Assert.True(CadPart(session).IsDirty);
+            Assert.Contains(session.WorkflowController.ExecutedTasks, t => t.TaskInfo.TaskTypeIdentification.TaskTypeID == "Part_Geometry_Changed");
+        }
+
+        [Fact]
+        public void MaterialAndThicknessChangedInThePanel()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            Edit(session, CadPart(session), "MaterialName", "Aluminium AlMg3");
+            Assert.Contains("Aluminium AlMg3", TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.PropertyPanel)["MaterialName"].StandardValues.Cast<string>());
+            Assert.Equal("AlMg3-2.0", CadPart(session).RawMaterial.RawMaterialName);
+
+            Edit(session, CadPart(session), "MaterialThickness", new TcLength(0.001));
+            Assert.Equal("AlMg3-1.0", CadPart(session).RawMaterial.RawMaterialName);
+            Assert.Equal(0.001, session.DataScope.GetPDMObject<TcDesignedPart>().Thickness, 9);
+        }
+
+        [Fact]
+        public void ThicknessWithoutASheetInTheLibraryLeavesThePart()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            Edit(session, CadPart(session), "MaterialThickness", new TcLength(0.0077));
+            Assert.Equal("St37-2.0", CadPart(session).RawMaterial.RawMaterialName);
+            Assert.Equal(0.002, session.DataScope.GetPDMObject<TcDesignedPart>().Thickness, 9);
+        }
+
+        [Fact]
+        public void BendParametersChangedInThePanel()
+        {
+            TcDesignDataSession session = NewPart(out Part part);
+            TcCADBendFeature Bend() => CadPart(session).Bends.Single();
+            Edit(session, Bend(), "BendRadius", new TcLength(0.003));
+            Edit(session, Bend(), "BendAllowance", new TcLength(0.0031));
+            Edit(session, Bend(), "KFactor", 0.42);
+            Edit(session, Bend(), "BendSteps", 3);
+            Edit(session, Bend(), "PreBendAngle", new TcAngle(0.3));
+            Edit(session, Bend(), "BendMethod", "Coining");
+
+            Assert.Equal(0.003, part.SheetMetal.Bends.Single().InnerRadius, 9);
+            Assert.Equal(0.42, Bend().KFactor, 9);
+            Assert.Equal(System.Math.PI / 2 * (0.003 + 0.42 * 0.002), Bend().BendAllowance.Value, 9); // the K-factor's allowance replaces the one entered
+            Assert.Equal(3, Bend().BendSteps);
+            Assert.Equal("0.3", part.SheetMetal.Bends.Single().TextAttributes["PRE_BEND_ANGLE"]);
+            Assert.Equal("Coining", Bend().StrBendingMethod);
+        }
+
+        [Fact]
+        public void UnfoldStrategyChangedInThePanel()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            Edit(session, CadPart(session), "UnfoldStrategy", "BendTableAllowance");
+
+            Assert.Equal(TeUnfoldStrategyType.BendTableAllowance, CadPart(session).UnfoldStrategy);
+            Assert.Equal(TeUnfoldStrategyType.BendTableAllowance, session.DataScope.GetPDMObject<TcDesignedPart>().UnfoldStrategy);
+        }
+
+        [Fact]
+        public void FailedUnfoldHighlightCommandSwitchesToItsTool()
+        {
+            NewPart(out _);
+            Command command = TcAddInFixture.Execute("FailedUnfoldHighlightCmd");
+
+            Assert.IsType<Valdano.DradaRio.BoostDesign.Tools.TcFailedUnfoldHighlightTool>(Window.ActiveWindow.ActiveTool);
+            Assert.True(command.IsChecked);
+            Window.ActiveWindow.SetTool(null);
+            Assert.False(command.IsChecked);
+        }
+
+        [Fact]
+        public void FormSettingsOfThePartChangedInThePanel()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            Edit(session, CadPart(session), "ExportGeometryType", "ThickenedGeometry");
+            Edit(session, CadPart(session), "NotchReplacementOption", "RoundNotch");
+            Edit(session, CadPart(session), "DefaultFormState", 1);
+
+            Assert.Equal(1, (int)CadPart(session).DefaultFormState);
+            Assert.Equal(TeGeoExportGeometryType.ThickenedGeometry, CadPart(session).ExportGeometryType);
+            Assert.Equal(TeNotchReplacementOption.RoundNotch, CadPart(session).NotchReplacementOption);
+        }
+
+        [Fact]
+        public void ToolTypesAssignedInThePanelMakeThePartValid()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            TcCADBendFeature Bend() => CadPart(session).Bends.Single();
+            Edit(session, CadPart(session), "DesignToolList", "Standard");
+            Edit(session, Bend(), "UpperToolType", "P-88-R08");
+            Edit(session, Bend(), "LowerToolType", "D-V12-88");
+
+            Assert.Equal("P88", Bend().UpperToolCategory);
+            Assert.Equal("V12", Bend().LowerToolCategory);
+            Assert.True(CadPart(session).IsValid);
+            Assert.DoesNotContain("SheetMetal_NoToolTypeAssigned", Problems(session));
+        }
+    }
+}
