@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using SpaceClaim.Api.V16;
+using SpaceClaim.Api.V16.Geometry;
+using SpaceClaim.Api.V16.Modeler;
+using Valdano.DradaRio.AppFW.DocumentManagement;
+using Valdano.DradaRio.AppFW.MVVM.ViewModel;
+using Valdano.DradaRio.CoreComponents.ReactorFramework.Reactors;
+using Valdano.DradaRio.CoreComponents.TaskFramework;
+using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
+using Valdano.DradaRio.SystemFW;
+
+namespace BoostDesign.Tests
+{
+    /// <summary>Input for the DfM tests, made as a user makes it in the host: a document in a window with a sheet-metal part and its bends.</summary>
+    internal static class DfMInput
+    {
+        public static Window NewWindow() => Window.Create(Document.Create());
+
+        public static List<ITrimmedCurve> Rectangle(double x, double width, double depth, double z = 0)
+        {
+            var corners = new[] { Point.Create(x, 0, z), Point.Create(x + width, 0, z), Point.Create(x + width, depth, z), Point.Create(x, depth, z) };
+            return corners.Select((p, i) => (ITrimmedCurve)CurveSegment.Create(p, corners[(i + 1) % 4])).ToList();
+        }
+
+        // A face facing +Z (or -Z when down) at height z.
+        public static DesignFace PlanarFace(Part part, double x, double width, double depth, double z = 0, bool down = false)
+        {
+            Frame frame = down ? Frame.Create(Point.Create(x, 0, z), Direction.DirY, Direction.DirX) : Frame.Create(Point.Create(x, 0, z), Direction.DirX, Direction.DirY);
+            return DesignBody.Create(part, "Sheet", Body.CreatePlanarBody(Plane.Create(frame), Rectangle(x, width, depth, z))).Faces.Single();
+        }
+
+        // A form on the sheet (z = 0) at x: its face raised 3 mm, up or down.
+        public static SheetMetalForm Form(Part part, double x, bool down)
+        {
+            PlanarFace(part, x, 0.01, 0.01, down ? -0.003 : 0.003, down);
+            return part.SheetMetal.AddForm(new SheetMetalForm(part, new Profile(Plane.PlaneXY, Rectangle(x - 0.001, 0.012, 0.012)), null, null));
+        }
+
+        // A sheet-metal part in a component of the main part: a flange, then one bend face (1 cm wide, `depth` long) at each x given.
+        public static Part BentPart(Window window, string name, double thickness, double innerRadius, double depth = 0.05, params double[] bendsAt)
+        {
+            Part part = Part.Create(window.Document, name);
+            Component.Create(window.Document.MainPart, part);
+            PlanarFace(part, -0.1, 0.1, depth);
+            part.MakeSheetMetal(thickness);
+            foreach (double x in bendsAt.DefaultIfEmpty(0))
+            {
+                part.SheetMetal.AddBend(new CylindricalBend(part, innerRadius, System.Math.PI / 2, new[] { PlanarFace(part, x, 0.01, depth) }));
+            }
+
+            return part;
+        }
+
+        // The problems the DfM rules hang on the part's DfM node.
+        public static IList<TcProblem> Problems(Window window)
+        {
+            var pdm = (TcPDMManager)Session(window).WorkflowController.PDMManager;
+            return pdm.GetProblems(pdm.Objects.OfType<TcDFMRulesObject>().SingleOrDefault()).OfType<TcProblem>().ToList();
+        }
+
+        public static IEnumerable<string> ProblemIds(Window window) => Problems(window).Select(p => p.ProblemId.TaskTypeID);
+
+        public static TcDataSessionBase Session(Window window)
+        {
+            TiDocument document = TcComponentRegistry.Instance.GetRegisteredComponent<TiDocumentManager>().GetDocument(window.Document);
+            return (TcDataSessionBase)TcComponentRegistry.Instance.GetRegisteredComponent<TiDataSessionManager>().GetDataSession(document.Uri);
+        }
+    }
+}

@@ -1,0 +1,242 @@
+using System.Collections.Generic;
+using System.Linq;
+using SpaceClaim.Api.V16;
+using SpaceClaim.Api.V16.Display;
+using Valdano.DradaRio.BoostDesign;
+using Valdano.DradaRio.BoostDesign.CADObjectProvider;
+using Valdano.DradaRio.BoostDesign.DfmHighlightStrategy;
+using Valdano.DradaRio.BoostDesign.DfMTaskPreExecution;
+using Valdano.DradaRio.BoostDesign.Tools;
+using Valdano.DradaRio.CoreComponents.Interface.TaskFramework;
+using Valdano.DradaRio.CoreComponents.TaskFramework;
+using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
+using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
+using Xunit;
+
+namespace BoostDesign.Tests
+{
+    [Collection("AddIn")]
+    public class DfMTests
+    {
+        public DfMTests(TcAddInFixture addIn)
+        {
+        }
+
+        [Fact]
+        public void AnalyserReportsABendRadiusBelowTheMinimumWithItsValuesAndNothingOnAGoodPart()
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.BentPart(window, "Part", 0.002, 0.001);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+
+            TcProblem problem = DfMInput.Problems(window).Single();
+            Assert.Equal("DFM_Bend_Minimum_InnerRadius_Problem", problem.ProblemId.TaskTypeID);
+            Assert.Equal(new[] { "1 mm", "2 mm" }, problem.DisplayNameParams);
+            Assert.Single(((TcDFMRulesParam)problem.AdditionalParams).AffectedFeatureList);
+
+            Window good = DfMInput.NewWindow();
+            DfMInput.BentPart(good, "Part", 0.002, 0.002);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Empty(DfMInput.Problems(good));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AnalyserIsDisabledOnAnEmptyDocumentAndOnAnAssembly(bool assembly)
+        {
+            Window window = DfMInput.NewWindow();
+            if (assembly)
+            {
+                Part subAssembly = Part.Create(window.Document, "Assembly");
+                Component.Create(window.Document.MainPart, subAssembly);
+                Component.Create(subAssembly, DfMInput.BentPart(window, "Part", 0.002, 0.002));
+            }
+
+            Command command = Command.GetCommand("DFMAnlayserCommand");
+            command.Update();
+            Assert.False(command.IsEnabled);
+        }
+
+        [Theory]
+        [InlineData("Gort", true)]
+        [InlineData("Part", false)]
+        public void PartNameRuleFlagsThePartNamedGort(string name, bool broken) =>
+            Assert.Equal(broken, Analyse(name, 0.002, 0.002, 0.05, 0).Contains("DFM_Check_PartName_Problem"));
+
+        [Theory]
+        [InlineData(0.013, "3 mm")]
+        [InlineData(0.03, null)]
+        public void ClosestSeparationRuleFlagsParallelBendsCloserThanTheMinimum(double secondBendAt, string distance)
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.BentPart(window, "Part", 0.002, 0.002, 0.05, 0, secondBendAt);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Equal(distance, DfMInput.Problems(window).SingleOrDefault(p => p.ProblemId.TaskTypeID == "DFM_Bend_ClosestSeparation_Problem")?.DisplayNameParams[0]);
+        }
+
+        [Theory]
+        [InlineData(3.5, true)]
+        [InlineData(3.0, false)]
+        public void MaximumBendLengthRuleFlagsABendLongerThanTheWidestMachine(double bendLength, bool broken) =>
+            Assert.Equal(broken, Analyse("Part", 0.002, 0.002, bendLength, 0).Contains("DFM_Max_BendLength_Problem"));
+
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void PartUnfoldRuleFlagsAPartThatIsNotSheetMetal(bool sheetMetal, bool broken)
+        {
+            Window window = DfMInput.NewWindow();
+            Part part = DfMInput.BentPart(window, "Part", 0.002, 0.002);
+            if (!sheetMetal)
+            {
+                part.SheetMetal = null;
+            }
+
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Equal(broken, DfMInput.ProblemIds(window).Contains("DFM_Part_Unfold_Problem"));
+        }
+
+        [Theory]
+        [InlineData(true, true)]
+        [InlineData(false, false)]
+        public void DifferentFormDirectionRuleFlagsFormsMadeToBothSides(bool secondDown, bool broken)
+        {
+            Window window = DfMInput.NewWindow();
+            Part part = DfMInput.BentPart(window, "Part", 0.002, 0.002);
+            DfMInput.Form(part, 0.05, false);
+            DfMInput.Form(part, 0.08, secondDown);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Equal(broken, DfMInput.ProblemIds(window).Contains("DFM_Form_Different_Direction_Problem"));
+        }
+
+        [Fact]
+        public void RuleCommandsSwitchRulesOffAndTheAnalyserLeavesThemOut()
+        {
+            Command all = TcAddInFixture.Execute("AllDFMRulesCommand");
+            Assert.False(all.IsChecked);
+            Assert.False(Command.GetCommand("PartUnfoldRuleCommand").IsChecked);
+            TcAddInFixture.Execute("AllDFMRulesCommand");
+            Assert.True(Command.GetCommand("PartUnfoldRuleCommand").IsChecked);
+
+            TcAddInFixture.Execute("BendMinimumInnerRadiusRuleCommand");
+            all.Update();
+            Assert.False(all.IsChecked);
+            try
+            {
+                Assert.DoesNotContain("DFM_Bend_Minimum_InnerRadius_Problem", Analyse("Part", 0.002, 0.001, 0.05, 0));
+            }
+            finally
+            {
+                TcAddInFixture.Execute("BendMinimumInnerRadiusRuleCommand");
+            }
+        }
+
+        [Fact]
+        public void DfMToolCommandMakesTheDfMToolActiveOnce()
+        {
+            Window window = DfMInput.NewWindow();
+            Command command = TcAddInFixture.Execute("DfMToolCmd");
+            Tool tool = window.ActiveTool;
+            TcAddInFixture.Execute("DfMToolCmd");
+
+            Assert.IsType<TcDfMTool>(tool);
+            Assert.Same(tool, window.ActiveTool);
+            Assert.True(command.IsChecked);
+        }
+
+        [Fact]
+        public void AnalysingTheMendedPartClearsItsProblem()
+        {
+            Window window = DfMInput.NewWindow();
+            Part part = DfMInput.BentPart(window, "Part", 0.002, 0.001);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.NotEmpty(DfMInput.Problems(window));
+
+            part.SheetMetal.Bends.Single().InnerRadius = 0.002;
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Empty(DfMInput.Problems(window));
+        }
+
+        [Fact]
+        public void HighlightInfoOfARadiusProblemHoldsTheBendFaceAndItsValue()
+        {
+            Window window = DfMInput.NewWindow();
+            Part part = DfMInput.BentPart(window, "Part", 0.002, 0.001);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+
+            var param = (TcDFMRulesParam)DfMInput.Problems(window).Single().AdditionalParams;
+            TsDfmHighlightInfo info = new TcDfmInnerRadiusRulePreExecution().GetHighlightInfo(param);
+            Assert.Same(part.SheetMetal.Bends.Single().Faces[0], info.Faces.Single().DesignFace);
+            Assert.Equal("1 mm", info.Readouts[DFMResource.DFM_RULE_DISPLAYTEXT_RADIUS].Value);
+        }
+
+        [Fact]
+        public void HighlightInfoOfASeparationProblemSpansTheGapBetweenTheBends()
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.BentPart(window, "Part", 0.002, 0.002, 0.05, 0, 0.013);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+
+            var param = (TcDFMRulesParam)DfMInput.Problems(window).Single().AdditionalParams;
+            TsDfmHighlightInfo info = new TcDfmBendClosestSeparationsRulePreExecution().GetHighlightInfo(param);
+            Assert.Equal(2, info.SheetMetalBends.Count());
+            Assert.Equal(0.003, (info.ReadOutEndPos.Point - info.ReadOutStartPos.Point).Magnitude, 9);
+            Assert.Equal("3 mm", info.Readouts[DFMResource.DFM_RULE_DISPLAYTEXT_DISTANCE].Value);
+        }
+
+        [Theory]
+        [InlineData(TeDFMErrorType.Error, "DFM_Technology_Template_Problem")]
+        [InlineData(TeDFMErrorType.ErrorWithSolution, "DFM_Technology_Template_Problem_With_Solution")]
+        public void TemplateRuleReportsItsProblemAndItsHighlightMarksTheFaces(TeDFMErrorType errorType, string problemId)
+        {
+            Window window = DfMInput.NewWindow();
+            Part part = DfMInput.BentPart(window, "Part", 0.002, 0.002);
+            var param = new TcTemplateDfMRulesParam
+            {
+                IsRuleFailed = true,
+                ProblemName = "Hole too close to the edge",
+                DFMErrorType = errorType,
+                AffectedFeatures = new object[] { new TcFace(part.Bodies[0].Faces.Single()) },
+                ProblemViewStrategy = TeProblemViewStrategy.Highlight
+            };
+            DfMInput.Session(window).TaskFactory.CreateAndQueueTask(new TcTaskTypeIdentification("DFM_Technology_Template_Solution"), param);
+
+            TcProblem problem = DfMInput.Problems(window).Single();
+            Assert.Equal(problemId, problem.ProblemId.TaskTypeID);
+            Assert.Equal(new[] { "Hole too close to the edge" }, problem.DisplayNameParams);
+
+            new TcDfmTemplateRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = problem.AdditionalParams } }.PreExecute();
+            Assert.Single(Assert.IsType<TcDfMTool>(window.ActiveTool).Rendering.Primitives);
+        }
+
+        [Fact]
+        public void TemplateRuleHighlightShowsTheGraphicMadeOfTheOffendingBend()
+        {
+            Window window = DfMInput.NewWindow();
+            Part part = DfMInput.BentPart(window, "Part", 0.002, 0.002);
+            object[] bend = { new TcModelerPart(part).GetSheetMetalBends().Single() };
+            var param = new TcTemplateDfMRulesParam
+            {
+                IsRuleFailed = true,
+                AffectedFeatures = bend,
+                Graphics = TcDfmPrimitiveGenerator.CreateMeshPrimitiveGraphics(new TsDfmHighlightInfo(bend)),
+                ProblemViewStrategy = TeProblemViewStrategy.HighlightAndZoom
+            };
+            DfMInput.Session(window).TaskFactory.CreateAndQueueTask(new TcTaskTypeIdentification("DFM_Technology_Template_Solution"), param);
+
+            new TcDfmTemplateRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = DfMInput.Problems(window).Single().AdditionalParams } }.PreExecute();
+            Graphic rendering = Assert.IsType<TcDfMTool>(window.ActiveTool).Rendering;
+            Assert.Same(param.Graphics.Graphic, rendering);
+            Assert.Single(rendering.Graphics.SelectMany(g => g.Primitives));
+        }
+
+        private static List<string> Analyse(string name, double thickness, double radius, double depth, params double[] bendsAt)
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.BentPart(window, name, thickness, radius, depth, bendsAt);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            return DfMInput.ProblemIds(window).ToList();
+        }
+    }
+}
