@@ -17,7 +17,7 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
     {
       // The bending type names are matched exactly and with case, and single, radius and Z bending
       // share one calculator.
-      if (bendFeature.StrBendingType == "SINGLE_BENDING" || bendFeature.StrBendingType == "RADIUS_BENDING" ||
+      if (bendFeature.StrBendingType == "SINGLE_BENDING" || bendFeature.StrBendingType == "RADIUS_BENDING" || bendFeature.StrBendingType == nameof(TeBendingType.radius_bend) ||
           bendFeature.StrBendingType == "Z_BENDING")
       {
         return new TcBendAllowanceDINCalculatorForSingleBend(bendFeature);

@@ -17,6 +17,7 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.WorkFlowController
     {
         private readonly Queue<TiTask> mQueue = new Queue<TiTask>();
         private bool mProcessing;
+        private readonly HashSet<TcReactorCore> mStartedReactors = new HashSet<TcReactorCore>();
 
         public TcWorkflowController(TiPDMManager pdmManager)
         {
@@ -44,10 +45,19 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.WorkFlowController
             return workflowController;
         }
 
-        // Starts the reactors whose activation node holds data, as the platform does once their data dependencies are there.
+        // Starts the reactors whose activation node holds data, as the platform does once their data dependencies are there;
+        // a reactor starts once, before it hears of the changes of its node.
         public void StartReactors()
         {
-            foreach (var reactor in Reactors.Where(r => PDMManager.GetObject(r.ReactorInfo?.ActivationUri) != null).ToList())
+            foreach (var reactor in Reactors.Where(r => !mStartedReactors.Contains(r) && PDMManager.GetObject(r.ReactorInfo?.ActivationUri) != null).ToList())
+            {
+                StartReactor(reactor);
+            }
+        }
+
+        private void StartReactor(TcReactorCore reactor)
+        {
+            if (mStartedReactors.Add(reactor))
             {
                 reactor.ExecuteReactor();
             }
@@ -184,6 +194,7 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.WorkFlowController
                 }
                 else
                 {
+                    StartReactor(reactor);
                     reactor.HandleNodeUpdate(eventData, new TcUpdateEventInfo(e.NodeUri));
                 }
             }

@@ -350,7 +350,10 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
                             .Max(p => Vector.Cross(p - shared.StartPoint, axis.UnitVector).Magnitude));
                     }
                 }
-                map[new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(bend))] = lengths;
+                if (lengths.Any())
+                {
+                    map[new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(bend))] = lengths;
+                }
             }
             return map;
         }

@@ -81,7 +81,12 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public TcAngle BendAngle => new TcAngle(SheetMetalBend.GetBendAngle());
         public TcAngle PreBendAngle { get => mPreBendAngle ?? new TcAngle(0); set => mPreBendAngle = value; }
         public TcLength BendRadius => new TcLength(SheetMetalBend.GetBendInnerRadius());
-        public TcLength ManufacturingRadius { get => mManufacturingRadius ?? BendRadius; set => mManufacturingRadius = value; }
+        // Unless set, the manufacturing radius stored on the bend (TcSheetMetalUtils.SetManufacturingRadiusDeduction), else the bend's radius.
+        public TcLength ManufacturingRadius
+        {
+            get => mManufacturingRadius ?? (SheetMetalBend != null && SheetMetalBend.TryGetNumberAttribute("MANUFACTURING_BEND_RADIUS", out var radius) ? new TcLength(radius) : BendRadius);
+            set => mManufacturingRadius = value;
+        }
 
         // Unless set, the bend length is the inner bend face's area over its arc length r * angle.
         public TcLength Length

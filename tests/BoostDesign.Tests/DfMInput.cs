@@ -52,6 +52,32 @@ namespace BoostDesign.Tests
             return part;
         }
 
+        // A sheet-metal part of one body: a 5 cm flange, a bend face 1 cm wide, then a flange `flange` long, joined at shared edges.
+        public static Part FlangedPart(Window window, double flange, string upperToolType = null)
+        {
+            Part part = Part.Create(window.Document, "Part");
+            Component.Create(window.Document.MainPart, part);
+            var body = new Body();
+            double[] xs = { -0.05, 0, 0.01, 0.01 + flange };
+            Edge[] across = xs.Select(x => body.AddEdge(CurveSegment.Create(Point.Create(x, 0, 0), Point.Create(x, 0.05, 0)))).ToArray();
+            for (int i = 0; i < 3; i++)
+            {
+                Edge along(double y) => body.AddEdge(CurveSegment.Create(Point.Create(xs[i], y, 0), Point.Create(xs[i + 1], y, 0)));
+                body.AddFace(Plane.PlaneXY, new[] { new[] { along(0), across[i + 1], along(0.05), across[i] } });
+            }
+
+            DesignBody sheet = DesignBody.Create(part, "Sheet", body);
+            part.MakeSheetMetal(0.002);
+            var bend = new CylindricalBend(part, 0.002, System.Math.PI / 2, new[] { sheet.Faces.ElementAt(1) });
+            if (upperToolType != null)
+            {
+                bend.SetTextAttribute("UPPER_TOOL_TYPE", upperToolType);
+            }
+
+            part.SheetMetal.AddBend(bend);
+            return part;
+        }
+
         // The problems the DfM rules hang on the part's DfM node.
         public static IList<TcProblem> Problems(Window window)
         {

@@ -110,6 +110,45 @@ namespace BoostDesign.Tests
             Assert.Equal(broken, DfMInput.ProblemIds(window).Contains("DFM_Form_Different_Direction_Problem"));
         }
 
+        [Theory]
+        [InlineData(0.003, "3 mm")]
+        [InlineData(0.002, null)]
+        public void BendInnerRadiusRuleFlagsABendWhoseRadiusDiffersFromTheManufacturingRadius(double manufacturingRadius, string allowed)
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.BentPart(window, "Part", 0.002, 0.002).SheetMetal.Bends.Single().SetNumberAttribute("MANUFACTURING_BEND_RADIUS", manufacturingRadius);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Equal(allowed, DfMInput.Problems(window).SingleOrDefault(p => p.ProblemId.TaskTypeID == "DFM_Bend_InnerRadius_Problem")?.DisplayNameParams[1]);
+        }
+
+        [Theory]
+        [InlineData(0.003, 3.0, true)]
+        [InlineData(0.002, 0.05, false)]
+        public void PartThicknessRuleFlagsABendNeedingMorePressForceThanTheStrongestCell(double thickness, double bendLength, bool broken) =>
+            Assert.Equal(broken, Analyse("Part", thickness, thickness, bendLength, 0).Contains("DFM_Part_Thickness_Problem"));
+
+        [Theory]
+        [InlineData(0.001, true)]
+        [InlineData(0.05, false)]
+        public void MinimumFlangeLengthRuleFlagsAFlangeShorterThanTheDieNeeds(double flange, bool broken)
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.FlangedPart(window, flange);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Equal(broken, DfMInput.ProblemIds(window).Contains("DFM_Minimum_Flange_Length_Problem"));
+        }
+
+        [Theory]
+        [InlineData("P-R5", true)]
+        [InlineData("P-88-R08", false)]
+        public void ToolTypeAssignmentRuleFlagsAnUpperToolThatDoesNotFitTheBend(string upperToolType, bool broken)
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.FlangedPart(window, 0.05, upperToolType);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Equal(broken, DfMInput.ProblemIds(window).Contains("DFM_Check_ToolType_Assignment_Problem"));
+        }
+
         [Fact]
         public void RuleCommandsSwitchRulesOffAndTheAnalyserLeavesThemOut()
         {

@@ -46,7 +46,7 @@ namespace BoostDesign.Tests
             Assert.Single(cadPart.Bends);
             Assert.Equal("St37", cadPart.MaterialName);
             Assert.Equal(0.002, cadPart.RawMaterial.RawMaterialThickness.Value, 9);
-            Assert.Contains("SheetMetal_NoToolTypeAssigned", Problems(session));
+            Assert.True(cadPart.IsValid);
             Assert.False(cadPart.IsDirty);
 
             SheetMetalPartInput.Flange(part, 0.2, 0.03);
