@@ -147,7 +147,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                             var edges = loop.Edges;
                             //Check whether Edges already have an attribute or not
                             //Dont allow rotated Slits in Any case...If it is not AxisParallel, that check will fail in "IsValidThinSlitContour(edges...)"
-                            if (edges.Any(e => TcReplaceThinSlitContourHelper.IsAttributeAlreadyAdded(face.Parent.GetDesignEdge(e), "ReplaceThinSlit")))
+                            if (edges.Any(e => TcReplaceThinSlitContourHelper.IsAttributeAlreadyAdded(face.Parent.GetDesignEdge(e), "Schlitzkontur")))
                                 continue;
                             // At least one convex edge is required. A loop whose edges are all
                             // concave is not treated as a cut-out slit.
@@ -230,7 +230,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                     var body = TcReplaceThinSlitContourHelper.GetDesignBody(mEdgesToMark.First());
                     // Marking goes ahead only if none of the hovered edges already carries the
                     // attribute, so a second click on the same slit does nothing.
-                    if (!mEdgesToMark.Any(e => TcReplaceThinSlitContourHelper.IsAttributeAlreadyAdded(body.GetDesignEdge(e), "ReplaceThinSlit")))
+                    if (!mEdgesToMark.Any(e => TcReplaceThinSlitContourHelper.IsAttributeAlreadyAdded(body.GetDesignEdge(e), "Schlitzkontur")))
                     {
                         // Running through TcKernel.Execute with a checkpoint name groups every
                         // edge attribute into a single undoable step.
@@ -240,9 +240,6 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                             foreach (var edge in mEdgesToMark)
                             {
                                 var tcEdge = new TcEdge(new TcSpaceClaimEdge(body.GetDesignEdge(edge)));
-                                // The attribute is written under the name "Schlitzkontur", while
-                                // the checks look for "ReplaceThinSlit". The two names are used as
-                                // they stand.
                                 var attr = new TsQualtityAttribute("Schlitzkontur", true.ToString(), TeQualityAttributeType.Internal);
                                 tcEdge.AddAttribute(new List<TsQualtityAttribute> { attr });
                             }
@@ -258,7 +255,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                 //Set Attribute on the 2D Curves
                 if (mCurves != null)
                 {
-                    if (!mCurves.Any(c => c.TextAttributes.ContainsKey("ReplaceThinSlit")))
+                    if (!mCurves.Any(c => c.TextAttributes.ContainsKey("Schlitzkontur")))
                     {
                         TcKernel.Execute(CadViewResources.Replace_Thin_Slit_Checkpoint,
                         new TdCommandTask(() =>
@@ -321,7 +318,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                                 //Highlight only if there is no Face or Edge of the Thin Slit Contour which is already marked.
                                 if (edges.Any(e =>
                                         TcReplaceThinSlitContourHelper.IsAttributeAlreadyAdded(
-                                            topFace.Parent.GetDesignEdge(e), "ReplaceThinSlit")))
+                                            topFace.Parent.GetDesignEdge(e), "Schlitzkontur")))
                                 {
                                     hasThinSlit = true;
                                     break;
@@ -385,7 +382,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                                     edges.Any(
                                         e =>
                                             TcReplaceThinSlitContourHelper.IsAttributeAlreadyAdded(
-                                                face.Parent.GetDesignEdge(e), "ReplaceThinSlit")))
+                                                face.Parent.GetDesignEdge(e), "Schlitzkontur")))
                                 {
                                     hasThinSlit = true;
                                     break;
@@ -448,7 +445,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                                 curvesOnPlane).ToList();
                         //Highlight only if there is no Thinslit or concave edge which is already marked.
                         if (connectedCurves.Any(
-                                c => c.TextAttributes.ContainsKey("ReplaceThinSlit")))
+                                c => c.TextAttributes.ContainsKey("Schlitzkontur")))
                         {
                             hasThinSlit = true;
                         }

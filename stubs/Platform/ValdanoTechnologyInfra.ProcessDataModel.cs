@@ -36,7 +36,8 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         protected virtual string GetToolAttribute(string name) => mToolAttributes.TryGetValue(name, out var value) ? value : null;
     }
 
-    public class TsBendToolProperties
+    // A value (Ts): a bend without assigned tools has empty properties, not none.
+    public struct TsBendToolProperties
     {
         public TsBendToolProperties(string toolTypeName) => ToolTypeName = toolTypeName;
         public string ToolTypeName { get; }
@@ -79,6 +80,8 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         // Unless set, the allowance, manufacturing radius and pre-bend angle are those of the bend itself.
         public TcLength BendAllowance { get => mBendAllowance ?? new TcLength(SheetMetalBend?.BendAllowance ?? 0); set => mBendAllowance = value; }
         public TcAngle BendAngle => new TcAngle(SheetMetalBend.GetBendAngle());
+        // The deduction the bend's allowance gives (ToDeduction is its own inverse).
+        public TcLength BendDeduction => new TcLength(Bend.ToDeduction(BendAllowance.Value, SheetMetalBend.GetBendInnerRadius(), Thickness?.Value ?? 0, SheetMetalBend.GetBendAngle()));
         public TcAngle PreBendAngle { get => mPreBendAngle ?? new TcAngle(0); set => mPreBendAngle = value; }
         public TcLength BendRadius => new TcLength(SheetMetalBend.GetBendInnerRadius());
         // Unless set, the manufacturing radius stored on the bend (TcSheetMetalUtils.SetManufacturingRadiusDeduction), else the bend's radius.
@@ -137,13 +140,24 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public string FormAlternativeText { get; set; }
         public bool IsDeleted { get; set; }
         public TeFormingProfile FormOutline { get; set; }
-        public void UpdateFormToolId(string formToolId) => FormToolId = formToolId;
-        public void UpdateFormAlternativeText(string text) => FormAlternativeText = text;
+        // The form's tool and alternative text are also kept on the form, where the part builder reads them back.
+        public void UpdateFormToolId(string formToolId)
+        {
+            FormToolId = formToolId;
+            SheetMetalForm?.SetTextAttribute("FORM_TOOL_ID", formToolId);
+        }
+
+        public void UpdateFormAlternativeText(string text)
+        {
+            FormAlternativeText = text;
+            SheetMetalForm?.SetTextAttribute("AlternativeText", text);
+        }
 
         public void UpdateFormToolType(string formToolId, string toolType)
         {
-            FormToolId = formToolId;
+            UpdateFormToolId(formToolId);
             FormToolType = toolType;
+            SheetMetalForm?.SetTextAttribute("FORM_TOOL_TYPE", toolType);
         }
     }
 
@@ -254,6 +268,12 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
 
         public void Update() => Update(CadPartGeometry, mBends.ToList(), mForms.ToList(), mTwoDFormFeatures.ToList());
         public void Add2DFormFeature(Tc2DFormFeature feature) => mTwoDFormFeatures.Add(feature);
+        // The part's 2D form features become those given (the add-in's extension of the same name hands on to this).
+        public void Update2DFormFeatures(IEnumerable<Tc2DFormFeature> features)
+        {
+            mTwoDFormFeatures.Clear();
+            mTwoDFormFeatures.AddRange(features ?? Enumerable.Empty<Tc2DFormFeature>());
+        }
         public int GetCADBendFeatureIndex(TcCADBendFeature bend) => mBends.IndexOf(bend);
         public void UpdateRevision() => Revision++;
         public void Delete() => IsDeleted = true;

@@ -20,7 +20,7 @@ namespace BoostDesign.Tests
         }
 
         // A sheet-metal part in a component of the window's main part: two flanges joined by one bend.
-        public static Part BentPart(Window window, string name, double thickness = 0.002, double radius = 0.002)
+        public static Part BentPart(Window window, string name, double thickness = 0.002, double radius = 0.002, bool cup = false)
         {
             Part part = Part.Create(window.Document, name);
             Component.Create(window.Document.MainPart, part);
@@ -28,8 +28,28 @@ namespace BoostDesign.Tests
             DesignFace bendFace = Flange(part, 0.1, 0.01);
             Flange(part, 0.11, 0.05);
             part.MakeSheetMetal(thickness);
+            if (cup)
+                Cup(part);
             part.SheetMetal.AddBend(new CylindricalBend(part, radius, System.Math.PI / 2, new[] { bendFace }));
             return part;
+        }
+
+        // A round cup (radius 5 mm, 3 mm high) the user formed into the part's first flange.
+        private static void Cup(Part part)
+        {
+            var top = Plane.Create(Frame.Create(Point.Create(0.05, 0.025, 0.003), Direction.DirX, Direction.DirY));
+            var cup = DesignBody.Create(part, "Cup", Body.CreatePlanarBody(top, new[] { CurveSegment.Create(Circle.Create(top.Frame, 0.005)) })).Faces.Single();
+            var plane = Plane.Create(Frame.Create(Point.Create(0.05, 0.025, 0), Direction.DirX, Direction.DirY));
+            var flange = part.Bodies.First().Faces.Single();
+            var form = new SheetMetalForm(part, new Profile(plane, new[] { CurveSegment.Create(Circle.Create(plane.Frame, 0.005)) }), flange, new[] { cup });
+            part.SheetMetal.AddForm(form);
+        }
+
+        // A 2D form as the punch tool draws it on the first flange: a rim circle tagged with the form tool.
+        public static void TwoDForm(Part part, string toolId)
+        {
+            var rim = Circle.Create(Frame.Create(Point.Create(0.05, 0.025, 0), Direction.DirX, Direction.DirY), 0.004);
+            DesignCurve.Create(part, CurveSegment.Create(rim)).SetTextAttribute(Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.TcModelerPart.FormProfileAttribute, toolId);
         }
 
         // The data session the platform starts for the window's document (the active window's).

@@ -99,6 +99,58 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void BendDeductionChangedInThePanel()
+        {
+            TcDesignDataSession session = NewPart(out Part part);
+            TcCADBendFeature Bend() => CadPart(session).Bends.Single();
+            Edit(session, Bend(), "BendDeduction", new TcLength(0.004));
+
+            double allowance = 2 * (0.002 + 0.002) - 0.004; // twice the setback at 90 degrees less the deduction
+            Assert.Equal(0.004, Bend().BendDeduction.Value, 9);
+            Assert.Equal(allowance, part.SheetMetal.Bends.Single().Allowance, 9);
+            Assert.Equal((allowance / (System.Math.PI / 2) - 0.002) / 0.002, Bend().KFactor, 6);
+            Assert.Equal("UserDefined", part.SheetMetal.Bends.Single().TextAttributes["BEND_ALLOWANCE_TYPE"]);
+        }
+
+        [Theory]
+        [InlineData("FormToolId", "FT-12", "FORM_TOOL_ID")]
+        [InlineData("FormToolType", "Cup-10", "FORM_TOOL_TYPE")]
+        [InlineData("FormAlternativeText", "Cup 10 mm", "AlternativeText")]
+        public void FormToolChangedInThePanel(string property, string value, string attribute)
+        {
+            Window window = SheetMetalPartInput.NewWindow();
+            Part part = SheetMetalPartInput.BentPart(window, "Formed", cup: true);
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            Edit(session, CadPart(session).Forms.Single(), property, value);
+
+            Assert.Equal(value, typeof(TcCADFormFeature).GetProperty(property).GetValue(CadPart(session).Forms.Single()));
+            Assert.Equal(value, part.SheetMetal.Forms.Single().TextAttributes[attribute]);
+        }
+
+        [Fact]
+        public void FormProcessStatusChangedInThePanel()
+        {
+            Window window = SheetMetalPartInput.NewWindow();
+            Part part = SheetMetalPartInput.BentPart(window, "Formed", cup: true);
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            Edit(session, CadPart(session).Forms.Single(), "FeatureProcessStatus", "PostProcess");
+
+            Assert.Equal(TeProcessStatus.PostProcess, CadPart(session).Forms.Single().FeatureProcessStatus);
+            Assert.Equal("PostProcess", part.SheetMetal.Forms.Single().TextAttributes["PROCESS_STATUS"]);
+        }
+
+        [Fact]
+        public void TwoDFormDrawnOnThePartBecomesAFeature()
+        {
+            TcDesignDataSession session = NewPart(out Part part);
+            SheetMetalPartInput.TwoDForm(part, "FT-7");
+            new Valdano.DradaRio.BoostDesign.CustomAttributeUpdaters.Tc2DFormDefinitionPDMUpdater().UpdatePDMData(); // as the platform does when the 2D form attribute changes
+
+            Assert.Equal("FT-7", CadPart(session).TwoDFormFeatures.Single().Profile.Descriptor);
+            Assert.False(CadPart(session).IsValid);
+        }
+
+        [Fact]
         public void UnfoldStrategyChangedInThePanel()
         {
             TcDesignDataSession session = NewPart(out _);
@@ -106,6 +158,17 @@ namespace BoostDesign.Tests
 
             Assert.Equal(TeUnfoldStrategyType.BendTableAllowance, CadPart(session).UnfoldStrategy);
             Assert.Equal(TeUnfoldStrategyType.BendTableAllowance, session.DataScope.GetPDMObject<TcDesignedPart>().UnfoldStrategy);
+        }
+
+        [Fact]
+        public void UnfoldOfAnInvalidatedPartRebuildsAndValidatesIt()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            CadPart(session).IsValid = false;
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Unfold_UnfoldPart"), null);
+
+            Assert.Contains(session.WorkflowController.ExecutedTasks, t => t.TaskInfo.TaskTypeIdentification.TaskTypeID == "Unfold_UnfoldPart");
+            Assert.True(CadPart(session).IsValid);
         }
 
         [Fact]
