@@ -34,6 +34,17 @@ namespace BoostDesign.Tests
             return part;
         }
 
+        // The first flange's other side, 2 mm under it, as the host pairs the two sides of a sheet.
+        public static DesignFace Underside(Part part)
+        {
+            DesignFace top = part.Bodies.First().Faces.Single();
+            var corners = new[] { Point.Create(0, 0, -0.002), Point.Create(0, 0.05, -0.002), Point.Create(0.1, 0.05, -0.002), Point.Create(0.1, 0, -0.002) };
+            var boundary = corners.Select((p, i) => (ITrimmedCurve)CurveSegment.Create(p, corners[(i + 1) % 4])).ToList();
+            DesignFace bottom = DesignBody.Create(part, "Flange", Body.CreatePlanarBody(Plane.Create(Frame.Create(corners[0], Direction.DirY, Direction.DirX)), boundary)).Faces.Single();
+            part.SheetMetal.SetOppositeFaces(top, bottom);
+            return bottom;
+        }
+
         // A round cup (radius 5 mm, 3 mm high) the user formed into the part's first flange.
         private static void Cup(Part part)
         {

@@ -112,6 +112,24 @@ namespace BoostDesign.Tests
             Assert.Equal("UserDefined", part.SheetMetal.Bends.Single().TextAttributes["BEND_ALLOWANCE_TYPE"]);
         }
 
+        [Fact]
+        public void BendAngleChangedInThePanelTurnsTheBendFromTheBaselineFace()
+        {
+            TcDesignDataSession session = NewPart(out Part part);
+            SheetMetalPartInput.Underside(part);
+            TcAddInFixture.Execute("DefineBaseLineFaceCommand");
+            var ray = TwoDTechnologyInput.Ray(0.05, 0.025);
+            Window.ActiveWindow.ActiveContext.Preselection = part.Bodies.First().Faces.Single(); // the user picks the first flange
+            Window.ActiveWindow.ActiveTool.MouseDown(System.Drawing.Point.Empty, ray, System.Windows.Forms.MouseButtons.Left);
+            Window.ActiveWindow.ActiveTool.MouseUp(System.Drawing.Point.Empty, ray, System.Windows.Forms.MouseButtons.Left);
+            Assert.Equal("True", part.Bodies.First().Faces.Single().TextAttributes["AnchorFace"]);
+
+            TcCADBendFeature Bend() => CadPart(session).Bends.Single();
+            Edit(session, Bend(), "BendAngle", new TcAngle(1.0));
+            Assert.Equal(1.0, part.SheetMetal.Bends.Single().Angle, 9);
+            Assert.Equal(1.0, Bend().BendAngle.Value, 9);
+        }
+
         [Theory]
         [InlineData("FormToolId", "FT-12", "FORM_TOOL_ID")]
         [InlineData("FormToolType", "Cup-10", "FORM_TOOL_TYPE")]
