@@ -436,7 +436,7 @@ namespace Valdano.DradaRio.BoostDesign
       if (formFeature != null)
       {
         formFeature.FeatureProcessStatus = processStatus;
-        formFeature.SheetMetalForm.SetTextAttribute("PROCESS_STATUS", processStatus.ToString());
+        formFeature.SheetMetalForm.SetTextAttribute("PROCESS_STATUS", System.Text.RegularExpressions.Regex.Replace(processStatus.ToString(), "(?<=[a-z])(?=[A-Z])", "_").ToUpperInvariant());
       }
     }
 

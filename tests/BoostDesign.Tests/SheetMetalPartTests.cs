@@ -154,7 +154,7 @@ namespace BoostDesign.Tests
             Edit(session, CadPart(session).Forms.Single(), "FeatureProcessStatus", "PostProcess");
 
             Assert.Equal(TeProcessStatus.PostProcess, CadPart(session).Forms.Single().FeatureProcessStatus);
-            Assert.Equal("PostProcess", part.SheetMetal.Forms.Single().TextAttributes["PROCESS_STATUS"]);
+            Assert.Equal("POST_PROCESS", part.SheetMetal.Forms.Single().TextAttributes["PROCESS_STATUS"]);
         }
 
         [Fact]
