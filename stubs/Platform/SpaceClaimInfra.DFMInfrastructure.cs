@@ -13,7 +13,13 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
 {
     public enum TeReadOutValueConverter { MillimeterToUserDefinedUnit, EqualHigherTolerance, Distance, Length }
 
-    public enum TeProblemViewStrategy { Highlight, ZoomToProjection, HighlightAndZoom, HighlightWithTextOnly, HighlightWithTextAndZoom, ReadOut, Area, BendRadiiToSmall, FlangeToSmall }
+    // The problem-named strategies are the general ones under the names the rules use: a value readout (separation,
+    // radius, flange length) highlights with its text, a surface problem (form direction) highlights only.
+    public enum TeProblemViewStrategy
+    {
+        Highlight, ZoomToProjection, HighlightAndZoom, HighlightWithTextOnly, HighlightWithTextAndZoom,
+        ReadOut = HighlightWithTextOnly, Area = Highlight, BendRadiiToSmall = HighlightWithTextOnly, FlangeToSmall = HighlightWithTextOnly
+    }
 
     public enum TeDFMErrorType { Error, ErrorWithSolution }
 

@@ -167,8 +167,15 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public IList<TcCurveWrapper> DiscardedTemplateGeometry { get; } = new List<TcCurveWrapper>();
     }
 
+    // Lays a template on a plane and combines it with the closed contour drawn there. Both are split where they cross, and
+    // a piece is kept by whether its middle lies inside the other's region: a union keeps what lies outside the other, an
+    // intersection what lies inside it, a complement (the drawn region less the template) the template inside the drawn
+    // region and the drawn contour outside the template. An open template leaves the drawn contour as it is; the other
+    // options lay the template as it is.
     public static class Tc2DTemplateCreator
     {
+        private const int ChordsPerCurvedPiece = 64;
+
         public static IEnumerable<DesignCurve> Create2DTemplate(Te2DTemplateCreationOption option, IEnumerable<TsProfileContour> contours, IDatumPlane plane, bool isOpen)
         {
             var datum = plane?.Master as DatumPlane;
@@ -176,22 +183,136 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             {
                 return Enumerable.Empty<DesignCurve>();
             }
-            return contours.SelectMany(c => c.ContourCurves).Select(c => DesignCurve.Create(datum, c.Curve)).ToList();
+            var template = contours.SelectMany(c => c.ContourCurves).Select(c => (ITrimmedCurve)c.Curve).ToList();
+            var drawn = datum.Curves.ToList();
+            if (!TryGetKeptSides(option, isOpen, out bool templateInside, out bool? drawnInside))
+            {
+                return template.Select(c => DesignCurve.Create(datum, c)).ToList();
+            }
+            var drawnShapes = drawn.Select(c => c.Shape).ToList();
+            var frame = datum.Shape.Geometry.Frame;
+            if (drawnInside.HasValue)
+            {
+                var drawnPieces = Split(drawnShapes, template, drawnInside.Value, frame);
+                for (int i = 0; i < drawn.Count; i++)
+                {
+                    if (drawnPieces[i].Any(p => !p.Item2))
+                    {
+                        drawn[i].Delete();
+                        drawnPieces[i].Where(p => p.Item2).ToList().ForEach(p => DesignCurve.Create(datum, p.Item1));
+                    }
+                }
+            }
+            return Split(template, drawnShapes, templateInside, frame).SelectMany(p => p).Where(p => p.Item2).Select(p => DesignCurve.Create(datum, p.Item1)).ToList();
         }
 
-        // Curves lying in the plane are valid template geometry, the others invalid.
+        // Template pieces in the plane that the option keeps are valid, those it drops discarded, curves off the plane invalid.
         public static TsCuttingGeometry GetCuttingGeometryForRendering(Te2DTemplateCreationOption option, IEnumerable<ITrimmedCurve> curves, IDatumPlane plane, bool isOpen, out bool hasLimits)
         {
             var result = new TsCuttingGeometry();
-            var geometry = (plane?.Master as DatumPlane)?.Shape.Geometry;
+            var datum = plane?.Master as DatumPlane;
+            var geometry = datum?.Shape.Geometry;
+            var inPlane = new List<ITrimmedCurve>();
             foreach (var curve in curves)
             {
-                bool inPlane = geometry == null || (geometry.ContainsPoint(curve.StartPoint) && geometry.ContainsPoint(curve.EndPoint));
-                (inPlane ? result.ValidTemplateGeometry : result.InvalidTemplateGeometry).Add(new TcCurveWrapper(curve));
+                if (geometry == null || (geometry.ContainsPoint(curve.StartPoint) && geometry.ContainsPoint(curve.EndPoint)))
+                {
+                    inPlane.Add(curve);
+                }
+                else
+                {
+                    result.InvalidTemplateGeometry.Add(new TcCurveWrapper(curve));
+                }
+            }
+            var drawn = datum?.Curves.Select(c => c.Shape).ToList() ?? new List<ITrimmedCurve>();
+            bool combined = TryGetKeptSides(option, isOpen, out bool templateInside, out _);
+            foreach (var piece in combined ? Split(inPlane, drawn, templateInside, geometry?.Frame ?? Frame.World).SelectMany(p => p) : inPlane.Select(c => Tuple.Create((ITrimmedCurve)c, true)))
+            {
+                (piece.Item2 ? result.ValidTemplateGeometry : result.DiscardedTemplateGeometry).Add(new TcCurveWrapper(piece.Item1));
             }
             hasLimits = curves.Any();
             return result;
         }
+
+        // Which side of the other region the template's and the drawn contour's pieces are kept on (no drawn side: left alone).
+        private static bool TryGetKeptSides(Te2DTemplateCreationOption option, bool isOpen, out bool templateInside, out bool? drawnInside)
+        {
+            switch (option)
+            {
+                case Te2DTemplateCreationOption.Dies:
+                    templateInside = false;
+                    drawnInside = false;
+                    break;
+                case Te2DTemplateCreationOption.HoleContour:
+                case Te2DTemplateCreationOption.Intersection:
+                case Te2DTemplateCreationOption.AddToSheetMetalPartWithIntersection:
+                    templateInside = true;
+                    drawnInside = true;
+                    break;
+                case Te2DTemplateCreationOption.Stamp:
+                case Te2DTemplateCreationOption.Complement:
+                case Te2DTemplateCreationOption.AddToSheetMetalPartWithComplement:
+                    templateInside = true;
+                    drawnInside = false;
+                    break;
+                default:
+                    templateInside = false;
+                    drawnInside = null;
+                    return false;
+            }
+            if (isOpen)
+            {
+                drawnInside = null;
+            }
+            return true;
+        }
+
+        // Each curve split where it crosses the others, every piece marked whether it lies on the kept side of their region.
+        private static List<List<Tuple<ITrimmedCurve, bool>>> Split(IList<ITrimmedCurve> curves, IList<ITrimmedCurve> others, bool keepInside, Frame frame)
+        {
+            var region = others.SelectMany(Chords).Select(e => Tuple.Create(Local(frame, e.Item1), Local(frame, e.Item2))).ToList();
+            return curves.Select(curve =>
+            {
+                var cuts = Chords(curve).SelectMany(chord => region.Select(edge => Crossing(chord, edge, frame)).Where(s => s.HasValue)
+                    .Select(s => chord.Item1 + (chord.Item2 - chord.Item1) * s.Value))
+                    .Select(p => curve.Geometry.ParamOf(p))
+                    .Where(t => t > curve.Bounds.Start + Accuracy.LinearResolution && t < curve.Bounds.End - Accuracy.LinearResolution)
+                    .OrderBy(t => t);
+                var ends = new[] { curve.Bounds.Start }.Concat(cuts).Concat(new[] { curve.Bounds.End }).ToList();
+                return ends.Zip(ends.Skip(1), (a, b) => (ITrimmedCurve)CurveSegment.Create(curve.Geometry, Interval.Create(a, b)))
+                    .Where(piece => piece.Length > Accuracy.LinearResolution).Select(piece => Tuple.Create(piece, Inside(Local(frame, ((CurveSegment)piece).MidPoint), region) == keepInside)).ToList();
+            }).ToList();
+        }
+
+        private static IEnumerable<Tuple<Point, Point>> Chords(ITrimmedCurve curve)
+        {
+            int count = curve.Geometry is Line ? 1 : ChordsPerCurvedPiece;
+            var points = Enumerable.Range(0, count + 1).Select(i => curve.Geometry.PointAt(curve.Bounds.Parameter((double)i / count))).ToList();
+            return points.Zip(points.Skip(1), Tuple.Create);
+        }
+
+        // A point in the plane's own x and y.
+        private static PointUV Local(Frame frame, Point point) =>
+            PointUV.Create(Vector.Dot(point - frame.Origin, frame.DirX.UnitVector), Vector.Dot(point - frame.Origin, frame.DirY.UnitVector));
+
+        // How far along a chord it crosses an edge of the other region, if it does.
+        private static double? Crossing(Tuple<Point, Point> chord, Tuple<PointUV, PointUV> edge, Frame frame)
+        {
+            PointUV a = Local(frame, chord.Item1), b = Local(frame, chord.Item2);
+            double rx = b.U - a.U, ry = b.V - a.V, qx = edge.Item2.U - edge.Item1.U, qy = edge.Item2.V - edge.Item1.V;
+            double wx = edge.Item1.U - a.U, wy = edge.Item1.V - a.V, denominator = rx * qy - ry * qx;
+            if (Math.Abs(denominator) < 1e-18)
+            {
+                return null;
+            }
+            double s = (wx * qy - wy * qx) / denominator, u = (wx * ry - wy * rx) / denominator;
+            return s >= 0 && s <= 1 && u >= 0 && u <= 1 ? s : (double?)null;
+        }
+
+        // Even-odd rule: a ray along +x from the point crosses the region's boundary an odd number of times.
+        private static bool Inside(PointUV point, IEnumerable<Tuple<PointUV, PointUV>> region) =>
+            region.Count(e => (e.Item1.V > point.V) != (e.Item2.V > point.V)
+                && point.U < e.Item1.U + (point.V - e.Item1.V) * (e.Item2.U - e.Item1.U) / (e.Item2.V - e.Item1.V)) % 2 == 1;
     }
 }
 

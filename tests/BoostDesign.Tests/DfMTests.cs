@@ -108,6 +108,14 @@ namespace BoostDesign.Tests
             DfMInput.Form(part, 0.08, secondDown);
             TcAddInFixture.Execute("DFMAnlayserCommand");
             Assert.Equal(broken, DfMInput.ProblemIds(window).Contains("DFM_Form_Different_Direction_Problem"));
+            if (broken)
+            {
+                var param = DfMInput.Problems(window).Single(p => p.ProblemId.TaskTypeID == "DFM_Form_Different_Direction_Problem").AdditionalParams;
+                new TcDfMDifferentFormDirectionRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = param } }.PreExecute();
+                var tool = Assert.IsType<TcDfMTool>(window.ActiveTool);
+                Assert.NotEmpty(tool.Rendering.Primitives);
+                Assert.Empty(tool.Readouts);
+            }
         }
 
         [Theory]
@@ -198,7 +206,7 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
-        public void HighlightInfoOfARadiusProblemHoldsTheBendFaceAndItsValue()
+        public void RadiusProblemHighlightMarksTheBendFaceWithAReadoutOfItsValue()
         {
             Window window = DfMInput.NewWindow();
             Part part = DfMInput.BentPart(window, "Part", 0.002, 0.001);
@@ -208,10 +216,17 @@ namespace BoostDesign.Tests
             TsDfmHighlightInfo info = new TcDfmInnerRadiusRulePreExecution().GetHighlightInfo(param);
             Assert.Same(part.SheetMetal.Bends.Single().Faces[0], info.Faces.Single().DesignFace);
             Assert.Equal("1 mm", info.Readouts[DFMResource.DFM_RULE_DISPLAYTEXT_RADIUS].Value);
+
+            new TcDfmInnerRadiusRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = param } }.PreExecute();
+            var tool = Assert.IsType<TcDfMTool>(window.ActiveTool);
+            Assert.NotEmpty(tool.Rendering.Primitives);
+            Readout readout = tool.Readouts.Single();
+            Assert.True(readout.UseLeader);
+            Assert.Equal(DFMResource.DFM_RULE_DISPLAYTEXT_RADIUS, readout.Fields.Single().Label);
         }
 
         [Fact]
-        public void HighlightInfoOfASeparationProblemSpansTheGapBetweenTheBends()
+        public void SeparationProblemHighlightSpansTheGapBetweenTheBendsWithItsReadout()
         {
             Window window = DfMInput.NewWindow();
             DfMInput.BentPart(window, "Part", 0.002, 0.002, 0.05, 0, 0.013);
@@ -220,8 +235,12 @@ namespace BoostDesign.Tests
             var param = (TcDFMRulesParam)DfMInput.Problems(window).Single().AdditionalParams;
             TsDfmHighlightInfo info = new TcDfmBendClosestSeparationsRulePreExecution().GetHighlightInfo(param);
             Assert.Equal(2, info.SheetMetalBends.Count());
-            Assert.Equal(0.003, (info.ReadOutEndPos.Point - info.ReadOutStartPos.Point).Magnitude, 9);
             Assert.Equal("3 mm", info.Readouts[DFMResource.DFM_RULE_DISPLAYTEXT_DISTANCE].Value);
+
+            new TcDfmBendClosestSeparationsRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = param } }.PreExecute();
+            Readout readout = Assert.IsType<TcDfMTool>(window.ActiveTool).Readouts.Single();
+            Assert.False(readout.UseLeader);
+            Assert.Equal(0.003, (readout.TargetPoint.Value - readout.Position).Magnitude, 9);
         }
 
         [Theory]

@@ -122,8 +122,11 @@ namespace BoostDesign.Tests
             window.Close();
         }
 
-        [Fact]
-        public void TwoDTemplatePlacesTheTemplateContourOnTheSketchPlaneWhereClicked()
+        [Theory]
+        [InlineData("UnionOperationOption", 0.31, 0.105)]
+        [InlineData("IntersectionOperationOption", 0.03, 0.1)]
+        [InlineData("ComplementOperationOption", 0.31, 0.1)]
+        public void TwoDTemplateCombinesTheChosenTemplateWithTheSheetContourAsTheOptionSays(string option, double length, double maxX)
         {
             Window window = NewWindow();
             Part sheet = Part.Create(window.Document, "Sheet");
@@ -133,19 +136,16 @@ namespace BoostDesign.Tests
             window.SceneContext.SectionPlane = Plane.PlaneXY;
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "twodtemplate.vlg");
             System.IO.File.WriteAllText(file, "DRGEO 1\nUNIT mm\nCONTOUR OUTER\nLINE 0 0 10 0\nLINE 10 0 10 10\nLINE 10 10 0 10\nLINE 0 10 0 0\n");
-            var tool = new Tc2DTemplateTool(Command.GetCommand("SelectVlgFileCmd"));
-            window.SetTool(tool);
-            var template = (Tc2DTemplateToolViewModel)tool.DataContext;
-            template.FilePath = file;
-            template.Read2DTemplateData();
+            ExecuteChoosingFile("SelectVlgFileCmd", file);
+            var tool = Assert.IsType<Tc2DTemplateTool>(window.ActiveTool);
+            Assert.Equal(file, ((Tc2DTemplateToolViewModel)tool.DataContext).FilePath);
 
-            TcAddInFixture.Execute("IntersectionOperationOption");
-            Assert.False(template.EnableUnionOperationOption);
-            TcAddInFixture.Execute("UnionOperationOption");
-            tool.MouseDown(System.Drawing.Point.Empty, Line.Create(Point.Create(0.05, 0.025, 1), -Direction.DirZ), System.Windows.Forms.MouseButtons.Left);
+            TcAddInFixture.Execute(option);
+            // The 10 mm square straddles the sheet's right edge.
+            tool.MouseDown(System.Drawing.Point.Empty, Line.Create(Point.Create(0.095, 0.025, 1), -Direction.DirZ), System.Windows.Forms.MouseButtons.Left);
 
-            Assert.True(template.EnableUnionOperationOption);
-            Assert.Equal(Rectangle(0.05, 0.025, 0.01, 0.01).Select(c => c.StartPoint), plane.Curves.Skip(4).Select(c => c.Shape.StartPoint));
+            Assert.Equal(length, plane.Curves.Sum(c => c.Shape.Length), 9);
+            Assert.Equal(maxX, plane.Curves.Max(c => System.Math.Max(c.Shape.StartPoint.X, c.Shape.EndPoint.X)), 9);
             window.Close();
         }
 
