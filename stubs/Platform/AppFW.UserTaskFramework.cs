@@ -106,6 +106,16 @@ namespace Valdano.DradaRio.AppFW.UserTaskFramework
             ProblemsFileName = problemsFileName;
             StandardTasksFileName = standardTasksFileName;
             UserTaskInfoProvidersFileName = userTaskInfoProvidersFileName;
+            // The problems the agent shows, each with the pre-executions that show it when the user picks it.
+            foreach (var problem in TcTechnologyAgentConfiguration.Problems(problemsFileName))
+            {
+                var taskInfo = new TcTaskInfo(new TcTaskTypeIdentification((string)problem.Attribute("Id")));
+                foreach (var preExecution in TcTechnologyAgentConfiguration.Types(problem, "PreExecution"))
+                {
+                    taskInfo.PreExecutions.Add((TiTaskPreExecution)Activator.CreateInstance(preExecution));
+                }
+                mStandardTasksRepository.Object.Register(taskInfo);
+            }
         }
 
         public string ReactorConfigurationFileName { get; }
@@ -120,11 +130,12 @@ namespace Valdano.DradaRio.AppFW.UserTaskFramework
 
         protected abstract TeTechnologyContext Context { get; }
 
-        /// <summary>Creates an agent; string constructor parameters get the agent's name joined with the parameter's name.</summary>
+        /// <summary>Creates an agent; its string constructor parameters (its configuration files) all name the agent's one
+        /// configuration file, the agent's name with .xml, shipped beside the add-in.</summary>
         public static TcTechnologyAgentBase Create(Type agentType)
         {
             var constructor = agentType.GetConstructors().OrderBy(c => c.GetParameters().Length).First();
-            var arguments = constructor.GetParameters().Select(p => p.ParameterType == typeof(string) ? (object)(agentType.Name + "." + p.Name) : null).ToArray();
+            var arguments = constructor.GetParameters().Select(p => p.ParameterType == typeof(string) ? (object)(agentType.Name + ".xml") : null).ToArray();
             return (TcTechnologyAgentBase)constructor.Invoke(arguments);
         }
 
@@ -163,7 +174,7 @@ namespace Valdano.DradaRio.AppFW.UserTaskFramework
 
             var tiDocument = TcComponentRegistry.Instance.GetRegisteredComponent<TiDocumentManager>()?.GetDocument(document);
             var rootPartUri = tiDocument?.Uri ?? new Uri("document:///" + Guid.NewGuid().ToString("N"));
-            var workflowController = TcWorkflowController.CreateForDocument(rootPartUri, TcAssemblyHelper.RootAssembly, typeof(TcTechnologyAgentBase).Assembly);
+            var workflowController = TcWorkflowController.CreateForDocument(rootPartUri, mProblemRepository.Object, TcAssemblyHelper.RootAssembly, typeof(TcTechnologyAgentBase).Assembly);
             var dataScope = new TcDataScope(workflowController.PDMManager, rootPartUri);
             var interactionResourceManager = new TcInteractionResourceManager(dataScope);
             var associationManager = new TcAssociationManager();

@@ -1,7 +1,9 @@
 // Replacement for the maker's platform (Valdano.DradaRio.TaskFramework): a small working replacement holding only the members the add-in calls.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Valdano.DradaRio.Common.TtngSerializerInterface;
 using Valdano.DradaRio.CoreComponents.Interface.TaskFramework;
 using Valdano.DradaRio.CoreComponents.Interface.UserTaskFramework;
@@ -365,7 +367,7 @@ namespace Valdano.DradaRio.TaskFramework
             taskTypeId != null && mProviders.TryGetValue(taskTypeId, out var provider) ? provider : null;
     }
 
-    // Gives the object provider registered for a problem type; the configuration name says which provider set it stands for.
+    // Gives a new object provider of the type the configuration file names for a problem type.
     public class TcObjectInfoProviderFactory : TiObjectInfoProviderFactory
     {
         private readonly Dictionary<TcTaskTypeIdentification, Func<TiObjectProvider>> mProviders = new Dictionary<TcTaskTypeIdentification, Func<TiObjectProvider>>();
@@ -373,6 +375,13 @@ namespace Valdano.DradaRio.TaskFramework
         public TcObjectInfoProviderFactory(string configurationName)
         {
             ConfigurationName = configurationName;
+            foreach (var problem in TcTechnologyAgentConfiguration.Problems(configurationName))
+            {
+                foreach (var provider in TcTechnologyAgentConfiguration.Types(problem, "ObjectProvider"))
+                {
+                    Register(new TcTaskTypeIdentification((string)problem.Attribute("Id")), () => (TiObjectProvider)Activator.CreateInstance(provider));
+                }
+            }
         }
 
         public string ConfigurationName { get; }
@@ -381,6 +390,21 @@ namespace Valdano.DradaRio.TaskFramework
 
         public TiObjectProvider GetObjectProvider(TcTaskTypeIdentification problemId) =>
             problemId != null && mProviders.TryGetValue(problemId, out var createProvider) ? createProvider() : null;
+    }
+
+    // A technology agent's configuration file beside the add-in: <TechnologyAgent><Problem Id=".." ObjectProvider="type"
+    // PreExecution="type type .."/></TechnologyAgent>, types by full name in the add-in's assembly.
+    internal static class TcTechnologyAgentConfiguration
+    {
+        public static IEnumerable<XElement> Problems(string fileName)
+        {
+            var path = Path.Combine(Path.GetDirectoryName(SystemFW.Helper.TcAssemblyHelper.RootAssembly.Location) ?? ".", fileName ?? string.Empty);
+            return fileName != null && File.Exists(path) ? XDocument.Load(path).Root.Elements("Problem") : Enumerable.Empty<XElement>();
+        }
+
+        public static IEnumerable<Type> Types(XElement problem, string attribute) =>
+            ((string)problem.Attribute(attribute) ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(name => SystemFW.Helper.TcAssemblyHelper.RootAssembly.GetType(name, true));
     }
 
     // Turns the problems recorded in the process data into user tasks; a problem already shown keeps its user task.
@@ -431,6 +455,26 @@ namespace Valdano.DradaRio.TaskFramework
             }
             UserTaskCreated?.Invoke(this, new TcUserTaskCreatedEventArgs(userTask));
             return userTask;
+        }
+
+        // What the information panel does when the user picks a problem: each pre-execution of the problem's type shows it,
+        // given a new object provider that holds the problem's parameters.
+        public void Show(TiUserTask userTask)
+        {
+            foreach (var preExecution in userTask.TaskInfo.PreExecutions)
+            {
+                if (preExecution is AppFW.UserTaskFramework.TcProblemPreExecution problemPreExecution)
+                {
+                    var provider = ObjectInfoProviderFactory?.GetObjectProvider(userTask.TaskInfo.TaskTypeIdentification);
+                    if (provider != null)
+                    {
+                        provider.CustomParam = userTask.TaskParam;
+                    }
+                    problemPreExecution.ObjectProvider = provider;
+                    problemPreExecution.ParentTask = userTask;
+                }
+                preExecution.PreExecute();
+            }
         }
 
         protected virtual TiUserTask GetMatchingTask(TcTaskTypeIdentification problemId, TcTaskParam additionalParams) =>

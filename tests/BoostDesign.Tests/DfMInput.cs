@@ -9,6 +9,8 @@ using Valdano.DradaRio.CoreComponents.ReactorFramework.Reactors;
 using Valdano.DradaRio.CoreComponents.TaskFramework;
 using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
 using Valdano.DradaRio.SystemFW;
+using Valdano.DradaRio.TaskFramework;
+using Valdano.DradaRio.CoreComponents.Interface.UserTaskFramework;
 
 namespace BoostDesign.Tests
 {
@@ -86,6 +88,13 @@ namespace BoostDesign.Tests
         }
 
         public static IEnumerable<string> ProblemIds(Window window) => Problems(window).Select(p => p.ProblemId.TaskTypeID);
+
+        // The user picks the newest problem of the type in the information panel.
+        public static void Pick(string problemId)
+        {
+            var generator = (TcUserTaskGenerator)TcComponentRegistry.Instance.GetRegisteredComponent<TiUserTaskGenerator>();
+            generator.Show(generator.Problems.Last(t => t.TaskInfo.TaskTypeIdentification.TaskTypeID == problemId));
+        }
 
         public static TcDataSessionBase Session(Window window)
         {

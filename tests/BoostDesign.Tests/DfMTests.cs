@@ -3,7 +3,6 @@ using System.Linq;
 using SpaceClaim.Api.V16;
 using SpaceClaim.Api.V16.Display;
 using Valdano.DradaRio.BoostDesign;
-using Valdano.DradaRio.BoostDesign.CADObjectProvider;
 using Valdano.DradaRio.BoostDesign.DfmHighlightStrategy;
 using Valdano.DradaRio.BoostDesign.DfMTaskPreExecution;
 using Valdano.DradaRio.BoostDesign.Tools;
@@ -110,8 +109,7 @@ namespace BoostDesign.Tests
             Assert.Equal(broken, DfMInput.ProblemIds(window).Contains("DFM_Form_Different_Direction_Problem"));
             if (broken)
             {
-                var param = DfMInput.Problems(window).Single(p => p.ProblemId.TaskTypeID == "DFM_Form_Different_Direction_Problem").AdditionalParams;
-                new TcDfMDifferentFormDirectionRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = param } }.PreExecute();
+                DfMInput.Pick("DFM_Form_Different_Direction_Problem");
                 var tool = Assert.IsType<TcDfMTool>(window.ActiveTool);
                 Assert.NotEmpty(tool.Rendering.Primitives);
                 Assert.Empty(tool.Readouts);
@@ -217,7 +215,7 @@ namespace BoostDesign.Tests
             Assert.Same(part.SheetMetal.Bends.Single().Faces[0], info.Faces.Single().DesignFace);
             Assert.Equal("1 mm", info.Readouts[DFMResource.DFM_RULE_DISPLAYTEXT_RADIUS].Value);
 
-            new TcDfmInnerRadiusRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = param } }.PreExecute();
+            DfMInput.Pick(DfMInput.ProblemIds(window).Single());
             var tool = Assert.IsType<TcDfMTool>(window.ActiveTool);
             Assert.NotEmpty(tool.Rendering.Primitives);
             Readout readout = tool.Readouts.Single();
@@ -237,7 +235,7 @@ namespace BoostDesign.Tests
             Assert.Equal(2, info.SheetMetalBends.Count());
             Assert.Equal("3 mm", info.Readouts[DFMResource.DFM_RULE_DISPLAYTEXT_DISTANCE].Value);
 
-            new TcDfmBendClosestSeparationsRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = param } }.PreExecute();
+            DfMInput.Pick("DFM_Bend_ClosestSeparation_Problem");
             Readout readout = Assert.IsType<TcDfMTool>(window.ActiveTool).Readouts.Single();
             Assert.False(readout.UseLeader);
             Assert.Equal(0.003, (readout.TargetPoint.Value - readout.Position).Magnitude, 9);
@@ -264,7 +262,7 @@ namespace BoostDesign.Tests
             Assert.Equal(problemId, problem.ProblemId.TaskTypeID);
             Assert.Equal(new[] { "Hole too close to the edge" }, problem.DisplayNameParams);
 
-            new TcDfmTemplateRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = problem.AdditionalParams } }.PreExecute();
+            DfMInput.Pick(problemId);
             Assert.Single(Assert.IsType<TcDfMTool>(window.ActiveTool).Rendering.Primitives);
         }
 
@@ -283,7 +281,7 @@ namespace BoostDesign.Tests
             };
             DfMInput.Session(window).TaskFactory.CreateAndQueueTask(new TcTaskTypeIdentification("DFM_Technology_Template_Solution"), param);
 
-            new TcDfmTemplateRulePreExecution { ObjectProvider = new TcDfMRuleObjectProvider { CustomParam = DfMInput.Problems(window).Single().AdditionalParams } }.PreExecute();
+            DfMInput.Pick("DFM_Technology_Template_Problem");
             Graphic rendering = Assert.IsType<TcDfMTool>(window.ActiveTool).Rendering;
             Assert.Same(param.Graphics.Graphic, rendering);
             Assert.Single(rendering.Graphics.SelectMany(g => g.Primitives));
