@@ -61,6 +61,27 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void LayoutAssistantReduceDropsTheBorderOfTheSelection()
+        {
+            Window window = NewWindow();
+            var chain = Sketch(window.Document.MainPart, new ITrimmedCurve[]
+            {
+                CurveSegment.Create(Point.Create(0, 0, 0), Point.Create(0.1, 0, 0)),
+                CurveSegment.Create(Point.Create(0.1, 0, 0), Point.Create(0.2, 0, 0)),
+                CurveSegment.Create(Point.Create(0.2, 0, 0), Point.Create(0.3, 0, 0))
+            });
+            TcAddInFixture.Execute("LayoutAssistantCmd");
+            var tool = (TcLayoutAssistantTool)window.ActiveTool;
+
+            ToolGuide(tool, 0).Execute();
+            window.ActiveContext.Selection = new IDocObject[] { chain[0], chain[1] };
+            ToolGuide(tool, 1).Execute();
+
+            Assert.Equal(new IDocObject[] { chain[0] }, tool.DataContext.SelectedObjects);
+            window.Close();
+        }
+
+        [Fact]
         public void LayoutAssistantSavesEachConnectedGroupToAPartOfItsOwnAndDeletesTheSource()
         {
             Window window = NewWindow();

@@ -38,7 +38,7 @@ namespace Valdano.DradaRio.BoostDesign.Commands.LayoutAssistant
       // An empty selection skips the view model call, so reducing nothing is a no-op.
       if (Window.ActiveWindow.ActiveContext.Selection.Any())
       {
-        ViewModel.ExpandOrReduce(Window.ActiveWindow.ActiveContext.Selection, true);
+        ViewModel.ExpandOrReduce(Window.ActiveWindow.ActiveContext.Selection, false);
       }
       
       base.OnExecute(command, context, buttonRect);

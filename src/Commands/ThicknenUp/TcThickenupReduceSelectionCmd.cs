@@ -23,9 +23,9 @@ namespace Valdano.DradaRio.BoostDesign.Commands.ThicknenUp
 
         protected override void OnExecute(Command command, ExecutionContext context, Rectangle buttonRect)
         {
-            // Passing true asks the view model to reduce rather than expand. If ViewModel is null
+            // Passing false asks the view model to reduce rather than expand. If ViewModel is null
             // nothing happens, but the base handler still runs.
-            ViewModel?.ExpandOrReduce(Window.ActiveWindow.ActiveContext.Selection, true);
+            ViewModel?.ExpandOrReduce(Window.ActiveWindow.ActiveContext.Selection, false);
 
             base.OnExecute(command, context, buttonRect);
         }
