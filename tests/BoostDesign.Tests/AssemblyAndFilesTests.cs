@@ -105,7 +105,10 @@ namespace BoostDesign.Tests
             File.WriteAllText(Path.Combine(mFolder, "small.var"), "w=20\nt=2\n");
             File.WriteAllText(Path.Combine(mFolder, "wide.var"), "w=80\nt=3\n");
 
-            TcVariantsCreator.Create(gmv, new[] { Path.Combine(mFolder, "small.var"), Path.Combine(mFolder, "wide.var") });
+            // The variants dialog opens in the folder it was last left in.
+            new TcFileDialogInitialDirectory(TcFileDialogInitialDirectory.TeFileType.eActionListVariantInitialDirectory,
+                TcComponentRegistry.Instance.GetRegisteredComponent<TiApplicationSettingsManager>()) { InitialDirectory = mFolder }.Save();
+            TcAddInFixture.ExecuteChoosingFiles("VariantsCommand", gmv, $"\"{Path.Combine(mFolder, "small.var")}\" \"{Path.Combine(mFolder, "wide.var")}\"");
 
             TcSheetMetalModel wide = TcImport.Create(new TcImportInput(Path.Combine(mFolder, "Plate", "Plate_wide.geo")), null).SheetMetalModel;
             Assert.Equal(3, wide.Thickness);

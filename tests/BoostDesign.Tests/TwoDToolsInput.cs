@@ -52,31 +52,5 @@ namespace BoostDesign.Tests
             XElement.Parse(tool.OptionsXml).Descendants().Select(e => (string)e.Attribute("command")).Where(n => n != null).Select(Command.GetCommand).ToList();
 
         public static Command ToolGuide(Tool tool, int index) => tool.ToolGuideLayout.Buttons[index].Value;
-
-        // Runs a command that opens a file dialog, and in the dialog types the file name and clicks Open as a user would.
-        public static void ExecuteChoosingFile(string commandName, string path)
-        {
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                foreach (Form dialog in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
-                {
-                    Label label = Controls<Label>(dialog).FirstOrDefault(l => l.Text == "File name:");
-                    if (label == null)
-                    {
-                        continue;
-                    }
-                    timer.Stop();
-                    Controls<ComboBox>(dialog).First(c => System.Math.Abs(c.Top - label.Top) < 15 && c.Left > label.Left).Text = path;
-                    Controls<Button>(dialog).First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
-                }
-            };
-            timer.Start();
-            Command.GetCommand(commandName).Execute();
-            timer.Dispose();
-        }
-
-        private static IEnumerable<T> Controls<T>(Control parent) where T : Control =>
-            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls<Control>(c))).OfType<T>();
     }
 }

@@ -2,7 +2,9 @@ using System.Linq;
 using SpaceClaim.Api.V16;
 using SpaceClaim.Api.V16.Display;
 using SpaceClaim.Api.V16.Geometry;
+using Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings;
 using Valdano.DradaRio.BoostDesign.Tools;
+using Valdano.DradaRio.SystemFW;
 using Xunit;
 using static BoostDesign.Tests.TwoDToolsInput;
 
@@ -155,9 +157,13 @@ namespace BoostDesign.Tests
             DatumPlane plane = DatumPlane.Create(sheet, "Sketch", Plane.PlaneXY);
             Sketch(plane, Rectangle(0, 0, 0.1, 0.05));
             window.SceneContext.SectionPlane = Plane.PlaneXY;
-            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "twodtemplate.vlg");
+            string folder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TwoDTemplate")).FullName;
+            string file = System.IO.Path.Combine(folder, "twodtemplate.vlg");
+            // The file dialog opens in the folder it was last left in.
+            new TcFileDialogInitialDirectory(TcFileDialogInitialDirectory.TeFileType.ToolDrawingsVlg,
+                TcComponentRegistry.Instance.GetRegisteredComponent<TiApplicationSettingsManager>()) { InitialDirectory = folder }.Save();
             System.IO.File.WriteAllText(file, "DRGEO 1\nUNIT mm\nCONTOUR OUTER\nLINE 0 0 10 0\nLINE 10 0 10 10\nLINE 10 10 0 10\nLINE 0 10 0 0\n");
-            ExecuteChoosingFile("SelectVlgFileCmd", file);
+            TcAddInFixture.ExecuteChoosingFiles("SelectVlgFileCmd", file);
             var tool = Assert.IsType<Tc2DTemplateTool>(window.ActiveTool);
             Assert.Equal(file, ((Tc2DTemplateToolViewModel)tool.DataContext).FilePath);
 
