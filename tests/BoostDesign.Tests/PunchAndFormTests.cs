@@ -5,12 +5,14 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using SpaceClaim.Api.V16;
+using Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings;
 using Valdano.DradaRio.AppFW.MVVM.ViewModel;
 using Valdano.DradaRio.BoostDesign;
 using Valdano.DradaRio.BoostDesign.PunchTools;
 using Valdano.DradaRio.BoostDesign.Tools;
 using Valdano.DradaRio.Common.InfrastructureInterface.ProductEnvironment;
 using Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.CutLibrary;
+using Valdano.DradaRio.ImportExport.Api;
 using Valdano.DradaRio.SystemFW;
 using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
 using Xunit;
@@ -171,6 +173,27 @@ namespace BoostDesign.Tests
             Assert.Equal(new IDocObject[] { mInput.Top }, mInput.Window.ActiveContext.Selection);
             Tool.MouseMove(System.Drawing.Point.Empty, PunchAndFormInput.Ray(0.01, 0.02), MouseButtons.None);
             Assert.True(Command.GetCommand("ExportPunchFormToolCompleteCmd").IsEnabled);
+        }
+
+        [Fact]
+        public void ExportPunchFormProfileWritesTheOutlineOfTheSelectedFaceToTheFileTheUserNames()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ExportProfile")).FullName;
+            string path = Path.Combine(folder, "Top.geo");
+            File.Delete(path);
+            new TcFileDialogInitialDirectory(TcFileDialogInitialDirectory.TeFileType.Punch,
+                TcComponentRegistry.Instance.GetRegisteredComponent<TiApplicationSettingsManager>()) { InitialDirectory = folder }.Save();
+            mInput.Window.ActiveContext.Selection = new IDocObject[] { mInput.Top };
+            TcAddInFixture.Execute("ExportPunchFormProfileCommand");
+            TcAddInFixture.Execute("SelectReferencePointCmd");
+            mInput.Window.ActiveContext.CursorRay = PunchAndFormInput.Ray(0, 0);
+            Tool.KeyDown(Keys.None, Keys.Return);
+            Tool.MouseMove(System.Drawing.Point.Empty, PunchAndFormInput.Ray(0, 0), MouseButtons.None);
+
+            TcAddInFixture.ExecuteChoosingFiles("ExportPunchFormToolCompleteCmd", path);
+
+            var contour = TcImport.Create(new TcImportInput(path), null).SheetMetalModel.AllContours.Single();
+            Assert.Equal(4, contour.Elements.Count());
         }
 
         [Theory]

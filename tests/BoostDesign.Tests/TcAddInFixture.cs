@@ -65,7 +65,7 @@ namespace BoostDesign.Tests
                     else if (label != null)
                     {
                         Controls<ComboBox>(form).First(c => Math.Abs(c.Top - label.Top) < 15 && c.Left > label.Left).Text = fileNames[next++];
-                        form.BeginInvoke(new Action(Controls<Button>(form).First(b => b.Text == "Open").PerformClick));
+                        form.BeginInvoke(new Action(Controls<Button>(form).First(b => b.Text == "Open" || b.Text == "Save").PerformClick));
                     }
                 }
             };
