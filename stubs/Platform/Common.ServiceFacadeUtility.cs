@@ -28,8 +28,10 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtility
         public TiMaterialInfo GetMaterial(string materialName) =>
             Materials.FirstOrDefault(m => string.Equals(m.Name, materialName, StringComparison.OrdinalIgnoreCase));
 
+        // A material is asked for by its name or by the external name the panel offers.
         public IEnumerable<TiRawMaterialInfo> GetRawMaterials(string materialName) =>
-            RawMaterials.Where(r => string.Equals(r.Material.Name, materialName, StringComparison.OrdinalIgnoreCase)).ToList();
+            RawMaterials.Where(r => string.Equals(r.Material.Name, materialName, StringComparison.OrdinalIgnoreCase)
+                || string.Equals(r.Material.ExternalName, materialName, StringComparison.OrdinalIgnoreCase)).ToList();
 
         public IEnumerable<TiRawMaterialInfo> GetBendRawMaterials(string materialName) =>
             GetRawMaterials(materialName).Where(r => r.IsBendMaterial).ToList();

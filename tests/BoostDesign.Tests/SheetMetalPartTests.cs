@@ -63,6 +63,7 @@ namespace BoostDesign.Tests
             Edit(session, CadPart(session), "MaterialName", "Aluminium AlMg3");
             Assert.Contains("Aluminium AlMg3", TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.PropertyPanel)["MaterialName"].StandardValues.Cast<string>());
             Assert.Equal("AlMg3-2.0", CadPart(session).RawMaterial.RawMaterialName);
+            Assert.Equal(new[] { 0.001, 0.002 }, TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.TC_INSTANCEVIEW)["MaterialThickness"].StandardValues.Cast<TcLength>().Select(l => l.Value).OrderBy(v => v));
 
             Edit(session, CadPart(session), "MaterialThickness", new TcLength(0.001));
             Assert.Equal("AlMg3-1.0", CadPart(session).RawMaterial.RawMaterialName);
