@@ -109,7 +109,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public static DatumPlane Get2DExportPlane(TcModelerPart part) => part.SCPart.DatumPlanes.FirstOrDefault(d => d.Name == ExportPlaneName);
         public static bool Has2DExportPlane(TcModelerPart part) => Get2DExportPlane(part) != null;
 
-        // The active document holds 2D sketches when its main part has curves but no bodies.
+        // The active document holds 2D sketches when its main part has sketch curves.
         public static bool Is2DSketches() => Window.ActiveWindow?.Document?.MainPart?.Has2DSketches() ?? false;
 
         public static DesignFace GetAnchorFace(Part part) => part.Bodies.SelectMany(b => b.Faces).FirstOrDefault(TcSpaceClaimFaceUtils.IsAnchorFaceAttributeDefined);

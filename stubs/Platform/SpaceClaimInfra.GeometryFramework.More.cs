@@ -121,7 +121,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             return plane != null && sectionPlane != null && plane.Frame.DirZ.IsParallel(sectionPlane.Frame.DirZ) && sectionPlane.ContainsPoint(plane.Frame.Origin);
         }
 
-        // The pieces where an edge of one body runs along or touches an edge of the other.
+        // The pieces where an edge of one body runs along or touches an edge of the other: one piece per run of touching samples.
         public static IEnumerable<TcBodyIntersection> GetIntersections(this Body body, Body other)
         {
             var result = new List<TcBodyIntersection>();
@@ -129,14 +129,26 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             {
                 foreach (var b in other.Edges)
                 {
-                    var onB = Separation.Sample(a, 32).Where(p => (b.ProjectPoint(p).Point - p).Magnitude <= Accuracy.LinearResolution).ToList();
-                    if (onB.Count == 0)
-                        continue;
-                    var start = onB.First();
-                    var end = onB.Last();
-                    result.Add(new TcBodyIntersection((end - start).Magnitude > Accuracy.LinearResolution
-                        ? CurveSegment.Create(start, end)
-                        : CurveSegment.Create(Line.Create(start, Direction.DirX), Interval.Create(0, 0))));
+                    var runs = new List<List<Point>>();
+                    var touching = false;
+                    foreach (var p in Separation.Sample(a, 32))
+                    {
+                        var onB = (b.ProjectPoint(p).Point - p).Magnitude <= Accuracy.LinearResolution;
+                        if (onB && !touching)
+                            runs.Add(new List<Point>());
+                        if (onB)
+                            runs.Last().Add(p);
+                        touching = onB;
+                    }
+
+                    foreach (var run in runs)
+                    {
+                        var start = run.First();
+                        var end = run.Last();
+                        result.Add(new TcBodyIntersection((end - start).Magnitude > Accuracy.LinearResolution
+                            ? CurveSegment.Create(start, end)
+                            : CurveSegment.Create(Line.Create(start, Direction.DirX), Interval.Create(0, 0))));
+                    }
                 }
             }
 

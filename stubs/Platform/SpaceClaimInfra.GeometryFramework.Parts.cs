@@ -98,9 +98,9 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public Part GetFoldedPart() => Part;
         public TcSheetMetalBendGraph SheetMetalBendGraph => Part.SheetMetal == null ? null : TcSheetMetalGraphFactory.Create(Part.SheetMetal);
 
-        // The bends coupled with a bend: itself and the listed bends the graph joins to it through a shared flange with the same angle.
+        // The bends coupled with a bend: the listed bends (not the bend itself) the graph joins to it through a shared flange with the same angle.
         public static IEnumerable<Bend> IsCoupledBend(Bend bend, IEnumerable<Bend> bends, TcSheetMetalBendGraph graph) =>
-            bends.Where(b => b == bend || (graph != null && graph.AreNeighbours(b, bend) && TcAccuracy.CompareAngles(b.Angle, bend.Angle) == 0));
+            bends.Where(b => graph != null && graph.AreNeighbours(b, bend) && TcAccuracy.CompareAngles(b.Angle, bend.Angle) == 0);
     }
 
     public class TcSpaceClaimPart : TcSpaceClaimCADPart
@@ -194,13 +194,13 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
     public static class TcPartExtensions
     {
-        // A part holds 2D sketches when it or its components' parts have curves (free or on datum planes) and no bodies.
         public static DesignFace GetAnchorFace(this Part part) => TcSpaceClaimUtils.GetAnchorFace(part);
 
+        // A part holds 2D sketches when it or its components' parts have sketch curves (free or on datum planes), bodies or not.
         public static bool Has2DSketches(this Part part)
         {
             var parts = new[] { part }.Concat(part.Components.Select(c => c.Template)).ToList();
-            return parts.Any(p => p.Curves.Any() || p.DatumPlanes.Any(d => d.Curves.Any())) && !parts.Any(p => p.Bodies.Any());
+            return parts.Any(p => p.Curves.Any() || p.DatumPlanes.Any(d => d.Curves.Any()));
         }
 
         public const string ImportErrorAttribute = "IMPORT_ERROR";

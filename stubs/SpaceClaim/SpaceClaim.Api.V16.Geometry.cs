@@ -339,12 +339,15 @@ namespace SpaceClaim.Api.V16.Geometry
         {
             MinCorner = min;
             MaxCorner = max;
-            IsEmpty = isEmpty;
+            mHasCorners = !isEmpty;
         }
+
+        // Kept the other way round so that a default box is empty, as the host's is.
+        private readonly bool mHasCorners;
 
         public Point MinCorner { get; }
         public Point MaxCorner { get; }
-        public bool IsEmpty { get; }
+        public bool IsEmpty => !mHasCorners;
         public static Box Empty => new Box(Point.Origin, Point.Origin, true);
         public Point Center => Point.Origin + (MinCorner.Vector + MaxCorner.Vector) / 2;
         public Vector Size => MaxCorner - MinCorner;

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Linq;
+using System.Xml.Linq;
 using SpaceClaim.Api.V16;
 using Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings;
 using Valdano.DradaRio.BoostDesign.Addin;
@@ -35,6 +36,9 @@ namespace BoostDesign.Tests
             Assert.Equal(BoostDesignCommands.ResourceManager.GetString("DFMAnlayserCommand_ToolTip"), command.Hint);
             Assert.NotNull(command.Image);
             Assert.Contains("DFMAnlayserCommand", mAddIn.Application.GetCustomUI());
+            // The 2D template starts from its file command, a button of the TwoD group.
+            Assert.Contains("SelectVlgFileCmd", XElement.Parse(mAddIn.Application.GetCustomUI()).Descendants("group")
+                .Single(g => (string)g.Attribute("id") == "TwoD").Elements("button").Select(b => (string)b.Attribute("command")));
 
             Command foldFromFlat = Command.GetCommand("SmtFoldFromFlat");
             Assert.False(foldFromFlat.IsVisible);

@@ -24,6 +24,19 @@ namespace BoostDesign.Tests
             return corners.Select((p, i) => (ITrimmedCurve)CurveSegment.Create(p, corners[(i + 1) % 4])).ToList();
         }
 
+        // A slit with round ends: its two long sides joined by half circles.
+        public static List<ITrimmedCurve> Oblong(double x, double y, double length, double width)
+        {
+            Circle End(double centreX) => Circle.Create(Frame.Create(Point.Create(centreX, y + width / 2, 0), Direction.DirX, Direction.DirY), width / 2);
+            return new List<ITrimmedCurve>
+            {
+                CurveSegment.Create(Point.Create(x, y, 0), Point.Create(x + length, y, 0)),
+                CurveSegment.Create(End(x + length), Interval.Create(-System.Math.PI / 2, System.Math.PI / 2)),
+                CurveSegment.Create(Point.Create(x + length, y + width, 0), Point.Create(x, y + width, 0)),
+                CurveSegment.Create(End(x), Interval.Create(System.Math.PI / 2, 3 * System.Math.PI / 2))
+            };
+        }
+
         public static List<DesignCurve> Sketch(IDesignCurveParent parent, IEnumerable<ITrimmedCurve> curves) =>
             curves.Select(c => parent is DatumPlane plane ? DesignCurve.Create(plane, c) : DesignCurve.Create((Part)parent, c)).ToList();
 

@@ -26,6 +26,8 @@ namespace BoostDesign.Tests
             Bend bend = BentPart(window, "Bent");
             TcAddInFixture.Execute("MarkBendCmd");
             var tool = (TcMarkBendTool)window.ActiveTool;
+            tool.MouseMove(System.Drawing.Point.Empty, Line.Create(Point.Origin, Direction.DirZ), System.Windows.Forms.MouseButtons.None);
+            Assert.Equal(bend.Faces.Count(), tool.Rendering.Primitives.Count);
 
             OptionCommands(tool)[2].EnterText(option);
             Click(tool, bend);
@@ -168,6 +170,9 @@ namespace BoostDesign.Tests
             Assert.Equal(file, ((Tc2DTemplateToolViewModel)tool.DataContext).FilePath);
 
             TcAddInFixture.Execute(option);
+            // Clicked far off the sheet, the template is not placed.
+            tool.MouseDown(System.Drawing.Point.Empty, Line.Create(Point.Create(0.5, 0.5, 1), -Direction.DirZ), System.Windows.Forms.MouseButtons.Left);
+            Assert.Equal(0.3, plane.Curves.Sum(c => c.Shape.Length), 9);
             // The 10 mm square straddles the sheet's right edge.
             tool.MouseDown(System.Drawing.Point.Empty, Line.Create(Point.Create(0.095, 0.025, 1), -Direction.DirZ), System.Windows.Forms.MouseButtons.Left);
 
@@ -235,6 +240,45 @@ namespace BoostDesign.Tests
             Assert.Equal(differences == 0 ? System.Drawing.Color.Green : System.Drawing.Color.Red, drawn.Style.LineColor);
             Assert.Equal(differences == 0 ? 10 : differences, drawn.Primitives.Count);
             Assert.Empty(window.ActiveContext.Selection);
+            window.Close();
+        }
+
+        [Fact]
+        public void ReplaceThinSlitMarksAClickedOblongSlit()
+        {
+            Window window = NewWindow();
+            DatumPlane plane = DatumPlane.Create(window.Document.MainPart, "Sketch", Plane.PlaneXY);
+            Sketch(plane, Rectangle(0, 0, 0.1, 0.05));
+            var slit = Sketch(plane, Oblong(0.04, 0.02, 0.02, 0.0008));
+            TcAddInFixture.Execute("ReplaceThinSlitCmd");
+            Tool tool = window.ActiveTool;
+
+            window.ActiveContext.Preselection = slit[0];
+            tool.MouseMove(System.Drawing.Point.Empty, Line.Create(Point.Origin, Direction.DirZ), System.Windows.Forms.MouseButtons.None);
+            Click(tool, slit[0]);
+
+            Assert.All(slit, c => Assert.True(c.TryGetTextAttribute("Schlitzkontur", out _)));
+            window.Close();
+        }
+
+        [Fact]
+        public void LayoutAssistantWorksOnTheSheetFacesOfADocumentWithBodiesAndSketches()
+        {
+            Window window = NewWindow();
+            Part main = window.Document.MainPart;
+            DesignFace face = PlanarFace(main, 0, 0, 0.1, 0.05);
+            Sketch(main, Rectangle(0.2, 0, 0.1, 0.05));
+            TcAddInFixture.Execute("LayoutAssistantCmd");
+            var tool = Assert.IsType<TcLayoutAssistantTool>(window.ActiveTool);
+            Assert.IsType<TcLayoutAssistant3DViewModel>(tool.DataContext);
+
+            ToolGuide(tool, 0).Execute();
+            window.ActiveContext.Selection = new IDocObject[] { face };
+            OptionCommands(tool)[2].EnterText("Panel");
+            ToolGuide(tool, 3).Execute();
+
+            Part panel = window.Document.Parts.Single(p => p.Name == "Panel");
+            Assert.Equal(face.Shape.Edges.Select(e => e.StartPoint), panel.Bodies.Single().Faces.Single().Shape.Edges.Select(e => e.StartPoint));
             window.Close();
         }
     }
