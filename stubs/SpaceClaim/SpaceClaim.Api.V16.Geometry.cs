@@ -715,10 +715,13 @@ namespace SpaceClaim.Api.V16.Geometry
 
         public static CurveSegment Create(ITrimmedCurve curve) => new CurveSegment(curve.Geometry, curve.Bounds, curve.IsReversed);
 
+        // An arc's parameter is taken a turn either way too, so arcs whose bounds pass the zero angle project right.
         public CurveEvaluation ProjectPoint(Point point)
         {
             double t = Geometry.ParamOf(point);
-            return new CurveEvaluation(Geometry, Math.Max(Bounds.Start, Math.Min(Bounds.End, t)));
+            var turns = Geometry is Circle ? new[] { t, t - 2 * Math.PI, t + 2 * Math.PI } : new[] { t };
+            return turns.Select(p => new CurveEvaluation(Geometry, Math.Max(Bounds.Start, Math.Min(Bounds.End, p))))
+                .OrderBy(e => (e.Point - point).Magnitude).First();
         }
 
         public CurveSegment CreateTransformedCopy(Matrix trans) => new CurveSegment(Geometry.CreateTransformedCopy(trans), Bounds, IsReversed);
