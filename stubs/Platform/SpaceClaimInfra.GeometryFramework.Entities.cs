@@ -65,8 +65,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         {
             foreach (var attribute in attributes)
             {
-                bool numeric = attribute.Type == TeQualityAttributeType.Number || attribute.Type == TeQualityAttributeType.Double || attribute.Type == TeQualityAttributeType.PartInstanceBound;
-                if (numeric && (double.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.CurrentCulture, out var number)
+                if (IsNumeric(attribute.Type) && (double.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.CurrentCulture, out var number)
                     || double.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out number)))
                 {
                     SetNumberAttribute(attribute.Name, number);
@@ -79,7 +78,15 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         }
 
         public void AddAttributeUsingID(IEnumerable<TsQualtityAttribute> attributes) => AddAttribute(attributes);
-        public void AddPropagatedAttribute(TsQualtityAttribute attribute) => AddAttribute(new[] { attribute });
+
+        // Propagated attributes stand apart from the entity's own ones of the same name: they are kept under the name with this prefix.
+        public const string PropagatedPrefix = "Propagated.";
+
+        public void AddPropagatedAttribute(TsQualtityAttribute attribute) =>
+            AddAttribute(new[] { new TsQualtityAttribute(PropagatedPrefix + attribute.Name, attribute.Value, attribute.Type) });
+
+        protected static bool IsNumeric(TeQualityAttributeType type) =>
+            type == TeQualityAttributeType.Number || type == TeQualityAttributeType.Double || type == TeQualityAttributeType.PartInstanceBound;
 
         public virtual void TtngSerialize(TiSerializationContainer container) => container.AddValue("Moniker", GetMoniker());
 
@@ -213,13 +220,13 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
         public void RemovePropagatedAttribute(string attrName, TeQualityAttributeType type)
         {
-            if (type == TeQualityAttributeType.Number || type == TeQualityAttributeType.Double)
+            if (IsNumeric(type))
             {
-                RemoveNumberAttribute(attrName);
+                RemoveNumberAttribute(PropagatedPrefix + attrName);
             }
             else
             {
-                RemoveTextAttribute(attrName);
+                RemoveTextAttribute(PropagatedPrefix + attrName);
             }
         }
     }

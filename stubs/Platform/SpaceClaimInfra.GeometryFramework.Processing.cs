@@ -284,7 +284,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             }).ToList();
         }
 
-        private static IEnumerable<Tuple<Point, Point>> Chords(ITrimmedCurve curve)
+        internal static IEnumerable<Tuple<Point, Point>> Chords(ITrimmedCurve curve)
         {
             int count = curve.Geometry is Line ? 1 : ChordsPerCurvedPiece;
             var points = Enumerable.Range(0, count + 1).Select(i => curve.Geometry.PointAt(curve.Bounds.Parameter((double)i / count))).ToList();
@@ -356,12 +356,31 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             }
         }
 
+        // The profile crosses a curve where a piece of it meets the curve away from both ends: a profile that ends on the curve
+        // or whose roots stand on it only touches it. Curved pieces are followed by chords.
         public static bool AreProfilesIntersecting(IEnumerable<CurveSegment> profile, IEnumerable<ITrimmedCurve> curves)
         {
-            var a = TcGeometry.GetBoundingBox(profile.Cast<ITrimmedCurve>());
-            var b = TcGeometry.GetBoundingBox(curves);
-            return !a.IsEmpty && !b.IsEmpty && a.MinCorner.X <= b.MaxCorner.X && b.MinCorner.X <= a.MaxCorner.X && a.MinCorner.Y <= b.MaxCorner.Y && b.MinCorner.Y <= a.MaxCorner.Y
-                && a.MinCorner.Z <= b.MaxCorner.Z + Accuracy.LinearResolution && b.MinCorner.Z <= a.MaxCorner.Z + Accuracy.LinearResolution;
+            var others = curves.ToList();
+            return profile.Any(piece => others.Any(curve =>
+            {
+                var ends = new[] { piece.StartPoint, piece.EndPoint, curve.StartPoint, curve.EndPoint };
+                return Tc2DTemplateCreator.Chords(piece).Any(a => Tc2DTemplateCreator.Chords(curve).Any(b => Crossing(a, b) is Point p && ends.All(e => (e - p).Magnitude > Accuracy.LinearResolution)));
+            }));
+        }
+
+        // Where two chords meet (their closest points coincide within both), if they do.
+        private static Point? Crossing(Tuple<Point, Point> a, Tuple<Point, Point> b)
+        {
+            Vector r = a.Item2 - a.Item1, q = b.Item2 - b.Item1, w = b.Item1 - a.Item1;
+            double rr = Vector.Dot(r, r), qq = Vector.Dot(q, q), rq = Vector.Dot(r, q), d = rr * qq - rq * rq;
+            if (d <= 1e-12 * rr * qq)
+            {
+                return null;
+            }
+            double s = (Vector.Dot(w, r) * qq - Vector.Dot(w, q) * rq) / d, u = (Vector.Dot(w, r) * rq - Vector.Dot(w, q) * rr) / d;
+            double sTolerance = Accuracy.LinearResolution / Math.Sqrt(rr), uTolerance = Accuracy.LinearResolution / Math.Sqrt(qq);
+            Point p = a.Item1 + r * s;
+            return s >= -sTolerance && s <= 1 + sTolerance && u >= -uTolerance && u <= 1 + uTolerance && (b.Item1 + q * u - p).Magnitude <= Accuracy.LinearResolution ? p : (Point?)null;
         }
 
         public static IEnumerable<Graphic> GetCurveGraphics(IEnumerable<CurveSegment> curves, GraphicStyle style) =>

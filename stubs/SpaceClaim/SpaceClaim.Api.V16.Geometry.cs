@@ -733,6 +733,17 @@ namespace SpaceClaim.Api.V16.Geometry
         {
             Plane = plane;
             Boundary = boundary.ToList();
+            if (!IsClosed(Boundary))
+            {
+                throw new ArgumentException("The boundary of a profile must be closed.");
+            }
+        }
+
+        // The host refuses an open boundary: each end point of its curves meets another end.
+        internal static bool IsClosed(ICollection<ITrimmedCurve> boundary)
+        {
+            var ends = boundary.SelectMany(c => new[] { c.StartPoint, c.EndPoint }).ToList();
+            return ends.All(p => ends.Count(q => (q - p).Magnitude <= Accuracy.LinearResolution) > 1);
         }
 
         public Plane Plane { get; }

@@ -51,6 +51,11 @@ namespace SpaceClaim.Api.V16.Modeler
 
         public static Body CreatePlanarBody(Plane plane, IEnumerable<ITrimmedCurve> boundary)
         {
+            if (!Profile.IsClosed(boundary.ToList()))
+            {
+                throw new ArgumentException("The boundary of a planar body must be closed.");
+            }
+
             var body = new Body();
             var loopEdges = boundary.Select(c => new Edge(body, c.Geometry, c.Bounds)).ToList();
             body.AddFace(plane, new[] { loopEdges });

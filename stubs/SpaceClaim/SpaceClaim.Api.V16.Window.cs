@@ -230,6 +230,15 @@ namespace SpaceClaim.Api.V16
         public void Delete() => IsDeleted = true;
     }
 
+    // The host's own selection tool, set by its Select command.
+    internal sealed class SelectTool : Tool
+    {
+        public SelectTool()
+            : base("Select", InteractionMode.Solid)
+        {
+        }
+    }
+
     // Base of interactive tools: the host calls the virtual On… members; the tool holds its display and readouts.
     public abstract class Tool
     {

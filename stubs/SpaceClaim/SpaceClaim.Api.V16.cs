@@ -244,6 +244,11 @@ namespace SpaceClaim.Api.V16
             {
                 Capsule.Execute(this, context, buttonRect);
             }
+            else if (Name == "Select")
+            {
+                // The host's Select command sets its selection tool in the active window.
+                Window.ActiveWindow?.SetTool(new SelectTool());
+            }
             else
             {
                 Console.WriteLine($"Host: command {Name} executed");

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using SpaceClaim.Api.V16;
 using SpaceClaim.Api.V16.Geometry;
 using Valdano.DradaRio.BoostDesign.Tools;
+using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 using Xunit;
 using Point = SpaceClaim.Api.V16.Geometry.Point;
 
@@ -42,12 +43,15 @@ namespace BoostDesign.Tests
             TcAddInFixture.Execute("FoilRemovalCmd");
             EnterText("FoilRemovalSetHeightCmd", "20 mm");
             EnterText("FoilRemovalSetQtyCmd", "2");
+            EnterText("FoilRemovalSetUpperRadiusCmd", "1 mm");
             Click(0.01, 0.01);
 
             Assert.NotNull(Tool.Rendering);
             var profile = CurvesOf("PROCESS_TYPE", "Foil_Removal");
-            Assert.Equal(4, profile.Count);
-            var points = profile.SelectMany(c => new[] { c.Shape.StartPoint, c.Shape.EndPoint }).ToList();
+            // Each tooth: two flanks, its apex rounded by the upper radius and half a root at each end by the lower radius (2 mm).
+            Assert.Equal(10, profile.Count);
+            Assert.Equal(new[] { 0.001, 0.001, 0.002, 0.002, 0.002, 0.002 }, profile.Select(c => c.Shape.Geometry).OfType<Circle>().Select(c => Math.Round(c.Radius, 9)).OrderBy(r => r));
+            var points = profile.SelectMany(c => new[] { c.Shape.StartPoint, c.Shape.EndPoint, CurveSegment.Create(c.Shape).MidPoint }).ToList();
             Assert.Contains(points, p => (p - Point.Create(0.01, 0.01, TwoDTechnologyInput.Thickness)).Magnitude < 1e-9);
             Assert.Equal(0.02, points.Max(p => p.Y) - points.Min(p => p.Y), 9);
         }
@@ -81,9 +85,9 @@ namespace BoostDesign.Tests
             Assert.NotNull(Tool.Rendering);
             Tool.ClickEnd(System.Drawing.Point.Empty, TwoDTechnologyInput.Ray(0.04, 0.01));
 
-            double period = 2 * 0.01 * Math.Tan(Math.PI / 12);
+            // Three whole 8.4 mm periods (a 10 mm tooth with 2 mm roots: four pieces) fit into the 30 mm drag.
             var profile = CurvesOf("PROCESS_TYPE", "Foil_Removal");
-            Assert.Equal(2 * (int)Math.Floor(0.03 / period), profile.Count);
+            Assert.Equal(12, profile.Count);
             Assert.All(profile, c => Assert.InRange(c.Shape.StartPoint.X, 0.01 - 1e-9, 0.04));
         }
 
@@ -102,21 +106,27 @@ namespace BoostDesign.Tests
             Assert.Equal(3, mInput.Part.Curves.Count);
         }
 
-        [Theory]
-        [InlineData(false, 7)]
-        [InlineData(true, 0)]
-        public void FoilRemovalOverAnExistingCurveHonoursTheIntersectionCheck(bool check, int imprinted)
+        [Fact]
+        public void FoilRemovalOverAnExistingCurveHonoursTheIntersectionCheck()
         {
             var curve = DesignCurve.Create(mInput.Part, CurveSegment.Create(Point.Create(0, 0.012, 0.002), Point.Create(0.03, 0.012, 0.002)));
+            var other = DesignCurve.Create(mInput.Part, CurveSegment.Create(Point.Create(0, 0.045, 0.002), Point.Create(0.03, 0.045, 0.002)));
             TcAddInFixture.Execute("FoilRemovalCmd");
             Assert.True(Command.GetCommand("FoilRemovalEnableIntersectionCmd").IsChecked);
-            if (!check)
-            {
-                TcAddInFixture.Execute("FoilRemovalEnableIntersectionCmd");
-            }
-
             Click(0.01, 0.01, curve);
-            Assert.Equal(imprinted, CurvesOf("PROCESS_TYPE", "Foil_Removal").Count);
+            Assert.Empty(CurvesOf("PROCESS_TYPE", "Foil_Removal"));
+
+            // Clicked on the curve, the profile (12 pieces) stands on it and crosses nothing: imprinted with the curve, which its copy replaces.
+            Click(0.01, 0.012, curve);
+            Assert.Equal(13, CurvesOf("PROCESS_TYPE", "Foil_Removal").Count);
+            Assert.True(curve.IsDeleted);
+            Assert.Equal(14, mInput.Part.Curves.Count);
+
+            // With the check off, a profile that crosses a curve is imprinted all the same.
+            TcAddInFixture.Execute("FoilRemovalEnableIntersectionCmd");
+            Click(0.01, 0.043, other);
+            Assert.Equal(26, CurvesOf("PROCESS_TYPE", "Foil_Removal").Count);
+            Assert.Equal(26, mInput.Part.Curves.Count);
         }
 
         [Fact]
@@ -137,8 +147,9 @@ namespace BoostDesign.Tests
 
             TcAddInFixture.Execute("LaserPreparationDeleteFromSequenceCmd");
             Click(0.045, 0.02, edge);
-            Assert.All(mInput.HoleEdges, e => Assert.False(e.TextAttributes.ContainsKey("SEQ_NUMBER")));
-            Assert.False(edge.NumberAttributes.ContainsKey("CLICKED_POSITION"));
+            // Gone with their propagated copies.
+            Assert.All(mInput.HoleEdges, e => Assert.Empty(e.TextAttributes));
+            Assert.Empty(edge.NumberAttributes);
         }
 
         [Fact]
@@ -146,9 +157,12 @@ namespace BoostDesign.Tests
         {
             TcAddInFixture.Execute("LaserPreparationCmd");
             var outer = mInput.Loop(0);
-            Click(0.05, 0.0, outer[0]);
+            Click(0.03, 0.0, outer[0]);
             Assert.All(outer, e => Assert.Equal("True", e.TextAttributes["LASER_CONTOUR_OUTER_LOOP"]));
-            Assert.Equal(0.05, outer[0].NumberAttributes["CLICKED_POSITION"], 9);
+            Assert.Equal(0.03, outer[0].NumberAttributes["CLICKED_POSITION"], 9);
+            // The outer contour keeps the orientation the user chose; the opposite one is propagated apart from it.
+            Assert.All(outer, e => Assert.Equal("CLOCKWISE", e.TextAttributes["LASER_CONTOUR_ORIENTATION"]));
+            Assert.All(outer, e => Assert.Equal("COUNTER_CLOCKWISE", e.TextAttributes[TcModelerEntity.PropagatedPrefix + "LASER_CONTOUR_ORIENTATION"]));
             Assert.False(outer[0].TextAttributes.ContainsKey("SEQ_NUMBER"));
 
             var hole = mInput.HoleEdges;
@@ -192,7 +206,7 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
-        public void HatchDefinitionDrawsParallelMarkLinesInAClosedOutline()
+        public void HatchDefinitionDrawsParallelMarkLinesInAClosedOutlineOnly()
         {
             var datum = DatumPlane.Create(mInput.Part, "Sketch", Plane.PlaneXY);
             var corners = new[] { Point.Create(0, 0, 0), Point.Create(0.02, 0, 0), Point.Create(0.02, 0.02, 0), Point.Create(0, 0.02, 0) };
@@ -211,6 +225,14 @@ namespace BoostDesign.Tests
 
             Click(0.01, 0.0, outline[0]);
             Assert.Equal(7, datum.Curves.Count(c => c.TextAttributes.ContainsKey("TRHatchDefinition")));
+
+            // An open outline is refused: it gets no hatches and leaves those of the closed one.
+            var open = new[] { Point.Create(0.03, 0.02, 0), Point.Create(0.03, 0, 0), Point.Create(0.05, 0, 0), Point.Create(0.05, 0.02, 0) };
+            var side = DesignCurve.Create(datum, CurveSegment.Create(open[1], open[2]));
+            DesignCurve.Create(datum, CurveSegment.Create(open[0], open[1]));
+            DesignCurve.Create(datum, CurveSegment.Create(open[2], open[3]));
+            Click(0.04, 0.0, side);
+            Assert.Equal(hatches.Select(h => h.Shape.StartPoint), datum.Curves.Where(c => c.TextAttributes.ContainsKey("TRHatchDefinition")).Select(h => h.Shape.StartPoint));
         }
 
         [Fact]
@@ -221,9 +243,11 @@ namespace BoostDesign.Tests
             Click(0.05, 0.0, side);
             Assert.DoesNotContain(mInput.DesignBody.Faces, f => f.TextAttributes.ContainsKey("AnchorFace"));
 
-            TcAddInFixture.Execute("DefineBaseLineFaceCommand");
+            // A refused pick leaves the tool active; a valid one ends it.
+            Assert.IsType<TcBaselineFaceDefinitionTool>(Tool);
             Click(0.01, 0.01, mInput.Top);
             Assert.Equal("True", mInput.Top.TextAttributes["AnchorFace"]);
+            Assert.IsNotType<TcBaselineFaceDefinitionTool>(Tool);
 
             TcAddInFixture.Execute("DefineBaseLineFaceCommand");
             var bottom = mInput.Part.SheetMetal.GetOppositeFace(mInput.Top);
