@@ -4,7 +4,6 @@ using DigitalRune.Geometry.Shapes;
 
 namespace DigitalRune.Geometry.Meshes
 {
-    // Minimal declaration added by h2b (used by the JRE render replacement); the owner extends it.
     public class TriangleMesh
     {
         private readonly List<Triangle> mTriangles = new List<Triangle>();

@@ -3,7 +3,6 @@ using DigitalRune.Mathematics.Algebra;
 
 namespace DigitalRune.Geometry.Shapes
 {
-    // Minimal declarations added by h2b (used by the JRE render replacement); the owner extends them.
     public struct Triangle
     {
         public Triangle(Vector3F vertex0, Vector3F vertex1, Vector3F vertex2)

@@ -1,7 +1,6 @@
 // Replacement for a third-party mesh library (DigitalRune.Mathematics.Algebra) that NuGet does not serve; it holds only the members the add-in calls.
 namespace DigitalRune.Mathematics.Algebra
 {
-    // Minimal declarations added by h2b (used by the JRE render replacement); the owner extends them.
     public struct Vector3F
     {
         public Vector3F(float x, float y, float z)

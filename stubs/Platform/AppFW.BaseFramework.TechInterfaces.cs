@@ -7,7 +7,7 @@ namespace Valdano.DradaRio.AppFW.BaseFramework.TechInterfaces
         Virtual
     }
 
-    // Minimal declaration added by the geometry-framework group (h4): the sub-type of a CAD error its exceptions carry; the owner extends it.
+    // The sub-type of a CAD error its exceptions carry.
     public enum TeCADErrorSubTypeInfo
     {
         None, ImportPartFailed, BendCreationFailed, BendLengthLesserThanLinearResolution, BendRadiusLesserThanLinearResolution, CircleContourMultipleElements,

@@ -202,13 +202,9 @@ namespace Valdano.DradaRio.AppFW.DocumentManagement
     /// <summary>Relations between a design (GAD) document and the manufacturing (GAM) documents made from it; the host stand-in holds design documents only.</summary>
     public class TcDocumentRelationsRepository : TiDocumentRelationsRepository
     {
-        private readonly Dictionary<TiDocument, TiDocument> mGadOfGam = new Dictionary<TiDocument, TiDocument>();
+        public bool IsGADDocument(TiDocument document) => document != null;
 
-        public void AddRelation(TiDocument gadDocument, TiDocument gamDocument) => mGadOfGam[gamDocument] = gadDocument;
-
-        public bool IsGADDocument(TiDocument document) => document != null && !mGadOfGam.ContainsKey(document);
-
-        public TiDocument GetGadDocumentForGam(TiDocument document) => document != null && mGadOfGam.TryGetValue(document, out var gad) ? gad : document;
+        public TiDocument GetGadDocumentForGam(TiDocument document) => document;
     }
 
     public static class TcDocumentHelper

@@ -34,7 +34,7 @@ namespace Valdano.DradaRio.AppFW.StartupComponent
 
     /// <summary>
     /// Passes the opening of the host's context menu and the setting of command filters on to the data sessions.
-    /// While subscribed, a context menu opening for the active window's selection raises ContextMenuOpening.
+    /// The host stand-in opens no context menu, so ContextMenuOpening is not raised.
     /// </summary>
     public sealed class TcContextMenuHelper
     {
@@ -55,19 +55,6 @@ namespace Valdano.DradaRio.AppFW.StartupComponent
         public void UnsubscribeContextMenuEvents() => IsContextMenuSubscribed = false;
 
         public void SubscribeCommandEvents() => IsCommandSubscribed = true;
-
-        /// <summary>The host opens a context menu; returns the menu the sessions filled, or null when not subscribed.</summary>
-        public TcContextMenu OpenContextMenu(TeContextMenuId contextMenuId)
-        {
-            if (!IsContextMenuSubscribed)
-            {
-                return null;
-            }
-
-            var menu = new TcContextMenu();
-            ContextMenuOpening?.Invoke(this, new TcContextMenuEventArgs(contextMenuId, menu));
-            return menu;
-        }
 
         /// <summary>Sets a command filter: the sessions may give it the objects the commands act on.</summary>
         public void SetCommandFilter(TcCommandFilter commandFilter)
@@ -137,21 +124,6 @@ namespace Valdano.DradaRio.AppFW.StartupComponent
                 agent.Start();
             }
         }
-    }
-
-    /// <summary>The application framework's components, for the component registry to register.</summary>
-    public static class TcAppFrameworkComponents
-    {
-        public static IEnumerable<object> CreateCoreComponents() => new object[]
-        {
-            new TcApplicationSettingsManager(), new TcLocalizationManager(), new TcDocumentManager(),
-            new TcDataSessionManager(), new TcUndoRedoClientManager()
-        };
-
-        public static IEnumerable<object> CreateInteractionComponents() => new object[]
-        {
-            new TcCommandManager(), new TcContextManager(), new TcPanelManager(), new TcPropertyPageManager()
-        };
     }
 
     /// <summary>Opens a file the host is asked to open as a new document of that path in a new window.</summary>

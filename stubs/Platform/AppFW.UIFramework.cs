@@ -348,7 +348,6 @@ namespace Valdano.DradaRio.AppFW.UIFramework
     /// <summary>Groups the add-in's ribbon tabs; the add-in registers it as a component.</summary>
     public class TcTabGroupManager
     {
-        public IDictionary<string, IList<string>> TabGroups { get; } = new Dictionary<string, IList<string>>();
     }
 
     /// <summary>Makes sure the panel components (panel manager and properties panel) are registered.</summary>

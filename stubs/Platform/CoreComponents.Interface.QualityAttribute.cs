@@ -90,8 +90,6 @@ namespace Valdano.DradaRio.CoreComponents.Interface.QualityAttribute
 
         private static IEnumerable<string> Values(string list) => list.Length == 0 ? null : list.Split(',').Select(v => v.Trim());
 
-        public static void RegisterAttributeGroup(Type objectType, string context, TcQualityGroupInfo group) => Groups.Add(Tuple.Create(objectType, context ?? string.Empty, group));
-
         public static IEnumerable<TcQualityGroupInfo> GetAttributeGroups(Type objectType, string context, bool includeInternal) =>
             Groups.Where(entry => entry.Item1.IsAssignableFrom(objectType) && (string.IsNullOrEmpty(context) || entry.Item2 == context))
                 .Select(entry => entry.Item3)

@@ -187,8 +187,6 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.Reactors
 
         public static TcBusyIndicatorHandler Instance { get; } = new TcBusyIndicatorHandler();
 
-        public bool IsBusy => mRunningTasks > 0;
-
         public event EventHandler BusyChanged;
 
         public void RegisterTask()
@@ -334,8 +332,6 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.Reactors
         public TiTaskToken TaskToken { get; set; }
 
         public IList<TcTaskTypeIdentification> ProblemIds { get; } = new List<TcTaskTypeIdentification>();
-
-        public IEnumerable<TcTaskTypeIdentification> TaskTypes => mTasks.Keys;
 
         public bool IsExecuting { get; private set; }
 

@@ -6,7 +6,7 @@ using DigitalRune.Mathematics.Algebra;
 
 namespace JRE.Interfaces.Geometry
 {
-    /// <summary>Something the render pipeline draws: triangles in world coordinates with one colour.</summary>
+    /// <summary>Something put into a scene: triangles in world coordinates with one colour.</summary>
     public interface IRenderObject
     {
         Color Color { get; }

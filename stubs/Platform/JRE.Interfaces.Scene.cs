@@ -5,7 +5,7 @@ using JRE.Interfaces.Geometry;
 
 namespace JRE.Interfaces.Scene
 {
-    /// <summary>An orthographic camera looking from Position at Target; its view fits the given objects into Width x Height pixels.</summary>
+    /// <summary>An orthographic camera looking from Position at Target onto the given objects, with an image of Width x Height pixels.</summary>
     public class TcOrthographicCamera
     {
         public TcOrthographicCamera(Vector3F position, Vector3F target, int width, int height, IEnumerable<IRenderObject> fitObjects)

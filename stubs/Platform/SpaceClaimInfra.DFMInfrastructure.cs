@@ -140,22 +140,15 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
     public static class TcDfMHelper
     {
         public const string ClearProblemsTask = "DFM_Clear_All_Problems_Task";
-        private static readonly Dictionary<Uri, TiTaskFactory> TaskFactories = new Dictionary<Uri, TiTaskFactory>();
 
         public static List<string> ExecutedTemplateRules { get; } = new List<string>();
 
-        // A task factory registered for the document, else the one of the document's data session.
-        public static void RegisterTaskFactory(Uri documentUri, TiTaskFactory taskFactory) => TaskFactories[documentUri] = taskFactory;
-
+        // The task factory of the document's data session.
         public static TiTaskFactory GetTaskFactory(Uri documentUri)
         {
             if (documentUri == null)
             {
                 return null;
-            }
-            if (TaskFactories.TryGetValue(documentUri, out var factory))
-            {
-                return factory;
             }
             Valdano.DradaRio.SystemFW.TcComponentRegistry.Instance.TryGetRegisteredComponent<Valdano.DradaRio.AppFW.MVVM.ViewModel.TiDataSessionManager>(out var sessions);
             return sessions?.GetDataSession(documentUri)?.TaskFactory;

@@ -338,8 +338,6 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public double InnerRadius { get => Bend.InnerRadius; set => Bend.InnerRadius = value; }
         public double BendAngle { get => Bend.Angle; set => Bend.Angle = value; }
         public double BendAllowance => Bend.BendAllowanceOverride ?? Bend.Allowance;
-        public double SecondBendAllowance => TryGetNumberAttribute("SECOND_BEND_ALLOWANCE", out var value) ? value : 0;
-        public double StepDistance => TryGetNumberAttribute("STEP_DISTANCE", out var value) ? value : 0;
 
         // Writes the allowance (neutral-fibre length) for a DIN 6935 compensation value v (negative for a bend):
         // allowance = outer legs + v, the legs measured as DIN 6935 does: 2 (r + s) for opening angles up to 90 degrees,

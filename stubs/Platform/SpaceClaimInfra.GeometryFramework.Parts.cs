@@ -364,7 +364,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 {
     using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.CustomObjects;
 
-    // A named object kept with a part; it updates itself when the objects it depends on change.
+    // A named object kept with a part; the add-in's object names the objects it depends on (Determinants) and updates itself (Update).
     public abstract class TcCustomObject
     {
         protected TcCustomObject(TcModelerPart part, string name, TcCustomObjectHandler handler)
@@ -382,11 +382,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         protected abstract bool Update();
         public bool IsInitialized { get; private set; }
 
-        // Takes the first look at the determinants so later changes are compared against them.
+        // Takes the first look at the determinants.
         protected void Initialize() => IsInitialized = Determinants != null;
-
-        // Runs the update when one of the determinants is among the changed objects.
-        public bool OnChanged(IEnumerable<IDocObject> changed) => changed.Intersect(Determinants).Any() && Update();
     }
 
     public interface TiCADPartTracker

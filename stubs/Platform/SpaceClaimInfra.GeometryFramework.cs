@@ -2,7 +2,6 @@
 // The namespace's types are in SpaceClaimInfra.GeometryFramework.<Group>.cs beside this file.
 namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 {
-    // Minimal declaration added by the ImportExport owner (h5); the GeometryFramework owner extends it.
     public interface Ti2DImportErrorElement
     {
     }

@@ -8,7 +8,7 @@ namespace Valdano.DradaRio.BoostDesign.Commands.LayoutAssistant
 {
   /// <summary>
   /// Ribbon button that reduces the current selection through the view model; the second argument
-  /// true selects reduction.
+  /// false selects reduction.
   /// </summary>
   internal class TcLayoutAssistantSelectionReducerCmd : TcLayoutAssistantToolCommand
   {
