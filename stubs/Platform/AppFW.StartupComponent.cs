@@ -33,8 +33,7 @@ namespace Valdano.DradaRio.AppFW.StartupComponent
     }
 
     /// <summary>
-    /// Passes the opening of the host's context menu and the setting of command filters on to the data sessions.
-    /// The host stand-in opens no context menu, so ContextMenuOpening is not raised.
+    /// Passes the setting of command filters on to the data sessions; the host stand-in opens no context menu.
     /// </summary>
     public sealed class TcContextMenuHelper
     {

@@ -101,6 +101,8 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtility
             tool.ToolWidth = TcLengthQuantity.FromMilliMeter(row.Number("Width"));
             tool.HeightFinishedZ = TcLengthQuantity.FromMilliMeter(row.Number("HeightZ"));
             tool.WorkingHeight = TcLengthQuantity.FromMilliMeter(row.Number("WorkingHeight"));
+            tool.GrooveRadius = TcLengthQuantity.FromMilliMeter(row.Number("GrooveRadius"));
+            tool.GrooveWidth = TcLengthQuantity.FromMilliMeter(row.Number("GrooveWidth"));
             return tool;
         }
     }

@@ -65,6 +65,8 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.ToolLibrary
     {
         TcLengthQuantity ToolWidth { get; }
         TcAngleQuantity ToolAngle { get; }
+        TcLengthQuantity GrooveRadius { get; }
+        TcLengthQuantity GrooveWidth { get; }
     }
 
     public interface TiLightWeightBendToolZBend : TiLightWeightBendTool
@@ -95,6 +97,8 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.ToolLibrary
         public TcLengthQuantity DieWidth => ToolWidth;
         public TcLengthQuantity HeightFinishedZ { get; set; }
         public TcLengthQuantity WorkingHeight { get; set; }
+        public TcLengthQuantity GrooveRadius { get; set; }
+        public TcLengthQuantity GrooveWidth { get; set; }
 
         public override string ToString() => Name;
     }

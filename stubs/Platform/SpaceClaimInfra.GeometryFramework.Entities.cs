@@ -291,7 +291,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public Bend SheetMetalBend { get; }
         protected Bend Bend => SheetMetalBend;
         public double? BendAllowanceOverride => Bend.BendAllowanceOverride;
-        public bool IsSupportedBendType() => true;
+        // Supported: a bend of a bending type the host's bend kinds give; one marked with another bending type (its BEND_TYPE) is not.
+        public bool IsSupportedBendType() => new[] { TeBendingType.radius_bend, TeBendingType.CONICAL, TeBendingType.hem, TeBendingType.jogging }.Contains(GetBendingType());
         public Valdano.DradaRio.ValdanoTechInfraInterface.TeWorkStep GetWorkStepForUnsupportedBends() => Valdano.DradaRio.ValdanoTechInfraInterface.TeWorkStep.Bending;
         public bool IsRadiusToolAssigned { get; set; }
         public IEnumerable<TcFace> BendFaces => Bend.Faces.Select(f => new TcFace(f));

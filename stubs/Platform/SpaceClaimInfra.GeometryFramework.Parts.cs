@@ -364,7 +364,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 {
     using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.CustomObjects;
 
-    // A named object kept with a part; the add-in's object names the objects it depends on (Determinants) and updates itself (Update).
+    // A named object kept with a part, naming the objects it depends on (Determinants).
     public abstract class TcCustomObject
     {
         protected TcCustomObject(TcModelerPart part, string name, TcCustomObjectHandler handler)

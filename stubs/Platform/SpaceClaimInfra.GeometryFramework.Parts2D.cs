@@ -125,7 +125,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public Component Template { get; }
     }
 
-    // Writes each component's curves and edges as the replacement's GEO file and keeps the bytes.
+    // Writes each component's curves (its sketch planes' too) and edges, mirrored when asked, as the replacement's GEO file and keeps the bytes.
     public static class TcPartInfoCreator
     {
         public static IEnumerable<TcPartInfo> CreatePartInfo(IEnumerable<Component> components, string extension, double thickness = 0,
@@ -148,7 +148,15 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             foreach (var component in components)
             {
                 var template = component.Template;
-                var curves = template.Curves.Select(c => c.Shape).Concat(template.Bodies.SelectMany(b => b.Edges).Select(e => (ITrimmedCurve)e.Shape)).ToList();
+                var curves = template.Curves.Concat(template.DatumPlanes.SelectMany(d => d.Curves)).Select(c => c.Shape)
+                    .Concat(template.Bodies.SelectMany(b => b.Edges).Select(e => (ITrimmedCurve)e.Shape)).ToList();
+                if (mirroring)
+                {
+                    // Mirrored as the add-in turns a mirrored occurrence over: 180 degrees about the Y axis through the part's centre.
+                    var centre = curves.Aggregate(Box.Empty, (box, c) => box | c.GetBoundingBox(Matrix.Identity)).Center;
+                    var mirror = Matrix.CreateRotation(Line.Create(centre, Direction.DirY), Math.PI);
+                    curves = curves.Select(c => (ITrimmedCurve)CurveSegment.Create(c).CreateTransformedCopy(mirror)).ToList();
+                }
                 var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ext);
                 TcExport.SaveCurves(curves, path, thickness > 0 ? thickness : template.SheetMetal?.Thickness ?? 0, materialName, rawMaterialName);
                 var data = File.ReadAllBytes(path);

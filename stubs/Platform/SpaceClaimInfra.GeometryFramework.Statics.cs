@@ -119,9 +119,51 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             return curves;
         }
 
-        // The depth and width sections of a form need its 3D faces, which the stand-in's forms do not carry: both are empty.
+        // The form cut by the vertical planes through the plane's origin along its X (depth) and Y (width), described as the base
+        // section is; kept, the sections are drawn into the form's part.
         public static Tuple<IEnumerable<TiFourierDescriptorData>, IEnumerable<TiFourierDescriptorData>> GetFormVerticalCrossSectionDescriptors(SheetMetalForm form, Plane plane, bool keep) =>
-            Tuple.Create(Enumerable.Empty<TiFourierDescriptorData>(), Enumerable.Empty<TiFourierDescriptorData>());
+            Tuple.Create(DescribeSection(form, plane, plane.Frame.DirX, TeFormCrossSection.Depth, keep), DescribeSection(form, plane, plane.Frame.DirY, TeFormCrossSection.Width, keep));
+
+        // Where the edges of the form's faces and its profile cross the cutting plane, joined in turn around their centre.
+        private static IEnumerable<TiFourierDescriptorData> DescribeSection(SheetMetalForm form, Plane plane, Direction along, TeFormCrossSection crossSection, bool keep)
+        {
+            var cut = Plane.Create(Frame.Create(plane.Frame.Origin, along, plane.Frame.DirZ));
+            var points = form.Faces.SelectMany(f => f.Shape.Edges).Cast<ITrimmedCurve>().Concat(form.Profile.Boundary)
+                .SelectMany(c => Crossings(c, cut)).Select(p => cut.ProjectPoint(p).Param).Distinct().ToList();
+            if (points.Count < 3)
+            {
+                return Enumerable.Empty<TiFourierDescriptorData>();
+            }
+            double u = points.Average(p => p.U), v = points.Average(p => p.V);
+            points = points.OrderBy(p => Math.Atan2(p.V - v, p.U - u)).ToList();
+            var sides = points.Select((p, i) => Tuple.Create(p, points[(i + 1) % points.Count])).ToList();
+            if (keep)
+            {
+                CreateProfileCrossSection(crossSection, sides.Select(e => (ITrimmedCurve)CurveSegment.Create(cut.Evaluate(e.Item1).Point, cut.Evaluate(e.Item2).Point)), form.Parent, true);
+            }
+            return Tc2DExport.GetFourierDescriptors(sides.Select(e => (ITrimmedCurve)CurveSegment.Create(Point.Create(e.Item1.U, e.Item1.V, 0), Point.Create(e.Item2.U, e.Item2.V, 0))));
+        }
+
+        // Where the curve crosses the plane: between samples on opposite sides, narrowed down.
+        private static IEnumerable<Point> Crossings(ITrimmedCurve curve, Plane plane)
+        {
+            const int samples = 64;
+            double Side(double t) => plane.SignedDistance(curve.Geometry.PointAt(t));
+            for (int i = 0; i < samples; i++)
+            {
+                double a = curve.Bounds.Parameter((double)i / samples), b = curve.Bounds.Parameter((double)(i + 1) / samples);
+                if (Side(a) * Side(b) > 0)
+                {
+                    continue;
+                }
+                for (int k = 0; k < 50; k++)
+                {
+                    double m = (a + b) / 2;
+                    if (Side(a) * Side(m) <= 0) b = m; else a = m;
+                }
+                yield return curve.Geometry.PointAt(a);
+            }
+        }
     }
 
     public static class Tc2DFormFeatureExtensions

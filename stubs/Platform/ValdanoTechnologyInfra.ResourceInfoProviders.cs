@@ -109,8 +109,8 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders
         public TcLengthQuantity GetToolRadiusByToolType(string toolTypeName) => (Find(toolTypeName) as TiLightWeightBendToolUpper)?.ToolRadius ?? new TcLengthQuantity(0);
         public TcLengthQuantity GetToolWidthByToolType(string toolTypeName) => (Find(toolTypeName) as TiLightWeightBendToolLower)?.ToolWidth ?? (Find(toolTypeName) as TiLightWeightBendToolZBend)?.DieWidth ?? new TcLengthQuantity(0);
         public TcLengthQuantity GetToolHeightByToolType(string toolTypeName) => (Find(toolTypeName) as TiLightWeightBendToolZBend)?.HeightFinishedZ;
-        public TcLengthQuantity GetToolGrooveRadius(string toolTypeName) => new TcLengthQuantity(0);
-        public TcLengthQuantity GetToolGrooveWidth(string toolTypeName) => new TcLengthQuantity(0);
+        public TcLengthQuantity GetToolGrooveRadius(string toolTypeName) => (Find(toolTypeName) as TiLightWeightBendToolLower)?.GrooveRadius ?? new TcLengthQuantity(0);
+        public TcLengthQuantity GetToolGrooveWidth(string toolTypeName) => (Find(toolTypeName) as TiLightWeightBendToolLower)?.GrooveWidth ?? new TcLengthQuantity(0);
         public TcAngleQuantity GetDieAngleByToolType(string toolTypeName) => (Find(toolTypeName) as TiLightWeightBendToolLower)?.ToolAngle ?? new TcAngleQuantity(0);
         public TiLength GetDieWidthByToolType(string toolTypeName) => (Find(toolTypeName) as TiLightWeightBendToolLower)?.ToolWidth;
         public TiLength GetPunchToolRadiusByToolType(string toolTypeName) => (Find(toolTypeName) as TiLightWeightBendToolUpper)?.ToolRadius;

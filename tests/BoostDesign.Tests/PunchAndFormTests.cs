@@ -16,6 +16,9 @@ using Valdano.DradaRio.ImportExport.Api;
 using Valdano.DradaRio.SystemFW;
 using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
 using Xunit;
+using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework._2DCompare;
+using Valdano.DradaRio.SpaceClaimInfra.SpaceClaimInfraInterface;
+using SpaceClaim.Api.V16.Geometry;
 using Point = SpaceClaim.Api.V16.Geometry.Point;
 
 namespace BoostDesign.Tests
@@ -238,5 +241,29 @@ namespace BoostDesign.Tests
         }
 
         private static TiDataSession Session() => TcComponentRegistry.Instance.GetRegisteredComponent<TiDataSessionManager>().CurrentDataSession;
+
+        [Fact]
+        public void AutomaticIdentificationTellsFormsOfOneOutlineApartByTheirSections()
+        {
+            var cup = mInput.AddCup(0.05, 0.03, 0.004, 0.003, "CUP_CIRCLE");
+            cup.SetTextAttribute("FORMING_TYPE", "PCSUSUnidentified"); // no library tool has its size: it is identified by its shape
+            var library = (TcFourierDataProvider)TcComponentRegistry.Instance.GetRegisteredComponent<TiFourierDataProvider>();
+            library.Register("7002", "Deep cup 8", Sections(0.004, 0.006));
+            library.Register("7001", "Cup 8", Sections(0.004, 0.003));
+            TcAddInFixture.Execute("FormTemplateIdentificationCmd");
+            TcAddInFixture.Execute("IdentifyFormToolCompleteCmd");
+
+            cup.TryGetTextAttribute("FORM_TOOL_ID", out string id);
+            Assert.Equal("7001", id);
+        }
+
+        // A library cup: its round outline, and as depth and width sections a rectangle of its diameter and height.
+        private static Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>> Sections(double radius, double height)
+        {
+            var corners = new[] { Point.Create(-radius, 0, 0), Point.Create(radius, 0, 0), Point.Create(radius, height, 0), Point.Create(-radius, height, 0) };
+            var section = Tc2DExport.GetFourierDescriptors(corners.Select((p, i) => (ITrimmedCurve)CurveSegment.Create(p, corners[(i + 1) % 4])));
+            var outline = Tc2DExport.GetFourierDescriptors(new[] { CurveSegment.Create(Circle.Create(Frame.World, radius)) });
+            return new Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>> { [TeFormCrossSection.Base] = outline, [TeFormCrossSection.Depth] = section, [TeFormCrossSection.Width] = section };
+        }
     }
 }

@@ -229,5 +229,22 @@ namespace BoostDesign.Tests
             Assert.True(CadPart(session).IsValid);
             Assert.DoesNotContain("SheetMetal_NoToolTypeAssigned", Problems(session));
         }
+
+        [Fact]
+        public void BendOfAnUnsupportedBendingTypeTakesItsOwnWorkStep()
+        {
+            var settings = TcComponentRegistry.Instance.GetRegisteredComponent<Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings.TiApplicationSettingsManager>();
+            settings.SetValue("SheetMetal.Design.DefaultWorkStep", "Automatic"); // as set in the add-in's settings file
+            TcDesignDataSession session = NewPart(out Part part);
+            Bend bead = part.SheetMetal.AddBend(new CylindricalBend(part, 0.002, System.Math.PI / 2, new[] { SheetMetalPartInput.Flange(part, 0.2, 0.01) }));
+            bead.SetTextAttribute("BEND_TYPE", "Bead");
+            CadPart(session).IsValid = false;
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Unfold_UnfoldPart"), null);
+            settings.SetValue("SheetMetal.Design.DefaultWorkStep", "Bending");
+
+            var bends = CadPart(session).Bends.ToList();
+            Assert.Equal(TeWorkStep.Automatic, bends.Single(b => b.SheetMetalBend.SheetMetalBend != bead).WorkStep);
+            Assert.Equal(TeWorkStep.Bending, bends.Single(b => b.SheetMetalBend.SheetMetalBend == bead).WorkStep);
+        }
     }
 }

@@ -4,6 +4,9 @@ using SpaceClaim.Api.V16.Display;
 using SpaceClaim.Api.V16.Geometry;
 using Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings;
 using Valdano.DradaRio.BoostDesign.Tools;
+using Valdano.DradaRio.ImportExport.Api;
+using Valdano.DradaRio.ImportExport.Api.SheetMetal;
+using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 using Valdano.DradaRio.SystemFW;
 using Xunit;
 using static BoostDesign.Tests.TwoDToolsInput;
@@ -235,6 +238,30 @@ namespace BoostDesign.Tests
             Assert.Equal(differences == 0 ? System.Drawing.Color.Green : System.Drawing.Color.Red, drawn.Style.LineColor);
             Assert.Equal(differences == 0 ? 10 : differences, drawn.Primitives.Count);
             Assert.Empty(window.ActiveContext.Selection);
+            window.Close();
+        }
+
+        [Fact]
+        public void PartIdentificationOfSameShapesSavesThePartMirrored()
+        {
+            Window window = NewWindow();
+            Part sheet = Part.Create(window.Document, "Sheet");
+            Component.Create(window.Document.MainPart, sheet);
+            var corners = new[] { Point.Create(0, 0, 0), Point.Create(0.1, 0, 0), Point.Create(0, 0.05, 0) }; // its right angle on the left
+            Sketch(DatumPlane.Create(sheet, "Sketch", Plane.PlaneXY), corners.Select((p, i) => (ITrimmedCurve)CurveSegment.Create(p, corners[(i + 1) % 3])));
+            var settings = TcComponentRegistry.Instance.GetRegisteredComponent<TiApplicationSettingsManager>();
+            settings.SetValue("SheetMetal.Design.SavePartIdentificationToFAB", true); // as the user switches it on in the options
+            TcAddInFixture.Execute("AutoIdentifyCmd");
+            var tool = (TcPartIdentificationTool)window.ActiveTool;
+            tool.Click(System.Drawing.Point.Empty, Line.Create(Point.Origin, Direction.DirZ));
+            tool.DataContext.ExecutePartIdentification(TeTwoDimensionalPartExtractionMode.ProfilesWithSameGeometryShape); // no command offers this mode
+            ToolGuide(tool, 0).Execute();
+            settings.SetValue("SheetMetal.Design.SavePartIdentificationToFAB", false);
+
+            string file = "/tmp/" + sheet.Components.Single().Template.Name + ".geo"; // beside the document
+            var lines = TcImport.Create(new TcImportInput(file), null).SheetMetalModel.AllContours.Single().Elements.OfType<TcLineElement>().ToList();
+            System.IO.File.Delete(file);
+            Assert.Equal(lines.Max(l => l.Start.X), lines.OrderBy(l => l.Start.Y).Last().Start.X); // its right angle on the right
             window.Close();
         }
     }
