@@ -298,7 +298,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public Bend SheetMetalBend { get; }
         protected Bend Bend => SheetMetalBend;
         public double? BendAllowanceOverride => Bend.BendAllowanceOverride;
-        public bool IsSupportedBendType() => true;
+        // Supported: a bend of a bending type the host's bend kinds give; one marked with another bending type (its BEND_TYPE) is not.
+        public bool IsSupportedBendType() => new[] { TeBendingType.radius_bend, TeBendingType.CONICAL, TeBendingType.hem, TeBendingType.jogging }.Contains(GetBendingType());
         public Valdano.DradaRio.ValdanoTechInfraInterface.TeWorkStep GetWorkStepForUnsupportedBends() => Valdano.DradaRio.ValdanoTechInfraInterface.TeWorkStep.Bending;
         public bool IsRadiusToolAssigned { get; set; }
         public IEnumerable<TcFace> BendFaces => Bend.Faces.Select(f => new TcFace(f));
@@ -345,8 +346,6 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public double InnerRadius { get => Bend.InnerRadius; set => Bend.InnerRadius = value; }
         public double BendAngle { get => Bend.Angle; set => Bend.Angle = value; }
         public double BendAllowance => Bend.BendAllowanceOverride ?? Bend.Allowance;
-        public double SecondBendAllowance => TryGetNumberAttribute("SECOND_BEND_ALLOWANCE", out var value) ? value : 0;
-        public double StepDistance => TryGetNumberAttribute("STEP_DISTANCE", out var value) ? value : 0;
 
         // Writes the allowance (neutral-fibre length) for a DIN 6935 compensation value v (negative for a bend):
         // allowance = outer legs + v, the legs measured as DIN 6935 does: 2 (r + s) for opening angles up to 90 degrees,
