@@ -11,7 +11,9 @@ using Valdano.DradaRio.CoreComponents.Interface.TaskFramework;
 
 namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
 {
-    public enum TeReadOutValueConverter { MillimeterToUserDefinedUnit, EqualHigherTolerance, Distance, Length }
+    // Every value a rule hands to a readout is a length: the converters the rules name are the length converter under
+    // those names.
+    public enum TeReadOutValueConverter { Length, MillimeterToUserDefinedUnit = Length, EqualHigherTolerance = Length, Distance = Length }
 
     // The problem-named strategies are the general ones under the names the rules use: a value readout (separation,
     // radius, flange length) highlights with its text, a surface problem (form direction) highlights only.
@@ -61,6 +63,13 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
             container.AddValue("AffectedFeatureList", AffectedFeatureList);
             base.TtngSerialize(container);
         }
+
+        // Two violations of one rule differ in the features they affect and the values they show.
+        public override bool Equals(object obj) =>
+            obj is TcDFMRulesParam other && base.Equals(obj) && other.AffectedFeatureList.SequenceEqual(AffectedFeatureList)
+            && (other.DisplayNameParams ?? new List<string>()).SequenceEqual(DisplayNameParams ?? new List<string>());
+
+        public override int GetHashCode() => base.GetHashCode();
     }
 
     public class TcTemplateDfMRulesParam : TcTaskParam
@@ -74,6 +83,12 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
         public string TaskDescription { get; set; }
         public TePriority TaskPriority { get; set; }
         public TeProblemViewStrategy ProblemViewStrategy { get; set; }
+
+        // Two template problems differ in the problem they name and the features they affect.
+        public override bool Equals(object obj) =>
+            obj is TcTemplateDfMRulesParam other && base.Equals(obj) && other.ProblemName == ProblemName && other.AffectedFeatures.SequenceEqual(AffectedFeatures);
+
+        public override int GetHashCode() => base.GetHashCode();
     }
 
     public interface TiDfMRule
@@ -129,7 +144,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
                 {
                     Name = (string)e.Attribute("Name") ?? taskId,
                     TaskId = string.IsNullOrEmpty(taskId) ? null : new TcTaskTypeIdentification(taskId),
-                    IsHardCodedRule = ((bool?)e.Attribute("HardCoded")) ?? true,
+                    // A rule read with a rule file of its own is a template rule, not one coded in the add-in.
+                    IsHardCodedRule = ((bool?)e.Attribute("HardCoded")) ?? string.IsNullOrEmpty((string)e.Attribute("FileName")),
                     RunDuringValidation = ((bool?)e.Attribute("RunDuringValidation")) ?? true,
                     FileName = (string)e.Attribute("FileName")
                 });
@@ -141,8 +157,6 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
     {
         public const string ClearProblemsTask = "DFM_Clear_All_Problems_Task";
         private static readonly Dictionary<Uri, TiTaskFactory> TaskFactories = new Dictionary<Uri, TiTaskFactory>();
-
-        public static List<string> ExecutedTemplateRules { get; } = new List<string>();
 
         // A task factory registered for the document, else the one of the document's data session.
         public static void RegisterTaskFactory(Uri documentUri, TiTaskFactory taskFactory) => TaskFactories[documentUri] = taskFactory;
@@ -188,11 +202,45 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
         public static void ClearReportedDfMProblems(TiTaskFactory taskFactory, TiTaskToken taskToken) =>
             taskFactory?.CreateAndQueueTask(new TcTaskTypeIdentification(ClearProblemsTask), null, taskToken);
 
-        // Template rules come from the technology's rule files; the rule engine that reads them is not part of the replacement, so a run is only recorded.
-        public static void ExecuteTemplateRule(string fileName) => ExecutedTemplateRules.Add(fileName);
+        // A template rule's file beside the add-in: <TemplateRule Name=".." Description=".." Priority="Critical|Warning"
+        // ErrorType="Error|ErrorWithSolution" ViewStrategy=".." Generator="type" MaximumFeatures="n"/>. The rule is evaluated
+        // on the primitives that the generator it names (a type of the add-in's assembly) builds for the active document's
+        // CAD part, the part's feature labels (CreateBendIndexPrimitiveGraphic): more labels than MaximumFeatures break it.
+        // The verdict goes to the template rule task, which reports or removes its problem.
+        public static void ExecuteTemplateRule(string fileName)
+        {
+            var rule = XDocument.Load(Path.Combine(Path.GetDirectoryName(Valdano.DradaRio.SystemFW.Helper.TcAssemblyHelper.RootAssembly.Location) ?? ".", fileName)).Root;
+            var document = Valdano.DradaRio.SystemFW.TcComponentRegistry.Instance.GetRegisteredComponent<Valdano.DradaRio.AppFW.DocumentManagement.TiDocumentManager>()?.ActiveDocument;
+            Valdano.DradaRio.SystemFW.TcComponentRegistry.Instance.TryGetRegisteredComponent<Valdano.DradaRio.AppFW.MVVM.ViewModel.TiDataSessionManager>(out var sessions);
+            var cadPart = document == null ? null : sessions?.GetDataSession(document.Uri)?.DataScope?.GetPDMObject<Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel.TcCADPart>();
+            var taskFactory = GetTaskFactory(document?.Uri);
+            if (cadPart == null || taskFactory == null)
+            {
+                return;
+            }
+            var generator = Valdano.DradaRio.SystemFW.Helper.TcAssemblyHelper.RootAssembly.GetType((string)rule.Attribute("Generator"), true);
+            var graphic = (TcGraphic)generator.GetMethod("CreateBendIndexPrimitiveGraphic").Invoke(null, new object[] { cadPart });
+            if (graphic == null)
+            {
+                return;
+            }
+            taskFactory.CreateAndQueueTask(new TcTaskTypeIdentification("DFM_Technology_Template_Solution"), new TcTemplateDfMRulesParam
+            {
+                IsRuleFailed = CountPrimitives(graphic.Graphic) > (int)rule.Attribute("MaximumFeatures"),
+                ProblemName = (string)rule.Attribute("Name"),
+                TaskDescription = (string)rule.Attribute("Description"),
+                TaskPriority = (TePriority)Enum.Parse(typeof(TePriority), (string)rule.Attribute("Priority") ?? nameof(TePriority.Warning)),
+                DFMErrorType = (TeDFMErrorType)Enum.Parse(typeof(TeDFMErrorType), (string)rule.Attribute("ErrorType") ?? nameof(TeDFMErrorType.Error)),
+                ProblemViewStrategy = (TeProblemViewStrategy)Enum.Parse(typeof(TeProblemViewStrategy), (string)rule.Attribute("ViewStrategy") ?? nameof(TeProblemViewStrategy.Highlight)),
+                AffectedFeatures = cadPart.Bends.Select(b => (object)b.SheetMetalBend).Concat(cadPart.Forms.Select(f => f.SheetMetalForm)).Where(f => f != null).ToList(),
+                Graphics = graphic
+            });
+        }
+
+        private static int CountPrimitives(SpaceClaim.Api.V16.Display.Graphic graphic) => graphic.Primitives.Count + graphic.Graphics.Sum(CountPrimitives);
     }
 
-    // Runs every registered rule that has a task on the given geometry.
+    // Runs every registered rule on the given geometry: a rule with a task as that task, a template rule from its rule file.
     public class TcGeometryChangeEventGenerator
     {
         public void AnalyseFeatures(TiTaskFactory taskFactory, IEnumerable<TiSerializable> geometryEntities)
@@ -207,6 +255,10 @@ namespace Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure
             foreach (var rule in TcDfMRuleRepository.Instance.AllRules.Where(r => r.TaskId != null && IsEnabled(r)))
             {
                 taskFactory.CreateAndQueueTask(rule.TaskId, param);
+            }
+            foreach (var rule in TcDfMRuleRepository.Instance.AllRules.Where(r => !r.IsHardCodedRule && !string.IsNullOrEmpty(r.FileName) && IsEnabled(r)))
+            {
+                TcDfMHelper.ExecuteTemplateRule(rule.FileName);
             }
         }
 

@@ -213,8 +213,9 @@ namespace Valdano.DradaRio.ValdanoTechInfraInterface
     public enum TeWorkStep
     {
         Bend,
-        // The bending work step, asked for under this name too.
+        // The bending work step, asked for under these names too.
         Bending = Bend,
+        BENDING = Bend,
         DieBending,
         Alignment,
         MANUAL,
@@ -223,7 +224,6 @@ namespace Valdano.DradaRio.ValdanoTechInfraInterface
         Forcing,
         BendProcessing,
         DEEPDRAWING,
-        BENDING,
         FORM,
         AUTOMATIC,
         SEMIAUTOMATIC

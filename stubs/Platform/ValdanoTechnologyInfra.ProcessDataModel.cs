@@ -84,11 +84,21 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public TcLength BendDeduction => new TcLength(Bend.ToDeduction(BendAllowance.Value, SheetMetalBend.GetBendInnerRadius(), Thickness?.Value ?? 0, SheetMetalBend.GetBendAngle()));
         public TcAngle PreBendAngle { get => mPreBendAngle ?? new TcAngle(0); set => mPreBendAngle = value; }
         public TcLength BendRadius => new TcLength(SheetMetalBend.GetBendInnerRadius());
-        // Unless set, the manufacturing radius stored on the bend (TcSheetMetalUtils.SetManufacturingRadiusDeduction), else the bend's radius.
+        // Unless set, the manufacturing radius stored on the bend (TcSheetMetalUtils.SetManufacturingRadiusDeduction), else the
+        // one the bend technology gives for the bend with its upper tool (from the tool library).
         public TcLength ManufacturingRadius
         {
-            get => mManufacturingRadius ?? (SheetMetalBend != null && SheetMetalBend.TryGetNumberAttribute("MANUFACTURING_BEND_RADIUS", out var radius) ? new TcLength(radius) : BendRadius);
+            get => mManufacturingRadius ?? (SheetMetalBend != null && SheetMetalBend.TryGetNumberAttribute("MANUFACTURING_BEND_RADIUS", out var radius) ? new TcLength(radius) : TechnologyRadius());
             set => mManufacturingRadius = value;
+        }
+
+        private TcLength TechnologyRadius()
+        {
+            var tools = new TcBendTechnologyProvider(null);
+            var bendFactorParams = ResourceInfoProviders.BendDeductionProvider.TcBendDeductionRadiusCorrectionHelper.GetBendFactorParams(Thickness?.Value ?? 0, LowerToolCategory, tools.GetToolCategoryByToolTypeName(UpperToolType),
+                BendingMethod, BendRadius.Value, Math.PI - SheetMetalBend.GetBendAngle(), 0, tools.GetToolRadiusByToolType(UpperToolType).ToMeter(), 0, 0, 0, 0);
+            return new TcLength(ResourceInfoProviders.BendDeductionProvider.TcBendDeductionRadiusCorrectionHelper.GetDeductionAndRadius(
+                new ResourceInfoProviders.BendDeductionProvider.TsBendFactorParamsProvider { BendFactorParams = bendFactorParams }, null, null, null, default).BendRadiusCorrection);
         }
 
         // Unless set, the bend length is the inner bend face's area over its arc length r * angle.

@@ -1,8 +1,10 @@
 // Replacement for the maker's platform (Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDeductionProvider): a small working replacement holding only the members the add-in calls.
 using System;
+using System.Linq;
 using Valdano.DradaRio.AppFW.BaseFramework.TechInterfaces;
 using Valdano.DradaRio.Common.ServiceFacadeUtility.BendLibrary.BasicData;
 using Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.MaterialLibrary;
+using Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.ToolLibrary;
 using Valdano.DradaRio.ValdanoTechInfraInterface;
 
 namespace Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDeductionProvider
@@ -34,7 +36,7 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDedu
 
     // Bend deduction after DIN 6935 from thickness s, inner radius r and opening angle beta (radians). The deduction
     // handed out is -v (positive for a real bend); the calculators negate it and write DIN's compensation v on the bend.
-    // The radius correction is the inner radius, the K-factor k / 2.
+    // The radius correction is the manufacturing radius (IsRadiusPunch), the K-factor k / 2.
     public static class TcBendDeductionRadiusCorrectionHelper
     {
         public static TcBendFactorParams GetBendFactorParams(double thickness, string lowerToolCategory, string upperToolCategory,
@@ -68,10 +70,15 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDedu
             return new TcBendDeductionRadiusCorrection
             {
                 BendDeductionCorrection = -GetDinDeduction(s, r, p.OpeningAngle, k),
-                BendRadiusCorrection = r,
+                BendRadiusCorrection = p.UpperToolRadius > 0 && IsRadiusPunch(p.UpperToolCategory) ? p.UpperToolRadius : r,
                 KFactor = k / 2
             };
         }
+
+        // A radius punch (by its category in the tool library) forms the bend to its own radius, the manufacturing radius;
+        // with any other punch or none the bend keeps its inner radius.
+        private static bool IsRadiusPunch(string upperToolCategory) =>
+            !string.IsNullOrEmpty(upperToolCategory) && new TcBendTechnologyProvider(null).GetUpperToolsByToolCategoryName(upperToolCategory).Any(t => t is TiLightWeightBendToolRadius);
 
         // DIN 6935 correction factor k = 0.65 + 0.5 lg(r/s), 1 for r/s > 5.
         public static double GetCorrectionFactor(double innerRadius, double thickness)

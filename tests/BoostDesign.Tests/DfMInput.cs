@@ -54,6 +54,22 @@ namespace BoostDesign.Tests
             return part;
         }
 
+        // A sheet-metal part with forms (3 mm up, 2 cm apart on its 10 cm flange) made before its one bend.
+        public static Part FormedPart(Window window, int forms)
+        {
+            Part part = Part.Create(window.Document, "Part");
+            Component.Create(window.Document.MainPart, part);
+            PlanarFace(part, -0.1, 0.1, 0.05);
+            part.MakeSheetMetal(0.002);
+            for (int i = 0; i < forms; i++)
+            {
+                Form(part, -0.09 + 0.02 * i, false);
+            }
+
+            part.SheetMetal.AddBend(new CylindricalBend(part, 0.002, System.Math.PI / 2, new[] { PlanarFace(part, 0, 0.01, 0.05) }));
+            return part;
+        }
+
         // A sheet-metal part of one body: a 5 cm flange, a bend face 1 cm wide, then a flange `flange` long, joined at shared edges.
         public static Part FlangedPart(Window window, double flange, string upperToolType = null)
         {

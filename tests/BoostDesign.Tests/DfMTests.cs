@@ -9,7 +9,11 @@ using Valdano.DradaRio.BoostDesign.Tools;
 using Valdano.DradaRio.CoreComponents.Interface.TaskFramework;
 using Valdano.DradaRio.CoreComponents.TaskFramework;
 using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
+using Valdano.DradaRio.SpaceClaimAppFwWrappers;
 using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
+using Valdano.DradaRio.SystemFW;
+using Valdano.DradaRio.UndoRedoClientFramework;
+using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
 using Xunit;
 
 namespace BoostDesign.Tests
@@ -221,6 +225,7 @@ namespace BoostDesign.Tests
             Readout readout = tool.Readouts.Single();
             Assert.True(readout.UseLeader);
             Assert.Equal(DFMResource.DFM_RULE_DISPLAYTEXT_RADIUS, readout.Fields.Single().Label);
+            Assert.Equal("1 mm", Assert.IsAssignableFrom<TcValueConverter>(readout.Fields.Single().Converter).Text);
         }
 
         [Fact]
@@ -285,6 +290,60 @@ namespace BoostDesign.Tests
             Graphic rendering = Assert.IsType<TcDfMTool>(window.ActiveTool).Rendering;
             Assert.Same(param.Graphics.Graphic, rendering);
             Assert.Single(rendering.Graphics.SelectMany(g => g.Primitives));
+        }
+
+        [Fact]
+        public void EachViolationOfARuleIsItsOwnProblem()
+        {
+            Window window = DfMInput.NewWindow();
+            Part part = DfMInput.BentPart(window, "Part", 0.003, 0.002, 0.05, 0, 0.05);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+
+            var affected = DfMInput.Problems(window).Where(p => p.ProblemId.TaskTypeID == "DFM_Bend_Minimum_InnerRadius_Problem")
+                .Select(p => ((TcSheetMetalBend)((TcDFMRulesParam)p.AdditionalParams).AffectedFeatureList.Single()).SheetMetalBend);
+            Assert.Equal(part.SheetMetal.Bends, affected);
+        }
+
+        [Fact]
+        public void BendInnerRadiusRuleFlagsABendThatItsRadiusPunchFormsToAnotherRadius()
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.FlangedPart(window, 0.05, "P-R5");
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Equal(new[] { "2 mm", "5 mm" }, DfMInput.Problems(window).Single(p => p.ProblemId.TaskTypeID == "DFM_Bend_InnerRadius_Problem").DisplayNameParams);
+        }
+
+        [Fact]
+        public void TemplateRuleOfTheRuleListFlagsAPartWithMoreFeaturesThanItAllowsAndIsListedAmongTheMoreRules()
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.FormedPart(window, 4);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Equal(new[] { "More than 4 bends and forms" }, DfMInput.Problems(window).Single(p => p.ProblemId.TaskTypeID == "DFM_Technology_Template_Problem").DisplayNameParams);
+            DfMInput.Pick("DFM_Technology_Template_Problem");
+            Assert.Equal(5, Assert.IsType<TcDfMTool>(window.ActiveTool).Rendering.Graphics.SelectMany(g => g.Primitives).Count());
+
+            Window fewer = DfMInput.NewWindow();
+            DfMInput.FormedPart(fewer, 3);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.DoesNotContain("DFM_Technology_Template_Problem", DfMInput.ProblemIds(fewer));
+            Assert.Contains("MaximumFeaturesTemplateRule", TcDfMRuleRepository.Instance.AllRules.Where(rule => !rule.IsHardCodedRule).Select(rule => rule.Name));
+        }
+
+        [Fact]
+        public void AChangeInOneDocumentLeavesAnotherDocumentsProblems()
+        {
+            Window untouched = DfMInput.NewWindow();
+            DfMInput.BentPart(untouched, "Part", 0.003, 0.003, 3.0);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Contains("DFM_Part_Thickness_Problem", DfMInput.ProblemIds(untouched));
+
+            Window changed = DfMInput.NewWindow();
+            DfMInput.BentPart(changed, "Part", 0.002, 0.002);
+            TcComponentRegistry.Instance.GetRegisteredComponent<TiUndoRedoClientManager>().CreateCheckPoint("Pull");
+
+            Assert.True(DfMInput.Session(untouched).DataScope.GetPDMObject<TcCADPart>().IsValid);
+            Assert.Contains("DFM_Part_Thickness_Problem", DfMInput.ProblemIds(untouched));
         }
 
         private static List<string> Analyse(string name, double thickness, double radius, double depth, params double[] bendsAt)
