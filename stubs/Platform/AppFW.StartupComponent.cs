@@ -173,12 +173,18 @@ namespace Valdano.DradaRio.AppFW.StartupComponent
         }
     }
 
-    /// <summary>Opens 2D sheet-metal geometry (GEO) files; its options are those of the given options page command.</summary>
+    /// <summary>Opens 2D sheet-metal geometry (GEO) files, their contours read into the new document's main part; its options are those of the given options page command.</summary>
     public class TcSCSheetMetal2DFileOpenHandler : TcSCFileOpenHandlerBase
     {
         public TcSCSheetMetal2DFileOpenHandler()
             : base("Sheet metal 2D", "geo")
         {
+        }
+
+        public override void OpenFile(string path, Window window)
+        {
+            base.OpenFile(path, window);
+            ImportExport.Api.TcImport.Create(new ImportExport.Api.TcImportInput(path), null).CreateGeometry(LastOpenedDocument.MainPart);
         }
 
         public Command OptionsPage { get; set; }

@@ -1,5 +1,6 @@
 // Replacement for the maker's platform (Valdano.DradaRio.DesignInfrastructure): a small working replacement holding only the members the add-in calls.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Valdano.DradaRio.AppFW.DocumentManagement;
 using Valdano.DradaRio.CoreComponents.Interface.PDMManager;
@@ -10,11 +11,13 @@ using Valdano.DradaRio.ImportExport.Api;
 using Valdano.DradaRio.ProcessDataModel;
 using Valdano.DradaRio.SystemFW;
 using Valdano.DradaRio.TaskFramework;
+using Valdano.DradaRio.TechnologyUtility;
 using Valdano.DradaRio.WorkflowController;
 
 namespace Valdano.DradaRio.DesignInfrastructure
 {
-    // The platform's import into a document's work piece: the file's contours and bend lines become design curves of the document's main part.
+    // The platform's import into a document's work piece: the file's contours and bend lines become design curves of the document's main part,
+    // and the file becomes the designed part's import; that change of the design node has its reactors rebuild the part.
     public class TcImportPartInWorkReactor : TcReactorCore
     {
         public TcImportPartInWorkReactor(TiReactorInfo reactorInfo, TiPDMManager pdmManager)
@@ -49,6 +52,12 @@ namespace Valdano.DradaRio.DesignInfrastructure
             if (task.AdditionalParam is TcImportGeometryInWorkTaskParam param && document?.MainPart != null)
             {
                 TcImport.Create(new TcImportInput(param.FilePath), null).CreateGeometry(document.MainPart);
+                var designedPart = PDMManager.GetObject(PDMManager.RootUri) as TcDesignedPart;
+                if (designedPart != null)
+                {
+                    designedPart.ImportPartName = Path.GetFileName(param.FilePath);
+                    PDMManager.SetData(PDMManager.RootUri, designedPart);
+                }
             }
         }
     }

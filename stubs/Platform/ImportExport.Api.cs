@@ -246,11 +246,20 @@ namespace Valdano.DradaRio.ImportExport.Api
 
     public static class TcExport
     {
-        // Writes the part's flat pattern: its design curves and the edges of its bodies, put into the XY plane.
+        // Writes the part's flat pattern: its design curves and the edges of its bodies, measured in the frame of the part's anchor
+        // face (the face's side up; the world's frame without an anchor face), the frame the flat pattern is laid back from.
         public static TsGeoServiceTransformations SaveFlatPattern(Part foldedPart, string path, object unitsSystem, bool isSalvageMode, double thickness,
             TiApplicationSettingsManager applicationSettings, TsReNotchSettings replacementOptions)
         {
-            var curves = foldedPart.Curves.Select(c => c.Shape).Concat(foldedPart.Bodies.SelectMany(b => b.Shape.Edges).Cast<ITrimmedCurve>());
+            var anchorFace = TcSpaceClaimUtils.GetAnchorFace(foldedPart)?.Shape;
+            var frame = anchorFace?.GetGeometry<Plane>()?.Frame;
+            if (frame != null && anchorFace.IsReversed)
+            {
+                frame = Frame.Create(frame.Origin, frame.DirX, -frame.DirY);
+            }
+            var toFrame = frame == null ? Matrix.Identity : Matrix.CreateMapping(frame).Inverse;
+            var curves = foldedPart.Curves.Select(c => c.Shape).Concat(foldedPart.Bodies.SelectMany(b => b.Shape.Edges).Cast<ITrimmedCurve>())
+                .Select(c => (ITrimmedCurve)CurveSegment.Create(c).CreateTransformedCopy(toFrame));
             SaveCurves(curves, path, thickness, string.Empty, string.Empty);
             return TsGeoServiceTransformations.DefaultTransformations;
         }

@@ -168,12 +168,36 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public static IEnumerable<Ts2DImportErrorInfo> GetExportErrors(Part foldedPart, TsGeoServiceTransformations transformations) =>
             Tc2DProcessingUtility.GetImportErrors(foldedPart);
 
-        private static IEnumerable<ITrimmedCurve> PartCurves(Part part) =>
-            part.Curves.Select(c => c.Shape).Concat(part.Bodies.SelectMany(b => b.Edges).Where(e => !e.IsDeleted).Select(e => (ITrimmedCurve)e.Shape)).ToList();
+        // The part's curves and the edges of its bodies, each stretch of the XY plane (where a GEO file lays them) once: a body made
+        // of the part's curves, flanges sharing an edge and the two sides of a sheet do not give an element twice.
+        internal static IEnumerable<ITrimmedCurve> PartCurves(Part part)
+        {
+            Point Flat(Point p) => Point.Create(p.X, p.Y, 0);
+            bool Same(ITrimmedCurve a, ITrimmedCurve b) =>
+                (Flat(a.StartPoint) == Flat(b.StartPoint) && Flat(a.EndPoint) == Flat(b.EndPoint) || Flat(a.StartPoint) == Flat(b.EndPoint) && Flat(a.EndPoint) == Flat(b.StartPoint))
+                && Flat(CurveSegment.Create(a).MidPoint) == Flat(CurveSegment.Create(b).MidPoint);
+            var curves = new List<ITrimmedCurve>();
+            foreach (var curve in part.Curves.Select(c => c.Shape).Concat(part.Bodies.SelectMany(b => b.Edges).Where(e => !e.IsDeleted).Select(e => (ITrimmedCurve)e.Shape)))
+            {
+                if (!curves.Any(c => Same(c, curve)))
+                {
+                    curves.Add(curve);
+                }
+            }
+            return curves;
+        }
 
-        // Writes the component's curves and edges as the replacement's GEO file.
-        public static void GeoExport(string path, Component component, double thickness, TsReNotchSettings notchSettings) =>
-            TcExport.SaveCurves(PartCurves(component.Template), path, thickness, Attribute(component.Template, TcModelerPart.MaterialAttribute), Attribute(component.Template, TcModelerPart.RawMaterialAttribute));
+        // Writes the component's curves and edges as the replacement's GEO file, with the material of the document's CAD part (a 2D part
+        // thickened up carries its own) and its thickness where none is given.
+        public static void GeoExport(string path, Component component, double thickness, TsReNotchSettings notchSettings)
+        {
+            var document = SystemFW.TcComponentRegistry.Instance.GetRegisteredComponent<AppFW.DocumentManagement.TiDocumentManager>()?.GetDocument(component.Document);
+            var cadPart = document == null ? null : SystemFW.TcComponentRegistry.Instance.GetRegisteredComponent<AppFW.MVVM.ViewModel.TiDataSessionManager>()?
+                .GetDataSession(document.Uri)?.DataScope.GetPDMObject<ValdanoTechnologyInfra.ProcessDataModel.TcCADPart>();
+            TcExport.SaveCurves(PartCurves(component.Template), path, thickness > 0 ? thickness : cadPart?.GetThickness().Value ?? 0,
+                cadPart?.Material?.Name ?? Attribute(component.Template, TcModelerPart.MaterialAttribute),
+                cadPart?.RawMaterial?.RawMaterialName ?? Attribute(component.Template, TcModelerPart.RawMaterialAttribute));
+        }
 
         public static void GeoExport(string path, TcComponent component, double thickness, TsReNotchSettings notchSettings) => GeoExport(path, component.Component, thickness, notchSettings);
 
@@ -205,6 +229,6 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             return list.Count == 4 && lines.Count == 2 && arcs.Count == 2 ? TeFormingProfile.Oblong : TeFormingProfile.UNKNOWN;
         }
 
-        private static string Attribute(Part part, string name) => part.TryGetTextAttribute(name, out var value) ? value : string.Empty;
+        internal static string Attribute(Part part, string name) => part.TryGetTextAttribute(name, out var value) ? value : string.Empty;
     }
 }

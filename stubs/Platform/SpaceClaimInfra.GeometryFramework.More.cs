@@ -342,7 +342,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public string Path { get; set; }
     }
 
-    // Explodes an assembly part: every component holding geometry becomes a panel file (<name>.scdoc marker) in the folder.
+    // Explodes an assembly part: every component holding geometry becomes a panel file <name>.scdoc in the folder, holding the part's
+    // curves and edges with its sheet data in the import/export replacement's own format (DRGEO), so it reads back.
     public class TcAssemblyExploder
     {
         private readonly Part mPart;
@@ -364,7 +365,9 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             foreach (var c in components)
             {
                 var file = System.IO.Path.Combine(mFolder, c.Content.Master.Name + ".scdoc");
-                File.WriteAllText(file, c.Content.Master.Name);
+                var part = c.Content.Master;
+                ImportExport.Api.TcExport.SaveCurves(TcSpaceClaimUtils.PartCurves(part), file, part.SheetMetal?.Thickness ?? 0,
+                    TcSpaceClaimUtils.Attribute(part, TcModelerPart.MaterialAttribute), TcSpaceClaimUtils.Attribute(part, TcModelerPart.RawMaterialAttribute));
                 mWritten.Add(file);
             }
 

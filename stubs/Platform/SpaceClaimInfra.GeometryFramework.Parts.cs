@@ -117,19 +117,26 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             set => SetNumberAttribute("KFactor", value);
         }
 
+        // The host's conversion; false when the part has no body or the host refuses its bodies.
         public bool ConvertToSheetMetal()
         {
             if (Part.SheetMetal != null)
             {
                 return true;
             }
-            var thickness = Part.Bodies.Select(b => TcGeometry.GetBoundingBox(b.Shape.Faces.First(), Matrix.Identity)).Select(box => Math.Min(box.Size.X, Math.Min(box.Size.Y, box.Size.Z))).DefaultIfEmpty(0).Min();
             if (!Part.Bodies.Any())
             {
                 return false;
             }
-            Part.MakeSheetMetal(thickness);
-            return true;
+            try
+            {
+                Part.ConvertToSheetMetal();
+                return true;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
         }
 
         public void DeleteSheetMetal() => Part.SheetMetal = null;

@@ -104,7 +104,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             return open.Any() ? new[] { new Ts2DImportErrorInfo { MarkerPoints = open, TrimmedCurves = curves.Where(c => open.Contains(c.StartPoint) || open.Contains(c.EndPoint)).ToList() } } : new Ts2DImportErrorInfo[0];
         }
 
-        // Gives a 2D part its sheet: the closed profile of its curves becomes a planar body of the given thickness.
+        // Gives a 2D part its sheet: the closed profiles of its curves become a planar body of the given thickness, the widest
+        // profile its outer loop and the others its inner loops (holes).
         public static bool ThickenUpPart(Part part, TsReNotchSettings notchSettings, string rawMaterialName, string rawMaterialValue, double thickness)
         {
             var curves = part.Curves.Select(c => c.Shape).ToList();
@@ -114,7 +115,14 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             }
             var box = TcGeometry.GetBoundingBox(curves);
             var plane = Plane.Create(Frame.Create(Point.Create(0, 0, box.MinCorner.Z), Direction.DirX, Direction.DirY));
-            DesignBody.Create(part, part.Name, Body.CreatePlanarBody(plane, curves));
+            var loops = new List<List<ITrimmedCurve>>();
+            for (var rest = curves; rest.Any(); rest = rest.Except(loops.Last()).ToList())
+            {
+                loops.Add(TcCurveMath.Connected(new[] { rest[0] }, rest, c => c));
+            }
+            var body = new Body();
+            body.AddFace(plane, loops.OrderByDescending(l => TcGeometry.GetBoundingBox(l).Size.Magnitude).Select(l => l.Select(body.AddEdge).ToList()).ToList());
+            DesignBody.Create(part, part.Name, body);
             part.MakeSheetMetal(thickness);
             part.SetTextAttribute(TcModelerPart.RawMaterialAttribute, rawMaterialName);
             part.SetTextAttribute(TcModelerPart.MaterialAttribute, rawMaterialValue);

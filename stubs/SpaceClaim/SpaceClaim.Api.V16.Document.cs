@@ -299,7 +299,8 @@ namespace SpaceClaim.Api.V16
         public void MakeSheetMetal(double thickness) => SheetMetal = new SheetMetalAspect(this, thickness);
 
         // Makes the part sheet metal: the thickness is the smallest gap between parallel planar faces
-        // of its bodies (none: zero), and the faces at that gap become each other's opposites.
+        // of its bodies, and the faces at that gap become each other's opposites. Bodies without two
+        // such faces (a single face, a film of no thickness) are refused as the host refuses them.
         public void ConvertToSheetMetal()
         {
             var planar = Bodies.SelectMany(b => b.Faces).Where(f => f.Shape.Geometry is Plane).ToList();
@@ -316,6 +317,11 @@ namespace SpaceClaim.Api.V16
                         pairs.Add(Tuple.Create(planar[i], planar[j], gap));
                     }
                 }
+            }
+
+            if (pairs.Count == 0 && Bodies.Any())
+            {
+                throw new InvalidOperationException("Unable to convert the part to sheet metal: no two parallel faces at a thickness apart.");
             }
 
             double thickness = pairs.Count == 0 ? 0 : pairs.Min(t => t.Item3);

@@ -5,10 +5,12 @@ using System.IO;
 using System.Linq;
 using SpaceClaim.Api.V16;
 using SpaceClaim.Api.V16.Geometry;
+using SpaceClaim.Api.V16.Modeler;
 using Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings;
 using Valdano.DradaRio.AppFW.BaseFramework.Command;
 using Valdano.DradaRio.AppFW.DocumentManagement;
 using Valdano.DradaRio.AppFW.MVVM.ViewModel;
+using Valdano.DradaRio.AppFW.StartupComponent;
 using Valdano.DradaRio.BoostDesign;
 using Valdano.DradaRio.BoostDesign.Commands;
 using Valdano.DradaRio.BoostDesign.GeoExport;
@@ -57,7 +59,7 @@ namespace BoostDesign.Tests
             return window;
         }
 
-        // An assembly in the window's main part: one part of one planar flange per given width, named after its index.
+        // An assembly in the window's main part: one part of one sheet per given width, named after its index.
         private static List<Part> Assembly(Window window, params double[] widths)
         {
             Part assembly = Part.Create(window.Document, "Frame");
@@ -65,11 +67,25 @@ namespace BoostDesign.Tests
             var panels = widths.Select((width, i) => Part.Create(window.Document, "Panel" + i)).ToList();
             for (int i = 0; i < widths.Length; i++)
             {
-                SheetMetalPartInput.Flange(panels[i], 0, widths[i]);
+                Sheet(panels[i], 0, widths[i]);
                 Component.Create(assembly, panels[i]);
             }
 
             return panels;
+        }
+
+        // A sheet of 2 mm as the host holds one: a body of its top face and its bottom face, 50 mm deep; gives the top face.
+        private static DesignFace Sheet(Part part, double x, double width)
+        {
+            var body = new Body();
+            foreach (double z in new[] { 0.002, 0 })
+            {
+                var corners = new[] { Point.Create(x, 0, z), Point.Create(x + width, 0, z), Point.Create(x + width, 0.05, z), Point.Create(x, 0.05, z) };
+                body.AddFace(Plane.Create(Frame.Create(corners[0], Direction.DirX, z > 0 ? Direction.DirY : -Direction.DirY)),
+                    new[] { corners.Select((p, i) => body.AddEdge(CurveSegment.Create(p, corners[(i + 1) % 4]))).ToList() });
+            }
+
+            return DesignBody.Create(part, "Sheet", body).Faces.First();
         }
 
         private static void Outline(Part part, params Point[] corners) =>
@@ -80,8 +96,8 @@ namespace BoostDesign.Tests
         {
             Window window = NewWindow();
             Part part = window.Document.MainPart;
-            SheetMetalPartInput.Flange(part, 0, 0.1);
-            DesignFace chosen = SheetMetalPartInput.Flange(part, 0.1, 0.05);
+            Sheet(part, 0, 0.1);
+            DesignFace chosen = Sheet(part, 0.1, 0.05);
 
             TcAddInFixture.Execute("AutoConvertCommand");
             Assert.True(Command.GetCommand("AutoConvertCommand").IsChecked);
@@ -162,7 +178,7 @@ namespace BoostDesign.Tests
             command.ExecuteWithData(path);
 
             Assert.Equal(5, window.Document.MainPart.Curves.Count);
-            NewWindow();
+            Assert.Equal("Bracket.geo", SheetMetalPartInput.Session(window).DataScope.GetPDMObject<TcCADPart>().OriginalFile);
             command.Update();
             Assert.False(command.IsEnabled);
         }
@@ -182,9 +198,9 @@ namespace BoostDesign.Tests
             var elements = model.Contours.SelectMany(c => c.Elements).ToList();
             Assert.Equal(new[] { 0.0, 100, 100, 0 }, elements.OfType<TcLineElement>().Select(l => l.Start.X));
             Assert.Equal(5, elements.OfType<TcCircleElement>().Single().Radius, 9);
-            var part = Document.Create().MainPart;
-            TcImport.Create(new TcImportInput(path), null).CreateGeometry(part);
-            Assert.Equal(window.Document.MainPart.Curves.Select(c => c.Shape.Length), part.Curves.Select(c => c.Shape.Length), new LengthComparer());
+            var opener = Application.FileHandlers.OfType<TcSCSheetMetal2DFileOpenHandler>().Single();
+            opener.OpenFile(path, null);
+            Assert.Equal(window.Document.MainPart.Curves.Select(c => c.Shape.Length), opener.LastOpenedDocument.MainPart.Curves.Select(c => c.Shape.Length), new LengthComparer());
         }
 
         [Fact]
@@ -192,12 +208,15 @@ namespace BoostDesign.Tests
         {
             Window window = SheetMetalPartInput.NewWindow();
             Part part = SheetMetalPartInput.BentPart(window, "Bracket");
+            TcAnchorFaceSelector.MarkAnchorFace(part, part.Bodies.Last().Faces.Single());
 
             TcAddInFixture.Execute("Export2DViewCommand");
 
             DatumPlane plane = part.DatumPlanes.Single(d => d.Name == TcSpaceClaimUtils.Get2DExportPlaneName());
             Assert.Equal(12, plane.Curves.Count());
             Assert.Equal(2 * (0.15 + 0.06 + 0.1), plane.Curves.Sum(c => c.Shape.Length), 9);
+            var xs = plane.Curves.SelectMany(c => new[] { c.Shape.StartPoint.X, c.Shape.EndPoint.X }).ToList();
+            Assert.Equal(new[] { 0, 0.16 }, new[] { xs.Min(), xs.Max() }, new LengthComparer());
         }
 
         [Fact]
@@ -206,13 +225,14 @@ namespace BoostDesign.Tests
             Window window = SheetMetalPartInput.NewWindow();
             Part plate = Part.Create(window.Document, "Plate");
             Outline(plate, Point.Create(0, 0, 0), Point.Create(0.1, 0, 0), Point.Create(0.1, 0.04, 0), Point.Create(0, 0.04, 0));
+            DesignCurve.Create(plate, CurveSegment.Create(Circle.Create(Frame.Create(Point.Create(0.05, 0.02, 0), Direction.DirX, Direction.DirY), 0.005)));
             DatumPlane.Create(plate, "2D Import", Plane.PlaneXY).SetTextAttribute("Import_Plane", "true");
             Component.Create(window.Document.MainPart, plate);
 
             Command command = TcAddInFixture.Execute("Export3DViewCommand");
-
             TcCADPart cadPart = SheetMetalPartInput.Session(window).DataScope.GetPDMObject<TcCADPart>();
-            Assert.Single(plate.Bodies);
+            Assert.Equal(new[] { true, false }, plate.Bodies.Single().Shape.Faces.Single().Loops.Select(l => l.IsOuter));
+            Assert.Equal(new[] { 4, 1 }, plate.Bodies.Single().Shape.Faces.Single().Loops.Select(l => l.Edges.Count()));
             Assert.NotNull(plate.SheetMetal);
             Assert.Equal(TeGeoExportGeometryType.ThickenedGeometry, cadPart.ExportGeometryType);
             Assert.True(cadPart.Use2DExportPlaneGeometry);
@@ -267,6 +287,10 @@ namespace BoostDesign.Tests
         {
             Window window = NewWindow();
             var panels = Assembly(window, 0.1, 0.05);
+            Part film = Part.Create(window.Document, "Film"); // two faces on one another: no thickness
+            SheetMetalPartInput.Flange(film, 0, 0.02);
+            SheetMetalPartInput.Flange(film, 0, 0.02);
+            Component.Create(window.Document.MainPart.Components.Single().Template, film);
             new SmitBehindTheLicence().Run();
             var buttons = window.ActiveTool.ToolGuideLayout.Buttons.Select(b => b.Value).ToList();
 
@@ -276,9 +300,10 @@ namespace BoostDesign.Tests
             buttons[4].Execute();
 
             Assert.NotNull(panels[1].SheetMetal);
-            Assert.Contains(mStatus, s => s.EndsWith(": 0; 0; 2"));
+            Assert.Null(film.SheetMetal);
+            Assert.Contains(mStatus, s => s.EndsWith(": 0; 1; 2"));
             buttons[2].Update();
-            Assert.False(buttons[2].IsEnabled);
+            Assert.True(buttons[2].IsEnabled); // the wizard ends on the film, still to be marked
         }
 
         [Fact]
@@ -291,6 +316,9 @@ namespace BoostDesign.Tests
 
             var session = (TcDataSessionBase)TcComponentRegistry.Instance.GetRegisteredComponent<TiDataSessionManager>().CurrentDataSession;
             Assert.Equal(new[] { "Panel0.scdoc", "Panel1.scdoc" }, session.SavedParts.Select(p => p.FileName));
+            var panels = session.SavedParts.Select(p => TcGeoFile.Read(new StreamReader(new MemoryStream(p.Data)).ReadToEnd()).Contours.SelectMany(c => c.Elements).OfType<TcLineElement>().ToList()).ToList();
+            Assert.Equal(new[] { 4, 4 }, panels.Select(lines => lines.Count));
+            Assert.Equal(new[] { 100.0, 50 }, panels.Select(lines => lines.Max(l => l.End.X)));
             Assert.Contains(mStatus, s => s.EndsWith(": 2"));
             Directory.Delete(Path.Combine(TcComponentRegistry.Instance.GetRegisteredComponent<TcTempFileFactoryProvider>().TempPathProvider.GetPath(), window.Document.MainPart.DisplayName), true);
         }
@@ -307,6 +335,34 @@ namespace BoostDesign.Tests
             Assert.Contains(mStatus, s => s.StartsWith("23395100") && s.Contains("PN_FT_ID_BOOSTDESIGN"));
             Assert.False(document.IsExploded);
             Directory.Delete(Path.Combine(TcComponentRegistry.Instance.GetRegisteredComponent<TcTempFileFactoryProvider>().TempPathProvider.GetPath(), window.Document.MainPart.DisplayName), true);
+        }
+
+        [Fact]
+        public void AutoConvertOfABodyWithoutTwoSidesReportsThatItCannotConvert()
+        {
+            Window window = NewWindow();
+            Part part = window.Document.MainPart;
+            SheetMetalPartInput.Flange(part, 0, 0.1); // a label: one face
+
+            TcAddInFixture.Execute("AutoConvertCommand");
+            TcAddInFixture.Execute("AutoConvertCompleteCmd");
+
+            Assert.Null(part.SheetMetal);
+            Assert.Contains("Unable to convert the part to sheet metal, please check the part.", mStatus);
+        }
+
+        [Fact]
+        public void GeoExportOfASheetMetalPartWritesEachEdgeOnceWithThePartsMaterial()
+        {
+            Window window = SheetMetalPartInput.NewWindow();
+            SheetMetalPartInput.BentPart(window, "Bracket");
+            string path = Path.Combine(mFolder, "Bracket.geo");
+
+            Application.FileHandlers.OfType<TcGEOExportHandler>().First().SaveFile(path);
+
+            TcSheetMetalModel model = TcImport.Create(new TcImportInput(path), null).SheetMetalModel;
+            Assert.Equal(("St37", "St37-2.0", 2.0), (model.MaterialName, model.RawMaterialName, model.Thickness));
+            Assert.Equal(10, model.Contours.SelectMany(c => c.Elements).Count());
         }
 
         private static int Colours(Bitmap bitmap) =>
