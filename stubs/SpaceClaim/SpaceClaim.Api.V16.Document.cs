@@ -299,8 +299,8 @@ namespace SpaceClaim.Api.V16
         public void MakeSheetMetal(double thickness) => SheetMetal = new SheetMetalAspect(this, thickness);
 
         // Makes the part sheet metal: the thickness is the smallest gap between parallel planar faces
-        // of its bodies, and the faces at that gap become each other's opposites. Bodies without two
-        // such faces (a single face, a film of no thickness) are refused as the host refuses them.
+        // of its bodies (a part without bodies: zero), and the faces at that gap become each other's
+        // opposites. Bodies without two such faces (a single face, a film of no thickness) are refused.
         public void ConvertToSheetMetal()
         {
             var planar = Bodies.SelectMany(b => b.Faces).Where(f => f.Shape.Geometry is Plane).ToList();

@@ -208,7 +208,7 @@ namespace BoostDesign.Tests
         {
             Window window = SheetMetalPartInput.NewWindow();
             Part part = SheetMetalPartInput.BentPart(window, "Bracket");
-            TcAnchorFaceSelector.MarkAnchorFace(part, part.Bodies.Last().Faces.Single());
+            TcAnchorFaceSelector.MarkAnchorFace(part, part.Bodies.Last().Faces.Single()); // the last flange is the anchor face
 
             TcAddInFixture.Execute("Export2DViewCommand");
 
@@ -230,6 +230,7 @@ namespace BoostDesign.Tests
             Component.Create(window.Document.MainPart, plate);
 
             Command command = TcAddInFixture.Execute("Export3DViewCommand");
+
             TcCADPart cadPart = SheetMetalPartInput.Session(window).DataScope.GetPDMObject<TcCADPart>();
             Assert.Equal(new[] { true, false }, plate.Bodies.Single().Shape.Faces.Single().Loops.Select(l => l.IsOuter));
             Assert.Equal(new[] { 4, 1 }, plate.Bodies.Single().Shape.Faces.Single().Loops.Select(l => l.Edges.Count()));
