@@ -341,7 +341,8 @@ namespace BoostDesign.Tests
         {
             Window window = NewWindow();
             Part part = window.Document.MainPart;
-            SheetMetalPartInput.Flange(part, 0, 0.1); // a label: one face
+            SheetMetalPartInput.Flange(part, 0, 0.1); // a film: two faces on one another
+            SheetMetalPartInput.Flange(part, 0, 0.1);
 
             TcAddInFixture.Execute("AutoConvertCommand");
             TcAddInFixture.Execute("AutoConvertCompleteCmd");

@@ -122,9 +122,11 @@ namespace BoostDesign.Tests
 
             window.ActiveContext.Selection = new IDocObject[] { curves[0] };
             ToolGuide(tool, 2).Execute();
+            OptionCommands(tool).Single(c => c.Name.StartsWith("DEFINE_PART_CONVERT_TO_SHEETMETAL_CMD_")).Execute();
             ToolGuide(tool, 3).Execute();
 
             Part made = window.Document.Parts.Single(p => p.Name == "Design1_1");
+            Assert.Equal(tool.DataContext.Thickness.Value, made.SheetMetal.Thickness);
             Assert.Equal(curves.Select(c => c.Shape.StartPoint).OrderBy(p => p.X).ThenBy(p => p.Y), made.Bodies.Single().Shape.Edges.Select(e => e.StartPoint).OrderBy(p => p.X).ThenBy(p => p.Y));
             Assert.Equal(tool.DataContext.Materials.First(), made.Material.Name);
             window.Close();
