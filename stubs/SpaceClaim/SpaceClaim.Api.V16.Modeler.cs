@@ -164,8 +164,145 @@ namespace SpaceClaim.Api.V16.Modeler
             }
         }
 
-        public bool ContainsPoint(Point point) => Geometry.ContainsPoint(point);
-        public SurfaceEvaluation ProjectPoint(Point point) => Geometry.ProjectPoint(point);
+        // A face holds the points of its surface inside its outer loop and outside its inner loops, its boundary
+        // included; a face without loops holds its whole surface.
+        public bool ContainsPoint(Point point) => Geometry.ContainsPoint(point) && IsWithinLoops(Geometry.ProjectPoint(point).Point);
+
+        // A point the face holds projects onto its surface, any other point onto the nearest point of its boundary.
+        public SurfaceEvaluation ProjectPoint(Point point)
+        {
+            var evaluation = Geometry.ProjectPoint(point);
+            if (IsWithinLoops(evaluation.Point))
+            {
+                return evaluation;
+            }
+
+            var nearest = Edges.Select(e => NearestPoint(e, evaluation.Point)).OrderBy(p => (p - evaluation.Point).Magnitude).First();
+            return Geometry.ProjectPoint(nearest);
+        }
+
+        // Even-odd count of the boundary crossings of a ray from the surface point along the plane. A ray that meets an end
+        // of an edge (or of a straight piece of it) is turned and cast again.
+        private bool IsWithinLoops(Point point)
+        {
+            var plane = Geometry as Plane;
+            if (plane == null || loops.Count == 0 || Edges.Any(e => (NearestPoint(e, point) - point).Magnitude < Accuracy.LinearResolution))
+            {
+                return true;
+            }
+
+            int? crossings = null;
+            for (int turn = 0; crossings == null && turn < 8; turn++)
+            {
+                double angle = 0.3 + 1.1 * turn;
+                var ray = plane.Frame.DirX.UnitVector * Math.Cos(angle) + plane.Frame.DirY.UnitVector * Math.Sin(angle);
+                crossings = 0;
+                foreach (var edge in Edges)
+                {
+                    crossings += Crossings(edge, point, ray, plane.Frame.DirZ.UnitVector);
+                }
+            }
+
+            return crossings % 2 == 1;
+        }
+
+        // The crossings of the ray origin + s ray (s > 0) with the edge; null where the ray meets an end.
+        private static int? Crossings(Edge edge, Point origin, Vector ray, Vector normal)
+        {
+            bool AtEnd(Point hit, Point a, Point b) => (hit - a).Magnitude < Accuracy.LinearResolution || (hit - b).Magnitude < Accuracy.LinearResolution;
+            int count = 0;
+            var circle = edge.Geometry as Circle;
+            var ellipse = edge.Geometry as Ellipse;
+            if (circle != null || ellipse != null)
+            {
+                // In the conic's frame scaled by its radii the conic is the unit circle.
+                var frame = circle?.Frame ?? ellipse.Frame;
+                double a = circle?.Radius ?? ellipse.MajorRadius, b = circle?.Radius ?? ellipse.MinorRadius;
+                Vector x = frame.DirX.UnitVector, y = frame.DirY.UnitVector, w = origin - frame.Origin;
+                double px = Vector.Dot(w, x) / a, py = Vector.Dot(w, y) / b, dx = Vector.Dot(ray, x) / a, dy = Vector.Dot(ray, y) / b;
+                double qa = dx * dx + dy * dy, qb = 2 * (px * dx + py * dy), qc = px * px + py * py - 1, disc = qb * qb - 4 * qa * qc;
+                if (disc < 0)
+                {
+                    return 0;
+                }
+
+                foreach (double s in new[] { (-qb - Math.Sqrt(disc)) / (2 * qa), (-qb + Math.Sqrt(disc)) / (2 * qa) }.Where(s => s > 0))
+                {
+                    if (AtEnd(origin + ray * s, edge.StartPoint, edge.EndPoint))
+                    {
+                        return null;
+                    }
+
+                    double angle = Math.Atan2(py + s * dy, px + s * dx);
+                    angle += 2 * Math.PI * Math.Ceiling((edge.Bounds.Start - angle) / (2 * Math.PI));
+                    count += angle <= edge.Bounds.End ? 1 : 0;
+                }
+
+                return count;
+            }
+
+            var points = Polyline(edge);
+            for (int i = 1; i < points.Count; i++)
+            {
+                Vector side = points[i] - points[i - 1], w = points[i - 1] - origin;
+                double denom = Vector.Dot(Vector.Cross(ray, side), normal);
+                if (Math.Abs(denom) < 1e-15)
+                {
+                    continue;
+                }
+
+                double s = Vector.Dot(Vector.Cross(w, side), normal) / denom, t = Vector.Dot(Vector.Cross(w, ray), normal) / denom;
+                if (s <= 0)
+                {
+                    continue;
+                }
+
+                if (AtEnd(points[i - 1] + side * t, points[i - 1], points[i]))
+                {
+                    return null;
+                }
+
+                count += t > 0 && t < 1 ? 1 : 0;
+            }
+
+            return count;
+        }
+
+        // The edge as straight pieces: a line as itself, a polyline curve by its points within the edge, any other curve sampled.
+        private static List<Point> Polyline(Edge edge)
+        {
+            if (edge.Geometry is Line)
+            {
+                return new List<Point> { edge.StartPoint, edge.EndPoint };
+            }
+
+            if (edge.Geometry is NurbsCurve nurbs)
+            {
+                var points = new List<Point> { edge.StartPoint };
+                double along = 0;
+                for (int i = 1; i + 1 < nurbs.Points.Count; i++)
+                {
+                    along += (nurbs.Points[i] - nurbs.Points[i - 1]).Magnitude;
+                    if (along > edge.Bounds.Start && along < edge.Bounds.End)
+                    {
+                        points.Add(nurbs.Points[i]);
+                    }
+                }
+
+                points.Add(edge.EndPoint);
+                return points;
+            }
+
+            return Separation.Sample(edge, 64).ToList();
+        }
+
+        // The nearest point of the edge: the curve's own projection where it falls within the edge, else the nearest sample.
+        private static Point NearestPoint(Edge edge, Point point)
+        {
+            double param = edge.Geometry.ParamOf(point);
+            var candidates = new[] { param, param - 2 * Math.PI, param + 2 * Math.PI }.Where(t => edge.Bounds.Contains(t)).Select(t => edge.Geometry.PointAt(t));
+            return candidates.Concat(Separation.Sample(edge, 64)).OrderBy(p => (p - point).Magnitude).First();
+        }
 
         internal FaceTessellation Tessellate()
         {

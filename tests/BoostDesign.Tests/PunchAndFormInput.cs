@@ -6,12 +6,13 @@ using SpaceClaim.Api.V16.Modeler;
 
 namespace BoostDesign.Tests
 {
-    /// <summary>Input made through the host stand-in: a flat sheet (top face at z = thickness) in a component of a new window's document.</summary>
+    /// <summary>Input made through the host stand-in: a flat sheet (top face at z = thickness), with a round hole of the given radius
+    /// at its centre if any, in a component of a new window's document.</summary>
     public sealed class PunchAndFormInput
     {
         public const double Width = 0.1, Height = 0.06, Thickness = 0.002;
 
-        public PunchAndFormInput()
+        public PunchAndFormInput(double hole = 0)
         {
             Document = Document.Create();
             Part = Part.Create(Document, "Sheet");
@@ -20,7 +21,14 @@ namespace BoostDesign.Tests
             var corners = new[] { Point.Create(0, 0, 0), Point.Create(Width, 0, 0), Point.Create(Width, Height, 0), Point.Create(0, Height, 0) };
             var topEdges = Edges(body, corners, Thickness);
             var bottomEdges = Edges(body, corners, 0);
-            body.AddFace(top, new[] { topEdges });
+            var topLoops = new List<List<Edge>> { topEdges };
+            if (hole > 0)
+            {
+                var centre = Frame.Create(Point.Create(Width / 2, Height / 2, Thickness), Direction.DirX, Direction.DirY);
+                topLoops.Add(new List<Edge> { body.AddEdge(CurveSegment.Create(Circle.Create(centre, hole))) });
+            }
+
+            body.AddFace(top, topLoops);
             body.AddFace(Plane.Create(Frame.Create(Point.Origin, Direction.DirX, -Direction.DirY)), new[] { bottomEdges });
             DesignBody = DesignBody.Create(Part, "Sheet", body);
             Part.ConvertToSheetMetal();

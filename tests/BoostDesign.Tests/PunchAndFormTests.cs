@@ -24,7 +24,7 @@ namespace BoostDesign.Tests
     public class PunchAndFormTests : IDisposable
     {
         private static TcPunchToolDrawingPath Folder => new TcPunchToolDrawingPath(TcComponentRegistry.Instance.GetRegisteredComponent<TiProductFolder>());
-        private readonly PunchAndFormInput mInput = new PunchAndFormInput();
+        private PunchAndFormInput mInput = new PunchAndFormInput();
 
         public PunchAndFormTests(TcAddInFixture addIn)
         {
@@ -78,6 +78,20 @@ namespace BoostDesign.Tests
             TcAddInFixture.Execute("PunchCmd");
             Click(0.05, 0.03);
             Assert.Empty(mInput.Part.SheetMetal.Forms);
+        }
+
+        [Fact]
+        public void PunchPlacesNothingOffTheSheetOrInAHole()
+        {
+            mInput.Close();
+            mInput = new PunchAndFormInput(0.01);
+            TcAddInFixture.Execute("PunchCmd");
+            Pick(TeCutToolType.eEmbossingPunch, "EM-1");
+            Click(0.12, 0.03);
+            Click(0.05, 0.035);
+            Assert.Empty(mInput.Part.SheetMetal.Forms);
+            Click(0.05, 0.045);
+            Assert.Single(mInput.Part.SheetMetal.Forms);
         }
 
         [Theory]
