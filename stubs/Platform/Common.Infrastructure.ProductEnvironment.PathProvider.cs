@@ -2,12 +2,14 @@
 using System;
 using System.IO;
 using Valdano.DradaRio.Common.InfrastructureInterface.ProductEnvironment;
+using Valdano.DradaRio.Common.ServiceFacadeUtilityInterface.Foundation;
 using Valdano.DradaRio.SystemFW;
 using Valdano.DradaRio.SystemFW.Helper;
 
 namespace Valdano.DradaRio.Common.Infrastructure.ProductEnvironment.PathProvider
 {
-    /// <summary>The product's folders: one data folder per add-in in the user's temp folder, with a sub folder for each kind of data.</summary>
+    /// <summary>The product's folders: one data folder per add-in in the user's temp folder, with a sub folder for each kind of data;
+    /// the punch tools' drawings are those of the cut library.</summary>
     public class TcProductFolder : TiProductFolder
     {
         public TcProductFolder(string rootPath)
@@ -27,7 +29,8 @@ namespace Valdano.DradaRio.Common.Infrastructure.ProductEnvironment.PathProvider
 
         public string GetPunch3DFormsPath() => GetFolder("Punch3DForms");
 
-        public string GetPunchToolDrawingsPath() => GetFolder("PunchToolDrawings");
+        // The cut tools' drawings ship with the cut library's data (Data/PunchToolDrawings).
+        public string GetPunchToolDrawingsPath() => Path.Combine(TcLibraryData.DataFolder, "PunchToolDrawings");
 
         private string GetFolder(string name) => Directory.CreateDirectory(Path.Combine(RootPath, name)).FullName;
     }

@@ -144,8 +144,9 @@ namespace Valdano.DradaRio.Common.ServiceFacadeUtility
             ToolParametersValue4 = r.Number("P4"),
             ToolParametersValue5 = r.Number("P5"),
             ToolParametersValue6 = r.Number("P6"),
-            MinThickness = r.Number("MinThickness"),
-            MaxThickness = r.Number("MaxThickness"),
+            // The sheet thickness range in the model unit (metres), as the bend tools hand over their sizes.
+            MinThickness = TcLengthQuantity.FromMilliMeter(r.Number("MinThickness")).SiValue,
+            MaxThickness = TcLengthQuantity.FromMilliMeter(r.Number("MaxThickness")).SiValue,
             Locked = r.Flag("Locked"),
             PreviewImagePath = r.Text("Preview"),
             IsDrawingUsable = r.Flag("DrawingUsable"),

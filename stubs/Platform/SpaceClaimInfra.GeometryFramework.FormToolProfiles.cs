@@ -139,7 +139,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.FormToolProfiles
     }
 
     // Makes a profile's curves: a circle of the radius, a rectangle L1 x L2 (two of them, spaced, for a double rectangle),
-    // or the template's own contours; all in the XY plane about the reference point.
+    // or the template's own contours (none for an empty template); all in the XY plane about the reference point.
     public class TcFormToolProfileGenerator
     {
         private readonly TsFormProfileData mData;
@@ -155,6 +155,9 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.FormToolProfiles
             {
                 switch (mData.Profile)
                 {
+                    case "TemplateProfile":
+                        // A template gives its own contours only: a drawing that is missing or empty gives none.
+                        break;
                     case "Circle":
                         kind = TeFormingProfile.Circle;
                         contours.Add(Contour(CurveSegment.Create(Circle.Create(Frame.Create(center, Direction.DirX, Direction.DirY), mData.Radius))));

@@ -54,13 +54,14 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
         public static string Read2DProcessingTemplate(string path) => File.ReadAllText(path);
 
-        // A cut tool's outline from its type and sizes (millimetres): round (diameter), square (side), oblong or rectangle (length x width).
+        // A cut tool's outline from its type and sizes (millimetres): round or of one size (diameter), square (side), oblong or
+        // rectangle (length x width).
         public static TcSheetMetalModel GetCutToolContour(int toolType, double value1, double value2, double value3, double value4, double value5, double value6, double angle, double offset)
         {
             var model = new TcSheetMetalModel();
             var contour = new TcContour { Kind = TeContourKind.Outer };
             var type = (TeCutToolType)toolType;
-            double l = value1, w = value2 > 0 ? value2 : value1;
+            double l = value1, w = value2;
             if (type == TeCutToolType.eRoundPunch || (w <= 0 && l > 0))
             {
                 contour.Elements.Add(new TcCircleElement { Center = new TsGeoPoint(0, 0), Radius = l / 2 });

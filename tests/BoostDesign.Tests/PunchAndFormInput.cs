@@ -6,25 +6,28 @@ using SpaceClaim.Api.V16.Modeler;
 
 namespace BoostDesign.Tests
 {
-    /// <summary>Input made through the host stand-in: a flat sheet (top face at z = thickness), with a round hole of the given radius
-    /// at its centre if any, in a component of a new window's document.</summary>
+    /// <summary>Input made through the host stand-in: a flat sheet (top face at z = thickness, 2 mm unless given), with a round hole
+    /// of the given radius at its centre if any, in a component of a new window's document.</summary>
     public sealed class PunchAndFormInput
     {
         public const double Width = 0.1, Height = 0.06, Thickness = 0.002;
 
-        public PunchAndFormInput(double hole = 0)
+        private readonly double mThickness;
+
+        public PunchAndFormInput(double hole = 0, double thickness = Thickness)
         {
+            mThickness = thickness;
             Document = Document.Create();
             Part = Part.Create(Document, "Sheet");
             var body = new Body();
-            var top = Plane.Create(Frame.Create(Point.Create(0, 0, Thickness), Direction.DirX, Direction.DirY));
+            var top = Plane.Create(Frame.Create(Point.Create(0, 0, thickness), Direction.DirX, Direction.DirY));
             var corners = new[] { Point.Create(0, 0, 0), Point.Create(Width, 0, 0), Point.Create(Width, Height, 0), Point.Create(0, Height, 0) };
-            var topEdges = Edges(body, corners, Thickness);
+            var topEdges = Edges(body, corners, thickness);
             var bottomEdges = Edges(body, corners, 0);
             var topLoops = new List<List<Edge>> { topEdges };
             if (hole > 0)
             {
-                var centre = Frame.Create(Point.Create(Width / 2, Height / 2, Thickness), Direction.DirX, Direction.DirY);
+                var centre = Frame.Create(Point.Create(Width / 2, Height / 2, thickness), Direction.DirX, Direction.DirY);
                 topLoops.Add(new List<Edge> { body.AddEdge(CurveSegment.Create(Circle.Create(centre, hole))) });
             }
 
@@ -51,9 +54,9 @@ namespace BoostDesign.Tests
         // A round cup the user formed into the sheet: its top face lies height above the sheet, its profile is the rim circle on the sheet.
         public SheetMetalForm AddCup(double x, double y, double radius, double height, string punchFormType)
         {
-            var top = Plane.Create(Frame.Create(Point.Create(x, y, Thickness + height), Direction.DirX, Direction.DirY));
+            var top = Plane.Create(Frame.Create(Point.Create(x, y, mThickness + height), Direction.DirX, Direction.DirY));
             var cup = DesignBody.Create(Part, "Cup", Body.CreatePlanarBody(top, new[] { CurveSegment.Create(Circle.Create(top.Frame, radius)) })).Faces.Single();
-            var plane = Plane.Create(Frame.Create(Point.Create(x, y, Thickness), Direction.DirX, Direction.DirY));
+            var plane = Plane.Create(Frame.Create(Point.Create(x, y, mThickness), Direction.DirX, Direction.DirY));
             var form = new SheetMetalForm(Part, new Profile(plane, new[] { CurveSegment.Create(Circle.Create(plane.Frame, radius)) }), Top, new[] { cup });
             form.SetTextAttribute("PUNCH_FORM_TYPE", punchFormType);
             Part.SheetMetal.AddForm(form);

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using SpaceClaim.Api.V16;
+using SpaceClaim.Api.V16.Geometry;
 using Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings;
 using Valdano.DradaRio.AppFW.MVVM.ViewModel;
 using Valdano.DradaRio.BoostDesign;
@@ -51,10 +52,12 @@ namespace BoostDesign.Tests
             Tool.MouseDown(System.Drawing.Point.Empty, PunchAndFormInput.Ray(x, y), MouseButtons.Left);
         }
 
-        private static List<Point> Corners(SheetMetalForm form) => form.Profile.Boundary.Select(c => c.StartPoint).ToList();
+        private static Box Extent(SheetMetalForm form) => form.Profile.Boundary.Aggregate(Box.Empty, (box, c) => box | c.GetBoundingBox(Matrix.Identity));
+
+        private List<SheetMetalForm> Forms => mInput.Part.SheetMetal.Forms.Select(f => f.Master).ToList();
 
         [Fact]
-        public void PunchPlacesThePickedToolAsAFormWhereTheUserClicks()
+        public void PunchPlacesThePickedToolAsAFormOfItsSizeWhereTheUserClicks()
         {
             TcAddInFixture.Execute("PunchCmd");
             Assert.True(Command.GetCommand("PunchCmd").IsChecked);
@@ -62,14 +65,22 @@ namespace BoostDesign.Tests
             Click(0.05, 0.03);
 
             Assert.NotNull(Tool.Rendering);
-            var form = mInput.Part.SheetMetal.Forms.Single().Master;
+            var form = Forms.Single();
             Assert.True(form.TryGetTextAttribute("FORM_TOOL_ID", out string id) && id == "EM-1");
             Assert.True(form.TryGetTextAttribute("FORM_TOOL_TYPE", out string type) && type == "Embossing 1");
-            var corners = Corners(form);
-            Assert.Equal(0.012, corners.Max(p => p.X) - corners.Min(p => p.X), 9);
-            Assert.Equal(0.05, corners.Average(p => p.X), 9);
-            Assert.Equal(0.03, corners.Average(p => p.Y), 9);
-            Assert.All(corners, p => Assert.Equal(PunchAndFormInput.Thickness, p.Z, 9));
+            var circle = (Circle)form.Profile.Boundary.Single().Geometry; // a tool of one size, its diameter
+            Assert.Equal(0.006, circle.Radius, 9);
+            Assert.Equal(Point.Create(0.05, 0.03, PunchAndFormInput.Thickness), circle.Frame.Origin);
+
+            // Tools drawn in the cut library's drawings.
+            Pick(TeCutToolType.eRoundPunch, "RD-20");
+            Click(0.02, 0.03);
+            Pick(TeCutToolType.eOblongPunch, "OB-20x8");
+            Click(0.08, 0.03);
+            Assert.Equal(0.01, ((Circle)Forms[1].Profile.Boundary.Single().Geometry).Radius, 9);
+            var oblong = Extent(Forms[2]);
+            Assert.Equal(Point.Create(0.08, 0.03, PunchAndFormInput.Thickness), oblong.Center);
+            Assert.Equal(Vector.Create(0.02, 0.008, 0), oblong.MaxCorner - oblong.MinCorner);
         }
 
         [Fact]
@@ -101,7 +112,7 @@ namespace BoostDesign.Tests
         public void PunchOrientationTurnsTheProfile(string text, int wheel, double angle)
         {
             TcAddInFixture.Execute("PunchCmd");
-            Pick(TeCutToolType.eEmbossingPunch, "EM-1");
+            Pick(TeCutToolType.eSquarePunch, "SQ-10");
             if (text != null)
             {
                 Command.GetCommand("PunchSetOrientationCmd").EnterText(text);
@@ -111,9 +122,9 @@ namespace BoostDesign.Tests
             Tool.MouseWheel(System.Drawing.Point.Empty, wheel);
             Click(0.05, 0.03);
 
-            var corners = Corners(mInput.Part.SheetMetal.Forms.Single().Master);
-            double extent = 0.012 * (Math.Abs(Math.Cos(angle)) + Math.Abs(Math.Sin(angle)));
-            Assert.Equal(extent, corners.Max(p => p.X) - corners.Min(p => p.X), 9);
+            var box = Extent(Forms.Single());
+            double extent = 0.01 * (Math.Abs(Math.Cos(angle)) + Math.Abs(Math.Sin(angle)));
+            Assert.Equal(extent, box.MaxCorner.X - box.MinCorner.X, 9);
         }
 
         [Theory]
@@ -142,6 +153,16 @@ namespace BoostDesign.Tests
             list.FilterLockedTools = locked;
             list.FilterText = text;
             Assert.Equal(expected, string.Join(",", list.FilteredTools.Select(t => t.ToolId).OrderBy(id => id)));
+        }
+
+        [Fact]
+        public void PunchToolListKeepsTheToolsForTheSheetThickness()
+        {
+            mInput.Close();
+            mInput = new PunchAndFormInput(thickness: 0.003);
+            var list = ToolList(TeCutToolType.eAllPunches);
+            list.FilterBySheetThickness = true;
+            Assert.Equal("CO-15x6,OB-20x8,RD-10,RD-20,SQ-10", string.Join(",", list.FilteredTools.Select(t => t.ToolId).OrderBy(id => id)));
         }
 
         [Theory]

@@ -1,0 +1,8 @@
+DRGEO 1
+# Drawing of the cut tool CO-15x6 of the cut library (CutTools.csv), centred at the origin.
+UNIT mm
+CONTOUR OUTER
+LINE -4.5 -3 4.5 -3
+ARC 4.5 0 4.5 -3 4.5 3 CCW
+LINE 4.5 3 -4.5 3
+ARC -4.5 0 -4.5 3 -4.5 -3 CCW
