@@ -161,13 +161,14 @@ namespace Valdano.DradaRio.AppFW.BaseFramework.Selection
             }
         }
 
-        // The host selection is handed on: the CAD part's form features whose host forms the user selected become the selection.
+        // The host selection is handed on: the CAD part's form features whose host forms the user selected become the selection
+        // (none when the user selected no form).
         private void OnHostSelectionChanged(object sender, EventArgs e)
         {
             var picked = mWindow.ActiveContext.Selection.Select(o => o.Master).ToList();
             var forms = DataScope?.GetPDMObject<Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel.TcCADPart>()?.Forms
                 .Where(f => picked.Contains(f.SheetMetalForm?.SheetMetalForm)).ToList();
-            if (forms != null && forms.Any())
+            if (forms != null)
             {
                 Select(forms);
             }

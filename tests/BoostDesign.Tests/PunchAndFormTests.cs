@@ -190,6 +190,19 @@ namespace BoostDesign.Tests
             var parameters = XDocument.Load(path).Descendants("Parameter").ToDictionary(p => (string)p.Element("Name"), p => (double)p.Element("Value"));
             File.Delete(path);
             Assert.Equal(new Dictionary<string, double> { { "Height", 0.002 }, { "Diameter", 0.01 } }, parameters);
+
+            // A face selected afterwards is exported alone: the form is not written again.
+            string outline = Path.Combine(Path.GetTempPath(), "TopAfterForm.geo");
+            File.Delete(outline);
+            mInput.Window.ActiveContext.Selection = new IDocObject[] { mInput.Top };
+            TcAddInFixture.Execute("ExportPunchFormProfileCommand");
+            TcAddInFixture.Execute("SelectReferencePointCmd");
+            mInput.Window.ActiveContext.CursorRay = PunchAndFormInput.Ray(0, 0);
+            Tool.KeyDown(Keys.None, Keys.Return);
+            Tool.MouseMove(System.Drawing.Point.Empty, PunchAndFormInput.Ray(0, 0), MouseButtons.None);
+            TcAddInFixture.ExecuteChoosingFiles("ExportPunchFormToolCompleteCmd", outline);
+            Assert.False(File.Exists(path));
+            Assert.Single(TcImport.Create(new TcImportInput(outline), null).SheetMetalModel.AllContours);
         }
 
         [Fact]
@@ -199,8 +212,8 @@ namespace BoostDesign.Tests
             TcAddInFixture.Execute("ExportPunchFormProfileCommand");
             TcAddInFixture.Execute("SelectReferencePointCmd");
             Assert.False(Command.GetCommand("SelectEntitiesCmd").IsChecked);
-            mInput.Window.ActiveContext.CursorRay = PunchAndFormInput.Ray(0.01, 0.02);
-            Tool.KeyDown(Keys.None, Keys.Return);
+            mInput.Window.ActiveContext.Preselection = mInput.Top;
+            Tool.Click(System.Drawing.Point.Empty, PunchAndFormInput.Ray(0.01, 0.02));
 
             var viewModel = (TcExportPunchFormProfileToolViewModel)((TcExportPunchFormProfileTool)Tool).DataContext;
             Assert.Equal(Point.Create(0.01, 0.02, PunchAndFormInput.Thickness), viewModel.ReferencePoint);

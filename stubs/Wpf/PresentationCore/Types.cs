@@ -1,4 +1,4 @@
-// Stand-in for WPF at run time under Mono, which has no WPF: only the types (no behaviour beyond what type loading needs) that the add-in's and the stand-ins' types derive from or implement, so those types load; never referenced at build time.
+// Stand-in for WPF at run time under Mono, which has no WPF: only the types (no behaviour beyond what type loading needs) that the add-in's and the stand-ins' types derive from or implement, so those types load, and the keyboard's modifier keys the add-in reads; never referenced at build time.
 
 namespace System.Windows
 {
@@ -16,6 +16,21 @@ namespace System.Windows.Input
     public class KeyEventArgs : KeyboardEventArgs { }
 
     public class MouseEventArgs : InputEventArgs { }
+
+    // The modifier keys held down, as Windows Forms reads them from the keyboard.
+    public static class Keyboard
+    {
+        public static ModifierKeys Modifiers
+        {
+            get
+            {
+                var keys = System.Windows.Forms.Control.ModifierKeys;
+                return ((keys & System.Windows.Forms.Keys.Control) != 0 ? ModifierKeys.Control : ModifierKeys.None)
+                    | ((keys & System.Windows.Forms.Keys.Shift) != 0 ? ModifierKeys.Shift : ModifierKeys.None)
+                    | ((keys & System.Windows.Forms.Keys.Alt) != 0 ? ModifierKeys.Alt : ModifierKeys.None);
+            }
+        }
+    }
 }
 
 namespace System.Windows.Media
