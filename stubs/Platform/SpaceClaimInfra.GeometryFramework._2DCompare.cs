@@ -1,8 +1,11 @@
 // Replacement for the maker's platform (Valdano.DradaRio.SpaceClaimInfra.GeometryFramework._2DCompare): a small working replacement holding only the members the add-in calls.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Xml.Linq;
 using SpaceClaim.Api.V16.Geometry;
+using Valdano.DradaRio.Common.ServiceFacadeUtility;
 using Valdano.DradaRio.ImportExport.Api;
 using Valdano.DradaRio.ImportExport.Api.SheetMetal;
 using Valdano.DradaRio.SpaceClaimInfra.SpaceClaimInfraInterface;
@@ -32,19 +35,74 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework._2DCompare
         Tuple<string, string> GetFormToolIdentifier(Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>> descriptors);
     }
 
-    // Holds the descriptors of known form tools and names the one nearest to a measured form (sum of squared magnitude differences).
+    // Holds the descriptors of known form tools: the active forms of the punch library (registered on the first question, by
+    // their ident number and text, with the base outline their parameters give) and those registered. Names the one nearest to
+    // a measured form (sum of squared magnitude differences) when that lies within the tolerance; an empty pair where none does.
     public class TcFourierDataProvider : TiFourierDataProvider
     {
+        private const double Tolerance = 1e-4;
         private readonly List<Tuple<string, string, Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>>>> mTools =
             new List<Tuple<string, string, Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>>>>();
+        private bool mLibraryRegistered;
 
         public void Register(string toolId, string toolType, Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>> descriptors) =>
             mTools.Add(Tuple.Create(toolId, toolType, descriptors));
 
         public Tuple<string, string> GetFormToolIdentifier(Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>> descriptors)
         {
-            var best = mTools.Select(t => new { t, d = Distance(t.Item3, descriptors) }).Where(x => !double.IsInfinity(x.d)).OrderBy(x => x.d).FirstOrDefault();
-            return best == null ? null : Tuple.Create(best.t.Item1, best.t.Item2);
+            RegisterLibraryForms();
+            var best = mTools.Select(t => new { t, d = Distance(t.Item3, descriptors) }).Where(x => x.d <= Tolerance).OrderBy(x => x.d).FirstOrDefault();
+            return best == null ? Tuple.Create(string.Empty, string.Empty) : Tuple.Create(best.t.Item1, best.t.Item2);
+        }
+
+        private void RegisterLibraryForms()
+        {
+            if (mLibraryRegistered)
+            {
+                return;
+            }
+
+            mLibraryRegistered = true;
+            foreach (var form in new TcCutToolUtilityFacade().AllPunch3DForms().Where(f => f.IsActive && f.PunchTool != null))
+            {
+                var outline = Outline(form.Parameters);
+                if (outline.Any())
+                {
+                    Register(form.PunchTool.IdentNumber, form.Text,
+                        new Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>> { { TeFormCrossSection.Base, Tc2DExport.GetFourierDescriptors(outline) } });
+                }
+            }
+        }
+
+        // A library form's base outline, counter-clockwise about its centre, from its parameters (in their unit, millimetres
+        // if none): a circle of diameter D, a rectangle L1 x L2, a square of side L; none for other parameters.
+        private static List<ITrimmedCurve> Outline(string parameters)
+        {
+            var sizes = new Dictionary<string, double>();
+            foreach (var p in string.IsNullOrEmpty(parameters) ? Enumerable.Empty<XElement>() : XDocument.Parse(parameters).Descendants("P"))
+            {
+                string unit = (string)p.Element("Unit");
+                double scale = unit == "m" ? 1 : unit == "inch" ? 0.0254 : 0.001;
+                if (double.TryParse((string)p.Element("Value"), NumberStyles.Float, CultureInfo.InvariantCulture, out double value))
+                {
+                    sizes[(string)p.Element("Name")] = value * scale;
+                }
+            }
+
+            if (sizes.TryGetValue("D", out double d) && d > 0)
+            {
+                return new List<ITrimmedCurve> { CurveSegment.Create(Circle.Create(Frame.World, d / 2)) };
+            }
+
+            double l = sizes.TryGetValue("L1", out double l1) ? l1 : sizes.TryGetValue("L", out double side) ? side : 0;
+            double w = sizes.TryGetValue("L2", out double l2) ? l2 : sizes.ContainsKey("L1") ? 0 : l;
+            if (l <= 0 || w <= 0)
+            {
+                return new List<ITrimmedCurve>();
+            }
+
+            var corners = new[] { Point.Create(-l / 2, -w / 2, 0), Point.Create(l / 2, -w / 2, 0), Point.Create(l / 2, w / 2, 0), Point.Create(-l / 2, w / 2, 0) };
+            return Enumerable.Range(0, 4).Select(i => (ITrimmedCurve)CurveSegment.Create(corners[i], corners[(i + 1) % 4])).ToList();
         }
 
         private static double Distance(Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>> a, Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>> b)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using SpaceClaim.Api.V16;
@@ -52,16 +53,27 @@ namespace BoostDesign.Tests
         public void Close() => Document.Close();
 
         // A round cup the user formed into the sheet: its top face lies height above the sheet, its profile is the rim circle on the sheet.
-        public SheetMetalForm AddCup(double x, double y, double radius, double height, string punchFormType)
+        public SheetMetalForm AddCup(double x, double y, double radius, double height, string punchFormType) =>
+            AddForm(x, y, frame => new[] { CurveSegment.Create(Circle.Create(frame, radius)) }, height, punchFormType);
+
+        // A rectangular form (a louver) length x width, its face height above the sheet (below for a negative height).
+        public SheetMetalForm AddLouver(double x, double y, double length, double width, double height, string punchFormType) =>
+            AddForm(x, y, frame => Enumerable.Range(0, 4).Select(i => CurveSegment.Create(Corner(frame, i, length, width), Corner(frame, i + 1, length, width))), height, punchFormType);
+
+        private SheetMetalForm AddForm(double x, double y, Func<Frame, IEnumerable<ITrimmedCurve>> outline, double height, string punchFormType)
         {
             var top = Plane.Create(Frame.Create(Point.Create(x, y, mThickness + height), Direction.DirX, Direction.DirY));
-            var cup = DesignBody.Create(Part, "Cup", Body.CreatePlanarBody(top, new[] { CurveSegment.Create(Circle.Create(top.Frame, radius)) })).Faces.Single();
+            var face = DesignBody.Create(Part, "Cup", Body.CreatePlanarBody(top, outline(top.Frame))).Faces.Single();
             var plane = Plane.Create(Frame.Create(Point.Create(x, y, mThickness), Direction.DirX, Direction.DirY));
-            var form = new SheetMetalForm(Part, new Profile(plane, new[] { CurveSegment.Create(Circle.Create(plane.Frame, radius)) }), Top, new[] { cup });
+            var form = new SheetMetalForm(Part, new Profile(plane, outline(plane.Frame)), Top, new[] { face });
             form.SetTextAttribute("PUNCH_FORM_TYPE", punchFormType);
             Part.SheetMetal.AddForm(form);
             return form;
         }
+
+        // The corners of a rectangle about the frame's origin, counter-clockwise.
+        private static Point Corner(Frame frame, int i, double length, double width) =>
+            frame.Origin + frame.DirX * ((i % 4 == 1 || i % 4 == 2 ? 0.5 : -0.5) * length) + frame.DirY * ((i % 4 < 2 ? -0.5 : 0.5) * width);
 
         private static List<Edge> Edges(Body body, Point[] corners, double z) =>
             Enumerable.Range(0, 4).Select(i => body.AddEdge(CurveSegment.Create(Lift(corners[i], z), Lift(corners[(i + 1) % 4], z)))).ToList();

@@ -263,6 +263,24 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void FormTemplateIdentificationKnowsEveryActiveLibraryFormAndUnidentifiedFormsByTheirShape()
+        {
+            Assert.NotNull(Session().DataScope.GetPDMObject<TcCADPart>());
+            var louver = mInput.AddLouver(0.02, 0.015, 0.03, 0.006, 0.003, "LOUVER_RECTANGLE");
+            var extrusion = mInput.AddCup(0.06, 0.015, 0.003, -0.004, "EXTRUSION_CIRCLE");
+            var wide = mInput.AddLouver(0.03, 0.045, 0.05, 0.01, 0.004, "LOUVER_RECTANGLE");
+            var square = mInput.AddLouver(0.08, 0.045, 0.01, 0.01, 0.002, "LOUVER_RECTANGLE");
+            wide.SetTextAttribute("FORMING_TYPE", "PCSUSUnidentified");
+            square.SetTextAttribute("FORMING_TYPE", "PCSUSUnidentified");
+            TcAddInFixture.Execute("FormTemplateIdentificationCmd");
+            TcAddInFixture.Execute("IdentifyFormToolCompleteCmd");
+
+            var ids = new[] { louver, extrusion, wide, square }.Select(f => f.TryGetTextAttribute("FORM_TOOL_ID", out string id) ? id : null);
+            Assert.Equal(new[] { "5002", "5003", "5002", null }, ids);
+            Assert.True(wide.TryGetTextAttribute("AlternativeText", out string text) && text == "LOUV30");
+        }
+
+        [Fact]
         public void CompareFormProfilesGroupsTheSelectedFormsOfTheSameProfile()
         {
             var forms = new IDocObject[] { mInput.AddCup(0.02, 0.03, 0.005, 0.002, "CUP_CIRCLE"), mInput.AddCup(0.05, 0.03, 0.004, 0.002, "CUP_CIRCLE"), mInput.AddCup(0.08, 0.03, 0.005, 0.002, "CUP_CIRCLE") };
