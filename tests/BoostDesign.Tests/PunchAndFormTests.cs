@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using SpaceClaim.Api.V16;
+using SpaceClaim.Api.V16.Geometry;
 using Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings;
 using Valdano.DradaRio.AppFW.MVVM.ViewModel;
 using Valdano.DradaRio.BoostDesign;
@@ -27,7 +28,7 @@ namespace BoostDesign.Tests
     public class PunchAndFormTests : IDisposable
     {
         private static TcPunchToolDrawingPath Folder => new TcPunchToolDrawingPath(TcComponentRegistry.Instance.GetRegisteredComponent<TiProductFolder>());
-        private readonly PunchAndFormInput mInput = new PunchAndFormInput();
+        private PunchAndFormInput mInput = new PunchAndFormInput();
 
         public PunchAndFormTests(TcAddInFixture addIn)
         {
@@ -54,10 +55,12 @@ namespace BoostDesign.Tests
             Tool.MouseDown(System.Drawing.Point.Empty, PunchAndFormInput.Ray(x, y), MouseButtons.Left);
         }
 
-        private static List<Point> Corners(SheetMetalForm form) => form.Profile.Boundary.Select(c => c.StartPoint).ToList();
+        private static Box Extent(SheetMetalForm form) => form.Profile.Boundary.Aggregate(Box.Empty, (box, c) => box | c.GetBoundingBox(Matrix.Identity));
+
+        private List<SheetMetalForm> Forms => mInput.Part.SheetMetal.Forms.Select(f => f.Master).ToList();
 
         [Fact]
-        public void PunchPlacesThePickedToolAsAFormWhereTheUserClicks()
+        public void PunchPlacesThePickedToolAsAFormOfItsSizeWhereTheUserClicks()
         {
             TcAddInFixture.Execute("PunchCmd");
             Assert.True(Command.GetCommand("PunchCmd").IsChecked);
@@ -65,14 +68,22 @@ namespace BoostDesign.Tests
             Click(0.05, 0.03);
 
             Assert.NotNull(Tool.Rendering);
-            var form = mInput.Part.SheetMetal.Forms.Single().Master;
+            var form = Forms.Single();
             Assert.True(form.TryGetTextAttribute("FORM_TOOL_ID", out string id) && id == "EM-1");
             Assert.True(form.TryGetTextAttribute("FORM_TOOL_TYPE", out string type) && type == "Embossing 1");
-            var corners = Corners(form);
-            Assert.Equal(0.012, corners.Max(p => p.X) - corners.Min(p => p.X), 9);
-            Assert.Equal(0.05, corners.Average(p => p.X), 9);
-            Assert.Equal(0.03, corners.Average(p => p.Y), 9);
-            Assert.All(corners, p => Assert.Equal(PunchAndFormInput.Thickness, p.Z, 9));
+            var circle = (Circle)form.Profile.Boundary.Single().Geometry; // a tool of one size, its diameter
+            Assert.Equal(0.006, circle.Radius, 9);
+            Assert.Equal(Point.Create(0.05, 0.03, PunchAndFormInput.Thickness), circle.Frame.Origin);
+
+            // Tools drawn in the cut library's drawings.
+            Pick(TeCutToolType.eRoundPunch, "RD-20");
+            Click(0.02, 0.03);
+            Pick(TeCutToolType.eOblongPunch, "OB-20x8");
+            Click(0.08, 0.03);
+            Assert.Equal(0.01, ((Circle)Forms[1].Profile.Boundary.Single().Geometry).Radius, 9);
+            var oblong = Extent(Forms[2]);
+            Assert.Equal(Point.Create(0.08, 0.03, PunchAndFormInput.Thickness), oblong.Center);
+            Assert.Equal(Vector.Create(0.02, 0.008, 0), oblong.MaxCorner - oblong.MinCorner);
         }
 
         [Fact]
@@ -83,6 +94,20 @@ namespace BoostDesign.Tests
             Assert.Empty(mInput.Part.SheetMetal.Forms);
         }
 
+        [Fact]
+        public void PunchPlacesNothingOffTheSheetOrInAHole()
+        {
+            mInput.Close();
+            mInput = new PunchAndFormInput(0.01);
+            TcAddInFixture.Execute("PunchCmd");
+            Pick(TeCutToolType.eEmbossingPunch, "EM-1");
+            Click(0.12, 0.03);
+            Click(0.05, 0.035);
+            Assert.Empty(mInput.Part.SheetMetal.Forms);
+            Click(0.05, 0.045);
+            Assert.Single(mInput.Part.SheetMetal.Forms);
+        }
+
         [Theory]
         [InlineData("45", 0, Math.PI / 4)]
         [InlineData("abc", 0, 0.0)]
@@ -90,7 +115,7 @@ namespace BoostDesign.Tests
         public void PunchOrientationTurnsTheProfile(string text, int wheel, double angle)
         {
             TcAddInFixture.Execute("PunchCmd");
-            Pick(TeCutToolType.eEmbossingPunch, "EM-1");
+            Pick(TeCutToolType.eSquarePunch, "SQ-10");
             if (text != null)
             {
                 Command.GetCommand("PunchSetOrientationCmd").EnterText(text);
@@ -100,9 +125,9 @@ namespace BoostDesign.Tests
             Tool.MouseWheel(System.Drawing.Point.Empty, wheel);
             Click(0.05, 0.03);
 
-            var corners = Corners(mInput.Part.SheetMetal.Forms.Single().Master);
-            double extent = 0.012 * (Math.Abs(Math.Cos(angle)) + Math.Abs(Math.Sin(angle)));
-            Assert.Equal(extent, corners.Max(p => p.X) - corners.Min(p => p.X), 9);
+            var box = Extent(Forms.Single());
+            double extent = 0.01 * (Math.Abs(Math.Cos(angle)) + Math.Abs(Math.Sin(angle)));
+            Assert.Equal(extent, box.MaxCorner.X - box.MinCorner.X, 9);
         }
 
         [Theory]
@@ -133,6 +158,16 @@ namespace BoostDesign.Tests
             Assert.Equal(expected, string.Join(",", list.FilteredTools.Select(t => t.ToolId).OrderBy(id => id)));
         }
 
+        [Fact]
+        public void PunchToolListKeepsTheToolsForTheSheetThickness()
+        {
+            mInput.Close();
+            mInput = new PunchAndFormInput(thickness: 0.003);
+            var list = ToolList(TeCutToolType.eAllPunches);
+            list.FilterBySheetThickness = true;
+            Assert.Equal("CO-15x6,OB-20x8,RD-10,RD-20,SQ-10", string.Join(",", list.FilteredTools.Select(t => t.ToolId).OrderBy(id => id)));
+        }
+
         [Theory]
         [InlineData(null, "Cup circle 10,Extrusion 6,Louver 30x6")]
         [InlineData("LOUVER", "Louver 30x6")]
@@ -158,6 +193,19 @@ namespace BoostDesign.Tests
             var parameters = XDocument.Load(path).Descendants("Parameter").ToDictionary(p => (string)p.Element("Name"), p => (double)p.Element("Value"));
             File.Delete(path);
             Assert.Equal(new Dictionary<string, double> { { "Height", 0.002 }, { "Diameter", 0.01 } }, parameters);
+
+            // A face selected afterwards is exported alone: the form is not written again.
+            string outline = Path.Combine(Path.GetTempPath(), "TopAfterForm.geo");
+            File.Delete(outline);
+            mInput.Window.ActiveContext.Selection = new IDocObject[] { mInput.Top };
+            TcAddInFixture.Execute("ExportPunchFormProfileCommand");
+            TcAddInFixture.Execute("SelectReferencePointCmd");
+            mInput.Window.ActiveContext.CursorRay = PunchAndFormInput.Ray(0, 0);
+            Tool.KeyDown(Keys.None, Keys.Return);
+            Tool.MouseMove(System.Drawing.Point.Empty, PunchAndFormInput.Ray(0, 0), MouseButtons.None);
+            TcAddInFixture.ExecuteChoosingFiles("ExportPunchFormToolCompleteCmd", outline);
+            Assert.False(File.Exists(path));
+            Assert.Single(TcImport.Create(new TcImportInput(outline), null).SheetMetalModel.AllContours);
         }
 
         [Fact]
@@ -167,8 +215,8 @@ namespace BoostDesign.Tests
             TcAddInFixture.Execute("ExportPunchFormProfileCommand");
             TcAddInFixture.Execute("SelectReferencePointCmd");
             Assert.False(Command.GetCommand("SelectEntitiesCmd").IsChecked);
-            mInput.Window.ActiveContext.CursorRay = PunchAndFormInput.Ray(0.01, 0.02);
-            Tool.KeyDown(Keys.None, Keys.Return);
+            mInput.Window.ActiveContext.Preselection = mInput.Top;
+            Tool.Click(System.Drawing.Point.Empty, PunchAndFormInput.Ray(0.01, 0.02));
 
             var viewModel = (TcExportPunchFormProfileToolViewModel)((TcExportPunchFormProfileTool)Tool).DataContext;
             Assert.Equal(Point.Create(0.01, 0.02, PunchAndFormInput.Thickness), viewModel.ReferencePoint);
@@ -215,6 +263,24 @@ namespace BoostDesign.Tests
             cup.TryGetTextAttribute("FORM_TOOL_ID", out string id);
             Assert.Equal(toolId, id);
             Assert.Equal(toolId == null, Tool.Rendering != null);
+        }
+
+        [Fact]
+        public void FormTemplateIdentificationKnowsEveryActiveLibraryFormAndUnidentifiedFormsByTheirShape()
+        {
+            Assert.NotNull(Session().DataScope.GetPDMObject<TcCADPart>());
+            var louver = mInput.AddLouver(0.02, 0.015, 0.03, 0.006, 0.003, "LOUVER_RECTANGLE");
+            var extrusion = mInput.AddCup(0.06, 0.015, 0.003, -0.004, "EXTRUSION_CIRCLE");
+            var wide = mInput.AddLouver(0.03, 0.045, 0.05, 0.01, 0.004, "LOUVER_RECTANGLE");
+            var square = mInput.AddLouver(0.08, 0.045, 0.01, 0.01, 0.002, "LOUVER_RECTANGLE");
+            wide.SetTextAttribute("FORMING_TYPE", "PCSUSUnidentified");
+            square.SetTextAttribute("FORMING_TYPE", "PCSUSUnidentified");
+            TcAddInFixture.Execute("FormTemplateIdentificationCmd");
+            TcAddInFixture.Execute("IdentifyFormToolCompleteCmd");
+
+            var ids = new[] { louver, extrusion, wide, square }.Select(f => f.TryGetTextAttribute("FORM_TOOL_ID", out string id) ? id : null);
+            Assert.Equal(new[] { "5002", "5003", "5002", null }, ids);
+            Assert.True(wide.TryGetTextAttribute("AlternativeText", out string text) && text == "LOUV30");
         }
 
         [Fact]

@@ -233,6 +233,13 @@ namespace BoostDesign.Tests
             DesignCurve.Create(datum, CurveSegment.Create(open[2], open[3]));
             Click(0.04, 0.0, side);
             Assert.Equal(hatches.Select(h => h.Shape.StartPoint), datum.Curves.Where(c => c.TextAttributes.ContainsKey("TRHatchDefinition")).Select(h => h.Shape.StartPoint));
+
+            // Closed, the second outline gets its own hatches and leaves those of the first.
+            DesignCurve.Create(datum, CurveSegment.Create(open[3], open[0]));
+            Click(0.04, 0.0, side);
+            var all = datum.Curves.Where(c => c.TextAttributes.ContainsKey("TRHatchDefinition")).ToList();
+            Assert.Equal(14, all.Count);
+            Assert.Equal(hatches.Select(h => h.Shape.StartPoint), all.Where(h => h.Shape.StartPoint.X < 0.025).Select(h => h.Shape.StartPoint));
         }
 
         [Fact]
