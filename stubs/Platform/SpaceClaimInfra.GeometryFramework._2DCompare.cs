@@ -65,18 +65,31 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework._2DCompare
             mLibraryRegistered = true;
             foreach (var form in new TcCutToolUtilityFacade().AllPunch3DForms().Where(f => f.IsActive && f.PunchTool != null))
             {
-                var outline = Outline(form.Parameters);
-                if (outline.Any())
+                var sizes = Sizes(form.Parameters);
+                double d = sizes.TryGetValue("D", out double diameter) ? diameter : 0;
+                double l = d > 0 ? d : sizes.TryGetValue("L1", out double l1) ? l1 : sizes.TryGetValue("L", out double side) ? side : 0;
+                double w = d > 0 ? d : sizes.TryGetValue("L2", out double l2) ? l2 : sizes.ContainsKey("L1") ? 0 : l;
+                if (l <= 0 || w <= 0)
                 {
-                    Register(form.PunchTool.IdentNumber, form.Text,
-                        new Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>> { { TeFormCrossSection.Base, Tc2DExport.GetFourierDescriptors(outline) } });
+                    continue;
                 }
+
+                var descriptors = new Dictionary<TeFormCrossSection, IEnumerable<TiFourierDescriptorData>>
+                {
+                    { TeFormCrossSection.Base, Tc2DExport.GetFourierDescriptors(d > 0 ? new List<ITrimmedCurve> { CurveSegment.Create(Circle.Create(Frame.World, d / 2)) } : Rectangle(l, w)) }
+                };
+                if (sizes.TryGetValue("H", out double h) && h > 0)
+                {
+                    descriptors[TeFormCrossSection.Depth] = Tc2DExport.GetFourierDescriptors(Rectangle(l, h));
+                    descriptors[TeFormCrossSection.Width] = Tc2DExport.GetFourierDescriptors(Rectangle(w, h));
+                }
+                Register(form.PunchTool.IdentNumber, form.Text, descriptors);
             }
         }
 
-        // A library form's base outline, counter-clockwise about its centre, from its parameters (in their unit, millimetres
-        // if none): a circle of diameter D, a rectangle L1 x L2, a square of side L; none for other parameters.
-        private static List<ITrimmedCurve> Outline(string parameters)
+        // A library form's sizes from its parameters (in their unit, millimetres if none): its base is a circle of diameter
+        // D, a rectangle L1 x L2 or a square of side L; its vertical sections along and across it are rectangles of its height H.
+        private static Dictionary<string, double> Sizes(string parameters)
         {
             var sizes = new Dictionary<string, double>();
             foreach (var p in string.IsNullOrEmpty(parameters) ? Enumerable.Empty<XElement>() : XDocument.Parse(parameters).Descendants("P"))
@@ -88,19 +101,12 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework._2DCompare
                     sizes[(string)p.Element("Name")] = value * scale;
                 }
             }
+            return sizes;
+        }
 
-            if (sizes.TryGetValue("D", out double d) && d > 0)
-            {
-                return new List<ITrimmedCurve> { CurveSegment.Create(Circle.Create(Frame.World, d / 2)) };
-            }
-
-            double l = sizes.TryGetValue("L1", out double l1) ? l1 : sizes.TryGetValue("L", out double side) ? side : 0;
-            double w = sizes.TryGetValue("L2", out double l2) ? l2 : sizes.ContainsKey("L1") ? 0 : l;
-            if (l <= 0 || w <= 0)
-            {
-                return new List<ITrimmedCurve>();
-            }
-
+        // A rectangle l x w, counter-clockwise about its centre.
+        private static List<ITrimmedCurve> Rectangle(double l, double w)
+        {
             var corners = new[] { Point.Create(-l / 2, -w / 2, 0), Point.Create(l / 2, -w / 2, 0), Point.Create(l / 2, w / 2, 0), Point.Create(-l / 2, w / 2, 0) };
             return Enumerable.Range(0, 4).Select(i => (ITrimmedCurve)CurveSegment.Create(corners[i], corners[(i + 1) % 4])).ToList();
         }

@@ -271,7 +271,7 @@ namespace BoostDesign.Tests
             Assert.NotNull(Session().DataScope.GetPDMObject<TcCADPart>());
             var louver = mInput.AddLouver(0.02, 0.015, 0.03, 0.006, 0.003, "LOUVER_RECTANGLE");
             var extrusion = mInput.AddCup(0.06, 0.015, 0.003, -0.004, "EXTRUSION_CIRCLE");
-            var wide = mInput.AddLouver(0.03, 0.045, 0.05, 0.01, 0.004, "LOUVER_RECTANGLE");
+            var wide = mInput.AddLouver(0.03, 0.045, 0.05, 0.01, 0.005, "LOUVER_RECTANGLE"); // the library louver 5/3 times
             var square = mInput.AddLouver(0.08, 0.045, 0.01, 0.01, 0.002, "LOUVER_RECTANGLE");
             wide.SetTextAttribute("FORMING_TYPE", "PCSUSUnidentified");
             square.SetTextAttribute("FORMING_TYPE", "PCSUSUnidentified");
