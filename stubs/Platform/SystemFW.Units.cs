@@ -14,5 +14,14 @@ namespace Valdano.DradaRio.SystemFW.Units
         public double Value { get; set; }
 
         public virtual string FormatUserUnit() => Value.ToString(CultureInfo.CurrentCulture);
+
+        // Units compare by value: two lengths (or two angles) of the same value are equal.
+        public override bool Equals(object obj) => obj is TcUnitBase other && other.GetType() == GetType() && other.Value.Equals(Value);
+
+        public override int GetHashCode() => Value.GetHashCode();
+
+        public static bool operator ==(TcUnitBase a, TcUnitBase b) => ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+
+        public static bool operator !=(TcUnitBase a, TcUnitBase b) => !(a == b);
     }
 }

@@ -47,7 +47,6 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
 
     public class TcCADBendFeature : TcCADFeature
     {
-        private TcLength mBendAllowance;
         private TcLength mManufacturingRadius;
         private TcAngle mPreBendAngle;
         private TcLength mLength;
@@ -74,11 +73,25 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public TcLength Thickness { get; set; }
         public double KFactor { get; set; }
         public TeWorkStep WorkStep { get; set; }
-        public TeUnfoldStrategyType UnfoldStrategyType { get; set; }
-        public int BendSteps { get; set; }
+        // The unfold strategy is the bend's BEND_ALLOWANCE_TYPE attribute, which the add-in writes (SetUnfoldStrategyType).
+        public TeUnfoldStrategyType UnfoldStrategyType =>
+            SheetMetalBend != null && SheetMetalBend.TryGetTextAttribute("BEND_ALLOWANCE_TYPE", out var text) && Enum.TryParse(text, out TeUnfoldStrategyType type) ? type : default(TeUnfoldStrategyType);
 
-        // Unless set, the allowance, manufacturing radius and pre-bend angle are those of the bend itself.
-        public TcLength BendAllowance { get => mBendAllowance ?? new TcLength(SheetMetalBend?.BendAllowance ?? 0); set => mBendAllowance = value; }
+        // The steps are those of the host's bend.
+        public int BendSteps { get => SheetMetalBend.BendSteps; set => SheetMetalBend.BendSteps = value; }
+
+        // The allowance is the host bend's; one set becomes the bend's own allowance there.
+        public TcLength BendAllowance
+        {
+            get => new TcLength(SheetMetalBend?.BendAllowance ?? 0);
+            set
+            {
+                SheetMetalBend.SheetMetalBend.Allowance = value.Value;
+                SheetMetalBend.SheetMetalBend.BendAllowanceOverride = value.Value;
+            }
+        }
+
+        // Unless set, the manufacturing radius and pre-bend angle are those of the bend itself.
         public TcAngle BendAngle => new TcAngle(SheetMetalBend.GetBendAngle());
         // The deduction the bend's allowance gives (ToDeduction is its own inverse).
         public TcLength BendDeduction => new TcLength(Bend.ToDeduction(BendAllowance.Value, SheetMetalBend.GetBendInnerRadius(), Thickness?.Value ?? 0, SheetMetalBend.GetBendAngle()));
@@ -118,9 +131,7 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         // A deduction d gives the allowance 2 * setback - d, which the host's ToDeduction computes (it is its own inverse).
         public void SetBendDeduction(double deduction, double thickness)
         {
-            double allowance = Bend.ToDeduction(deduction, SheetMetalBend.GetBendInnerRadius(), thickness, SheetMetalBend.GetBendAngle());
-            BendAllowance = new TcLength(allowance);
-            SheetMetalBend.SheetMetalBend.Allowance = allowance;
+            BendAllowance = new TcLength(Bend.ToDeduction(deduction, SheetMetalBend.GetBendInnerRadius(), thickness, SheetMetalBend.GetBendAngle()));
         }
     }
 
@@ -195,6 +206,7 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         private readonly List<TcCADBendFeature> mBends;
         private readonly List<TcCADFormFeature> mForms;
         private readonly List<Tc2DFormFeature> mTwoDFormFeatures;
+        private bool mIsValid;
 
         public TcCADPart(TcCADPartGeometry geometry, IEnumerable<TcCADBendFeature> bends, IEnumerable<TcCADFormFeature> forms, IEnumerable<Tc2DFormFeature> twoDFormFeatures)
         {
@@ -213,6 +225,8 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public TcMaterial Material { get; set; }
         public TcRawMaterial RawMaterial { get; set; }
         public string MaterialName => Material?.Name;
+        // The sheet the property panel shows and offers under this name.
+        public string RawMaterialName => RawMaterial?.RawMaterialName;
         // The thickness the property panel shows and edits under this name.
         public TcLength MaterialThickness => GetThickness();
         // The sheet-metal thickness of the part's geometry; zero without sheet-metal geometry (a 2D part, an open body).
@@ -227,7 +241,21 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public TeNotchReplacementType NotchReplacementType { get; set; }
         public TcDatumPlane ActiveDatum { get; set; }
         public double KFactor { get; set; }
-        public bool IsValid { get; set; }
+        // An edit or a geometry change marks the part dirty (and invalid) until it is rebuilt and validated: a part marked
+        // valid again is clean.
+        public bool IsValid
+        {
+            get => mIsValid;
+            set
+            {
+                mIsValid = value;
+                if (value)
+                {
+                    IsDirty = false;
+                }
+            }
+        }
+
         public bool IsDirty { get; set; }
         public bool HasImportGeometry { get; set; }
         public bool IsImportGeometryValidated { get; set; }

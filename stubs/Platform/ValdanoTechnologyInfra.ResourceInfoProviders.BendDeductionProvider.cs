@@ -64,12 +64,19 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDedu
         {
             var p = provider.BendFactorParams;
             double s = p.Thickness, r = p.InnerRadius;
-            double k = provider.IsKFactorUserDefined ? 2 * provider.KFactor : GetCorrectionFactor(r, s);
+            // The strategy handed is the bend's own when the user changed it (IsToConsiderUnfoldStrategy), else the part's.
+            // A K-factor the user defined, or a K-factor or user-defined allowance strategy, keeps the K-factor handed (the
+            // bend's or the part's); DIN 6935 gives it for any other strategy. Where none is handed (0), nothing is
+            // corrected, so the allowance the bend holds stays: the calculators write only a non-zero correction.
+            bool keepsKFactor = provider.IsKFactorUserDefined || provider.UnfoldStrategy == TeUnfoldStrategyType.KFactor ||
+                                provider.UnfoldStrategy == TeUnfoldStrategyType.UserDefined;
+            double k = keepsKFactor ? 2 * provider.KFactor : GetCorrectionFactor(r, s);
             return new TcBendDeductionRadiusCorrection
             {
-                BendDeductionCorrection = -GetDinDeduction(s, r, p.OpeningAngle, k),
+                BendDeductionCorrection = keepsKFactor && provider.KFactor == 0 ? 0.0 : -GetDinDeduction(s, r, p.OpeningAngle, k),
                 BendRadiusCorrection = r,
-                KFactor = k / 2
+                KFactor = k / 2,
+                UnfoldStrategyType = provider.UnfoldStrategy
             };
         }
 

@@ -65,5 +65,31 @@ namespace BoostDesign.Tests
 
         // The data session the platform starts for the window's document (the active window's).
         public static TiDataSession Session(Window window) => TcComponentRegistry.Instance.GetRegisteredComponent<TiDataSessionManager>().CurrentDataSession;
+
+        // A U-channel of the user's own in a component of the window's main part: web 60 x 40 mm, legs 30 and 25 mm, sheet
+        // 1.5 mm, two 90-degree bends of inner radius 2.5 mm. The host records the user's change at its end (a check point).
+        public static Part UChannel(Window window)
+        {
+            Part part = Part.Create(window.Document, "Channel");
+            Component.Create(window.Document.MainPart, part);
+            double arc = 0.0025 * System.Math.PI / 2;
+            Strip(part, 0, 0.03);
+            DesignFace first = Strip(part, 0.03, arc);
+            Strip(part, 0.03 + arc, 0.06);
+            DesignFace second = Strip(part, 0.09 + arc, arc);
+            Strip(part, 0.09 + 2 * arc, 0.025);
+            part.MakeSheetMetal(0.0015);
+            part.SheetMetal.AddBend(new CylindricalBend(part, 0.0025, System.Math.PI / 2, new[] { first }));
+            part.SheetMetal.AddBend(new CylindricalBend(part, 0.0025, System.Math.PI / 2, new[] { second }));
+            TcComponentRegistry.Instance.GetRegisteredComponent<Valdano.DradaRio.UndoRedoClientFramework.TiUndoRedoClientManager>().CreateCheckPoint("Channel");
+            return part;
+        }
+
+        private static DesignFace Strip(Part part, double x, double width)
+        {
+            var corners = new[] { Point.Create(x, 0, 0), Point.Create(x + width, 0, 0), Point.Create(x + width, 0.04, 0), Point.Create(x, 0.04, 0) };
+            var boundary = corners.Select((p, i) => (ITrimmedCurve)CurveSegment.Create(p, corners[(i + 1) % 4])).ToList();
+            return DesignBody.Create(part, "Flange", Body.CreatePlanarBody(Plane.Create(Frame.Create(corners[0], Direction.DirX, Direction.DirY)), boundary)).Faces.Single();
+        }
     }
 }

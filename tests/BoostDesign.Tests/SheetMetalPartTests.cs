@@ -64,6 +64,9 @@ namespace BoostDesign.Tests
             Assert.Contains("Aluminium AlMg3", TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.PropertyPanel)["MaterialName"].StandardValues.Cast<string>());
             Assert.Equal("AlMg3-2.0", CadPart(session).RawMaterial.RawMaterialName);
             Assert.Equal(new[] { 0.001, 0.002 }, TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.TC_INSTANCEVIEW)["MaterialThickness"].StandardValues.Cast<TcLength>().Select(l => l.Value).OrderBy(v => v));
+            Edit(session, CadPart(session), "RawMaterialName", "AlMg3-2.0-foil");
+            Assert.Equal(new[] { "AlMg3-2.0", "AlMg3-2.0-foil" }, TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.PropertyPanel)["RawMaterialName"].StandardValues.Cast<string>());
+            Assert.Equal("AlMg3-2.0-foil", CadPart(session).RawMaterialName);
 
             Edit(session, CadPart(session), "MaterialThickness", new TcLength(0.001));
             Assert.Equal("AlMg3-1.0", CadPart(session).RawMaterial.RawMaterialName);
@@ -228,6 +231,40 @@ namespace BoostDesign.Tests
             Assert.Equal("V12", Bend().LowerToolCategory);
             Assert.True(CadPart(session).IsValid);
             Assert.DoesNotContain("SheetMetal_NoToolTypeAssigned", Problems(session));
+        }
+
+        [Fact]
+        public void BendValuesEnteredInThePanelReachThePartAndStayThroughRevalidation()
+        {
+            Window window = SheetMetalPartInput.NewWindow();
+            Part part = SheetMetalPartInput.UChannel(window);
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            TcCADBendFeature Bend(int index) => CadPart(session).Bends.ElementAt(index);
+            Bend HostBend(int index) => part.SheetMetal.Bends.ElementAt(index);
+            // The solution the user picks for the part's new geometry: the part is rebuilt and validated.
+            void Revalidate() => session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Create_New_Geometry_Solution"), null);
+            Assert.True(CadPart(session).IsDirty);
+            Revalidate();
+            Assert.Equal(0.00482343, HostBend(1).Allowance, 8); // DIN 6935
+            Assert.False(CadPart(session).IsDirty);
+            Edit(session, Bend(0), "KFactor", 0.45);
+            Assert.False(TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.Bend)["BendAllowance"].IsReadOnly); // the 1.5 mm St37 sheet is in the library
+            Edit(session, Bend(1), "BendAllowance", new TcLength(0.005));
+            Edit(session, Bend(1), "BendSteps", 3);
+            Assert.Equal(0.005, HostBend(1).Allowance, 9);
+            Assert.Equal(3, (int)HostBend(1).NumberAttributes["BEND_STEPS"]);
+            Assert.True(CadPart(session).IsDirty);
+
+            Revalidate();
+            Assert.True(CadPart(session).IsValid);
+            Assert.Equal(0.45, Bend(0).KFactor, 9);
+            Assert.Equal(System.Math.PI / 2 * (0.0025 + 0.45 * 0.0015), HostBend(0).Allowance, 9);
+            Assert.Equal(TeUnfoldStrategyType.KFactor, Bend(0).UnfoldStrategyType);
+            Assert.Equal(0.005, HostBend(1).Allowance, 9);
+            Assert.Equal(TeUnfoldStrategyType.UserDefined, Bend(1).UnfoldStrategyType);
+
+            session.InteractionResourceManager.SelectionManager.Select(new[] { CadPart(session) }); // clean again: the part's sheet data can be changed
+            Assert.False(TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.PropertyPanel)["MaterialName"].IsReadOnly);
         }
     }
 }

@@ -47,14 +47,14 @@ namespace Valdano.DradaRio.BoostDesign.PropertyPanel.UpdateStrategy
 
             var taskType = new TcTaskTypeIdentification(CADTaskNames.SolutionOfMaterialNotAssigned);
             // The raw material's thickness is converted to meters before it is stored. The base
-            // material name is passed as the string value, the same field the material name
-            // strategy fills.
+            // material's external name is passed as the string value, the same field and name the
+            // material name strategy fills.
             var taskParameter = new TcCADParam((IEnumerable<TcPDMObject>)null, 0)
                                                     { 
                                                         RawMaterialName = rawMaterial.RawMaterialName,
                                                         RawMaterialId = rawMaterial.Id,
                                                         RawMaterailThickness = rawMaterial.Thickness.ToMeter(),
-                                                        PDMPropertyStringValue = rawMaterial.Material.Name
+                                                        PDMPropertyStringValue = rawMaterial.Material.ExternalName
                                                     };
 
             TcPropertyPageUtility.CreateAndQueueTask(taskType, taskParameter, mTaskFactory);
