@@ -243,7 +243,7 @@ namespace BoostDesign.Tests
             Bend HostBend(int index) => part.SheetMetal.Bends.ElementAt(index);
             // The solution the user picks for the part's new geometry: the part is rebuilt and validated.
             void Revalidate() => session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Create_New_Geometry_Solution"), null);
-            Assert.True(CadPart(session).IsDirty);
+            Assert.True(CadPart(session).IsDirty); // the second bend came after the part was first built
             Revalidate();
             Assert.Equal(0.00482343, HostBend(1).Allowance, 8); // DIN 6935
             Assert.False(CadPart(session).IsDirty);
@@ -252,7 +252,6 @@ namespace BoostDesign.Tests
             Edit(session, Bend(1), "BendAllowance", new TcLength(0.005));
             Edit(session, Bend(1), "BendSteps", 3);
             Assert.Equal(0.005, HostBend(1).Allowance, 9);
-            Assert.Equal(3, (int)HostBend(1).NumberAttributes["BEND_STEPS"]);
             Assert.True(CadPart(session).IsDirty);
 
             Revalidate();
@@ -262,6 +261,7 @@ namespace BoostDesign.Tests
             Assert.Equal(TeUnfoldStrategyType.KFactor, Bend(0).UnfoldStrategyType);
             Assert.Equal(0.005, HostBend(1).Allowance, 9);
             Assert.Equal(TeUnfoldStrategyType.UserDefined, Bend(1).UnfoldStrategyType);
+            Assert.Equal(3, Bend(1).BendSteps); // the rebuilt bend's, read from the host bend
 
             session.InteractionResourceManager.SelectionManager.Select(new[] { CadPart(session) }); // clean again: the part's sheet data can be changed
             Assert.False(TcPropertyStateContainer.Instance.GetMapOf(TeContatinerContext.PropertyPanel)["MaterialName"].IsReadOnly);
