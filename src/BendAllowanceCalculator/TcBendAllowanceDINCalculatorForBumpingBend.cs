@@ -228,6 +228,7 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
         }
       }
 
+      mBendFeature.KFactor = resultBendDeductionRadiusCorrection.KFactor;
       return resultBendDeductionRadiusCorrection;
     }
   }

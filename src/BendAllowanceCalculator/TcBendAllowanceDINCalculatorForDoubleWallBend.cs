@@ -144,6 +144,8 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
                                                                        KFactor = cadBendFeatureToolType.KFactor,
                                                                        IsKFactorUserDefined = cadBendFeatureToolType.IsKFactorUserDefined
                                                                    }, provider, rawMaterialInfo, materialInfo, technologyType, TeBendDeductionType.Length);
+                // Unfold deduction should be negative since deduction will be subtracted for validation
+                bendDeductionRadiusCorrection.BendDeductionCorrection = -bendDeductionRadiusCorrection.BendDeductionCorrection;
             }
 
             return bendDeductionRadiusCorrection;

@@ -26,12 +26,12 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
         public TcBendDeductionRadiusCorrection GetBendDeductionRadiusCorrection(double materialThickness, TsCADBendFeatureToolTypeInfo cadBendFeatureToolType, TiBendTechnologyProvider bendTechnologyProvider, TiRawMaterialInfo rawMaterialInfo, TiMaterialInfo materialInfo, TeBendTechnologyType technologyType)
         {
             double bendInnerRadius = mBendFeature.SheetMetalBend.GetBendInnerRadius();
-            // The opening angle is fixed at PI, so the actual bend angle of the feature is
-            // ignored.
+            // A fold closes the sheet: the opening angle is fixed at 0 (the bend angle at PI), so
+            // the actual bend angle of the feature is ignored.
             var bendFactorParams =
                     TcBendDeductionRadiusCorrectionHelper.GetBendFactorParams(materialThickness,
                     cadBendFeatureToolType.LowerToolCategory, cadBendFeatureToolType.UpperToolCategory,
-                    mBendFeature.BendingMethod, bendInnerRadius, System.Math.PI,
+                    mBendFeature.BendingMethod, bendInnerRadius, 0.0,
                     cadBendFeatureToolType.DieWidth, cadBendFeatureToolType.UpperToolRadius, cadBendFeatureToolType.GrooveRadius,
                     cadBendFeatureToolType.GrooveGroundWidth, cadBendFeatureToolType.DieAngle, cadBendFeatureToolType.LowerToolRadius);
 
@@ -63,7 +63,7 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
             var bendFactorParams =
                     TcBendDeductionRadiusCorrectionHelper.GetBendFactorParams(materialThickness,
                     cadBendFeatureToolType.LowerToolCategory, cadBendFeatureToolType.UpperToolCategory,
-                    mBendFeature.BendingMethod, bendInnerRadius, System.Math.PI,
+                    mBendFeature.BendingMethod, bendInnerRadius, 0.0,
                     cadBendFeatureToolType.DieWidth, cadBendFeatureToolType.UpperToolRadius, cadBendFeatureToolType.GrooveRadius,
                     cadBendFeatureToolType.GrooveGroundWidth, cadBendFeatureToolType.DieAngle, cadBendFeatureToolType.LowerToolRadius);
 

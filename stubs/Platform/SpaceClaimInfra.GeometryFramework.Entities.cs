@@ -311,8 +311,13 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public bool CheckForBendAngle() => TcAccuracy.CompareAngles(Bend.Angle, 0) > 0 && TcAccuracy.CompareAngles(Bend.Angle, Math.PI) <= 0;
         public bool IsSymmetricJoggleBend() => !GetTextAttribute("ASYMMETRIC_JOGGLE", out _);
 
+        // A bend with an outer wall around it is a double wall, whatever type was stored on it before the wall was made.
         public TeBendingType GetBendingType()
         {
+            if (GetOuterWall(Bend) != null)
+            {
+                return TeBendingType.DOUBLE_WALL;
+            }
             if (GetTextAttribute("BEND_TYPE", out var text) && Enum.TryParse(text, out TeBendingType type))
             {
                 return type;
@@ -320,7 +325,8 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             switch (GetSpaceClaimBendingType())
             {
                 case TeSpaceClaimBendType.ConicalBend: return TeBendingType.CONICAL;
-                case TeSpaceClaimBendType.HemsBend: return TeBendingType.hem;
+                // A hem that leaves a gap (open, teardrop) is a hem; any other closes the sheet onto itself: a fold.
+                case TeSpaceClaimBendType.HemsBend: return GetHemStyle() == TeHemStyle.open || GetHemStyle() == TeHemStyle.teardrop ? TeBendingType.hem : TeBendingType.FOLDING;
                 case TeSpaceClaimBendType.Z_BEND: return TeBendingType.jogging;
                 default: return TeBendingType.radius_bend;
             }
@@ -374,6 +380,26 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         }
 
         public IEnumerable<TcSheetMetalBend> GetCoupledBends() => new[] { this };
+
+        // The outer wall of a double-wall bend: another bend of the part at the same angle whose inner radius is this
+        // bend's outer radius and whose faces lie a thickness off this bend's faces.
+        internal static Bend GetOuterWall(Bend bend)
+        {
+            double thickness = bend.Parent?.SheetMetal?.Thickness ?? 0;
+            return bend.Parent?.SheetMetal?.Bends.FirstOrDefault(other => other != bend && TcAccuracy.CompareAngles(other.Angle, bend.Angle) == 0 &&
+                TcAccuracy.CompareLengths(other.InnerRadius, bend.InnerRadius + thickness) == 0 &&
+                other.Faces.Any(f => bend.Faces.Any(g => f.Shape.GetClosestSeparation(g.Shape).Distance <= thickness + TcAccuracy.LengthTolerance)));
+        }
+
+        // The part's bends as the platform lists them: a double-wall bend holds its outer wall, which is not listed on its own.
+        internal static IEnumerable<TcSheetMetalBend> Of(IEnumerable<Bend> bends)
+        {
+            var list = bends.ToList();
+            var outerWalls = list.Select(GetOuterWall).Where(b => b != null).ToList();
+            return list.Where(b => !outerWalls.Contains(b)).Select(b => GetOuterWall(b) is Bend outer
+                ? new TcSheetMetalDoubleWallBend(new TcSpaceClaimSheetMetalBend(b), new[] { new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(outer)) })
+                : new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(b))).ToList();
+        }
     }
 
     public class TcSheetMetalDoubleWallBend : TcSheetMetalBend

@@ -50,7 +50,7 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
 
         public Part GetFoldedSpaceClaimPart() => SCPart;
         public TcSpaceClaimPart GetPart() => new TcSpaceClaimPart(SCPart);
-        public IEnumerable<TcSheetMetalBend> GetSheetMetalBends() => (SCPart.SheetMetal?.Bends ?? Enumerable.Empty<Bend>()).Select(b => new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(b)));
+        public IEnumerable<TcSheetMetalBend> GetSheetMetalBends() => TcSheetMetalBend.Of(SCPart.SheetMetal?.Bends ?? Enumerable.Empty<Bend>());
         // A form's faces are the part's faces lying over its profile's box.
         public IEnumerable<TcSheetMetalForm> GetSheetMetalForms() =>
             (SCPart.SheetMetal?.Forms ?? Enumerable.Empty<SheetMetalForm>()).Select(f => CreateForm(f, FormFaces(f).ToList()));

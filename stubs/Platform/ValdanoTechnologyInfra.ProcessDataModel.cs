@@ -549,7 +549,9 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         LeftHand,
         CONICAL,
         Jog,
-        ZBend
+        ZBend,
+        DOUBLE_WALL,
+        FOLDING
     }
 
     public enum TeProblemStatus

@@ -85,7 +85,8 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDedu
         }
 
         // DIN 6935 compensation v: beta 0..90 deg: pi*(180-beta)/180*(r+s/2*k) - 2(r+s);
-        // 90..165 deg: ... - 2(r+s)*tan((180-beta)/2); above 165 deg v = 0.
+        // 90..165 deg: ... - 2(r+s)*tan((180-beta)/2); above 165 deg v = 0. The limits are compared within the
+        // angular accuracy, so an opening computed as 165 deg (e.g. 11 pi / 12) stays in its range.
         public static double GetDinDeduction(double s, double r, double openingAngle, double k)
         {
             double bent = Math.PI - openingAngle;
@@ -95,7 +96,7 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ResourceInfoProviders.BendDedu
                 return arc - 2 * (r + s);
             }
 
-            return openingAngle <= 165.0 * Math.PI / 180.0 ? arc - 2 * (r + s) * Math.Tan(bent / 2) : 0.0;
+            return SpaceClaimInfra.GeometryFramework.TcAccuracy.CompareAngles(openingAngle, 165.0 * Math.PI / 180.0) <= 0 ? arc - 2 * (r + s) * Math.Tan(bent / 2) : 0.0;
         }
     }
 

@@ -43,5 +43,25 @@ namespace BoostDesign.Tests
             var feature = new TcCADBendFeature(null, TeBendingMethod.AirBending, default, new TcLength(0.001), default) { StrBendingType = "single_bending" };
             Assert.Throws<NotImplementedException>(() => TcBendAllowanceDINCalculatorFactory.GetInstance(feature));
         }
+
+        // A 90 degree bend bumped in 4 steps: 30 degree steps (opening 150 degrees) and the DIN value between them at an
+        // opening of exactly 165 degrees, v = pi/12 (r + s/2 k) - 2 (r + s) tan(7.5 deg); the bend keeps DIN's K-factor k / 2.
+        [Fact]
+        public void BumpedBendGetsTheDinValueOfItsStepsAndItsKFactor()
+        {
+            double r = 0.003, s = 0.0015;
+            Part part = Part.Create(Document.Create(), "Bumped");
+            part.MakeSheetMetal(s);
+            var bend = new ConicalBend(part, r, Math.PI / 2, null);
+            var sheetMetalBend = new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(bend)) { BendSteps = 4 };
+            var feature = new TcCADBendFeature(sheetMetalBend, TeBendingMethod.AirBending, TeBendingType.CONICAL, new TcLength(s), default) { StrBendingType = "CONICAL" };
+
+            TcBendAllowanceDINCalculatorFactory.GetInstance(feature).GetBendDeductionUsingGeomCompensation(s,
+                new TsCADBendFeatureToolTypeInfo { CadBendFeature = feature }, null, null, null, TeBendTechnologyType.Virtual);
+
+            double k = 0.65 + 0.5 * Math.Log10(r / s);
+            Assert.Equal(Math.PI / 12 * (r + s / 2 * k) - 2 * (r + s) * Math.Tan(Math.PI / 24), sheetMetalBend.SecondBendAllowance, 9);
+            Assert.Equal(k / 2, feature.KFactor, 9);
+        }
     }
 }

@@ -229,5 +229,33 @@ namespace BoostDesign.Tests
             Assert.True(CadPart(session).IsValid);
             Assert.DoesNotContain("SheetMetal_NoToolTypeAssigned", Problems(session));
         }
+
+        // A closed hem is a fold and a bend whose outer wall bends around it a double wall: each gets its DIN calculator.
+        // Fold (opening 0): the neutral fibre's half circle pi (r + s/2 k). Double wall: both walls as one sheet 2s thick,
+        // v = pi/2 (r + s k) - 2 (r + 2s) with k of r / 2s, half of it on the inner wall, a deduction like any other bend's.
+        [Fact]
+        public void HemAndDoubleWallBendsOfAPartGetTheirDinValues()
+        {
+            double r = 0.002, s = 0.002;
+            Window window = SheetMetalPartInput.NewWindow();
+            Part part = SheetMetalPartInput.BentPart(window, "Hemmed");
+            var hem = part.SheetMetal.AddBend(new HemBend(part, r, System.Math.PI, new[] { SheetMetalPartInput.Flange(part, 0.2, 0.01) }));
+            var inner = part.SheetMetal.AddBend(new CylindricalBend(part, r, System.Math.PI / 2, new[] { SheetMetalPartInput.Flange(part, 0.3, 0.01) }));
+            part.SheetMetal.AddBend(new CylindricalBend(part, r + s, System.Math.PI / 2, new[] { DfMInput.PlanarFace(part, 0.3, 0.01, 0.05, -s, true) }));
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            TcComponentRegistry.Instance.GetRegisteredComponent<TiUndoRedoClientManager>().CreateCheckPoint("Hem");
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Unfold_UnfoldPart"), null);
+
+            Assert.Equal(new[] { "DOUBLE_WALL", "FOLDING", "radius_bend" }, CadPart(session).Bends.Select(b => b.StrBendingType).OrderBy(t => t));
+            foreach (var feature in CadPart(session).Bends.Where(b => b.StrBendingType == "FOLDING" || b.StrBendingType == "DOUBLE_WALL"))
+            {
+                Valdano.DradaRio.BoostDesign.BendAllowanceCalculator.TcBendAllowanceDINCalculatorFactory.GetInstance(feature).GetBendDeductionRadiusCorrection(s,
+                    new TsCADBendFeatureToolTypeInfo { CadBendFeature = feature }, null, null, null, default);
+            }
+
+            double k = 0.65 + 0.5 * System.Math.Log10(0.5);
+            Assert.Equal(System.Math.PI * (r + s / 2 * 0.65), hem.Allowance, 9); // r / s = 1: k = 0.65
+            Assert.Equal(2 * (r + s) + (System.Math.PI / 2 * (r + s * k) - 2 * (r + 2 * s)) / 2, inner.Allowance, 9);
+        }
     }
 }
