@@ -328,34 +328,50 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         public static TcCADPartGeometry CreateCADPartGeometry(TcComponent component, bool createBendGraph) =>
             component == null ? null : new TcCADPartGeometry(component, createBendGraph ? TcSheetMetalGraphFactory.Create(component.Template.SheetMetal) : null);
 
-        // For each bend, the length of each flange beside it: the farthest distance of the flange's edges from the line the flange shares with the bend.
+        // For each bend, the length of each flange beside it (GetFlangeLengths).
         public IDictionary<TcSheetMetalBend, IEnumerable<double>> GetMapOfCornerBendAndFlangeLengths()
         {
             var map = new Dictionary<TcSheetMetalBend, IEnumerable<double>>();
             var bends = Component.Template.SheetMetal?.Bends ?? Enumerable.Empty<Bend>();
             foreach (var bend in bends)
             {
-                var lengths = new List<double>();
-                foreach (var bendFace in bend.Faces)
-                {
-                    foreach (var flange in bendFace.AdjacentFaces.Where(f => !bend.Faces.Contains(f)))
-                    {
-                        var shared = bendFace.Shape.Edges.Intersect(flange.Shape.Edges).FirstOrDefault();
-                        if (shared == null)
-                        {
-                            continue;
-                        }
-                        var axis = (shared.EndPoint - shared.StartPoint).Direction;
-                        lengths.Add(flange.Shape.Edges.SelectMany(e => new[] { e.StartPoint, e.EndPoint })
-                            .Max(p => Vector.Cross(p - shared.StartPoint, axis.UnitVector).Magnitude));
-                    }
-                }
+                var lengths = GetFlangeLengths(bend, false).ToList();
                 if (lengths.Any())
                 {
                     map[new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(bend))] = lengths;
                 }
             }
             return map;
+        }
+
+        // For each flange beside the bend (a face that shares an edge with a bend face) its length: the farthest distance of
+        // its edges from the line it shares with the bend; or, to its inner contours, the nearest distance of its holes' edges.
+        internal IEnumerable<double> GetFlangeLengths(Bend bend, bool toInnerContours)
+        {
+            foreach (var bendFace in bend.Faces)
+            {
+                foreach (var flange in bendFace.AdjacentFaces.Where(f => !bend.Faces.Contains(f)))
+                {
+                    var shared = bendFace.Shape.Edges.Intersect(flange.Shape.Edges).FirstOrDefault();
+                    if (shared == null)
+                    {
+                        continue;
+                    }
+                    var axis = (shared.EndPoint - shared.StartPoint).Direction;
+                    Func<IEnumerable<Edge>, IEnumerable<double>> distances = edges => edges
+                        .SelectMany(e => Enumerable.Range(0, 9).Select(i => e.Geometry.PointAt(e.Bounds.Parameter(i / 8.0))))
+                        .Select(p => Vector.Cross(p - shared.StartPoint, axis.UnitVector).Magnitude);
+                    var holes = flange.Shape.Loops.Where(l => !l.IsOuter).SelectMany(l => l.Edges).ToList();
+                    if (!toInnerContours)
+                    {
+                        yield return distances(flange.Shape.Edges).Max();
+                    }
+                    else if (holes.Any())
+                    {
+                        yield return distances(holes).Min();
+                    }
+                }
+            }
         }
     }
 }

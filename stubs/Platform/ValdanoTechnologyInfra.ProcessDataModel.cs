@@ -101,8 +101,6 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public string AssignedLowerToolTypeState { get; set; }
         public TsBendToolProperties UpperBendToolProperties { get; set; }
         public TsBendToolProperties LowerBendToolProperties { get; set; }
-        public List<double> FlangeLengths { get; } = new List<double>();
-        public List<double> InnerContourFlangeLengths { get; } = new List<double>();
         public IEnumerable<TeBendingMethod> GetBendMethods() => Enum.GetValues(typeof(TeBendingMethod)).Cast<TeBendingMethod>();
         public bool IsBendStepsSupported() => BendingType == TeBendingType.Bead || BendingType == TeBendingType.StaticSegmentBend || BendingType == TeBendingType.CONICAL;
         public bool IsPreBendAngleSupported() => BendingType == TeBendingType.Hem;
@@ -501,8 +499,11 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
 
     public static class TcFlangeLengthCalculator
     {
-        public static IEnumerable<double> CalculateFlangeLengthsForBendFeature(TcCADPart cadPart, TcCADBendFeature bend) => bend.FlangeLengths;
-        public static IEnumerable<double> CalculateFlangeLengthsForBendFeatureWithInnerContours(TcCADPart cadPart, TcCADBendFeature bend) => bend.InnerContourFlangeLengths;
+        // The lengths of the flanges beside the bend, measured on the part's geometry (TcCADPartGeometry.GetFlangeLengths).
+        public static IEnumerable<double> CalculateFlangeLengthsForBendFeature(TcCADPart cadPart, TcCADBendFeature bend) =>
+            cadPart.CadPartGeometry.GetFlangeLengths(bend.SheetMetalBend.SheetMetalBend, false).ToList();
+        public static IEnumerable<double> CalculateFlangeLengthsForBendFeatureWithInnerContours(TcCADPart cadPart, TcCADBendFeature bend) =>
+            cadPart.CadPartGeometry.GetFlangeLengths(bend.SheetMetalBend.SheetMetalBend, true).ToList();
     }
 
     public enum TeBendingMethod

@@ -54,8 +54,9 @@ namespace BoostDesign.Tests
             return part;
         }
 
-        // A sheet-metal part of one body: a 5 cm flange, a bend face 1 cm wide, then a flange `flange` long, joined at shared edges.
-        public static Part FlangedPart(Window window, double flange, string upperToolType = null)
+        // A sheet-metal part of one body: a 5 cm flange, a bend face 1 cm wide, then a flange `flange` long, joined at shared edges;
+        // the bend's tools as the user fixed them, if given.
+        public static Part FlangedPart(Window window, double flange, string upperToolType = null, string lowerToolType = null)
         {
             Part part = Part.Create(window.Document, "Part");
             Component.Create(window.Document.MainPart, part);
@@ -74,6 +75,11 @@ namespace BoostDesign.Tests
             if (upperToolType != null)
             {
                 bend.SetTextAttribute("UPPER_TOOL_TYPE", upperToolType);
+            }
+
+            if (lowerToolType != null)
+            {
+                bend.SetTextAttribute("LOWER_TOOL_TYPE", lowerToolType);
             }
 
             part.SheetMetal.AddBend(bend);

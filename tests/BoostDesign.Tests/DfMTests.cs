@@ -139,7 +139,7 @@ namespace BoostDesign.Tests
         public void MinimumFlangeLengthRuleFlagsAFlangeShorterThanTheDieNeeds(double flange, bool broken)
         {
             Window window = DfMInput.NewWindow();
-            DfMInput.FlangedPart(window, flange);
+            DfMInput.FlangedPart(window, flange, lowerToolType: "D-V8-88"); // the die the user fixed, whatever the flange
             TcAddInFixture.Execute("DFMAnlayserCommand");
             Assert.Equal(broken, DfMInput.ProblemIds(window).Contains("DFM_Minimum_Flange_Length_Problem"));
         }

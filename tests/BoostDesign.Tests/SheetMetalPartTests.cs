@@ -257,5 +257,21 @@ namespace BoostDesign.Tests
             Assert.Equal(System.Math.PI * (r + s / 2 * 0.65), hem.Allowance, 9); // r / s = 1: k = 0.65
             Assert.Equal(2 * (r + s) + (System.Math.PI / 2 * (r + s * k) - 2 * (r + 2 * s)) / 2, inner.Allowance, 9);
         }
+
+        // The die is chosen by the flanges beside the bend: half the opening of D-V8-88 (4 mm) fits a 5 mm flange, not a 3 mm one.
+        [Fact]
+        public void DieIsChosenByTheFlangeLengthsBesideTheBend()
+        {
+            string LowerToolType(double flange)
+            {
+                Window window = SheetMetalPartInput.NewWindow();
+                DfMInput.FlangedPart(window, flange);
+                var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+                return CadPart(session).Bends.Single().LowerToolType;
+            }
+
+            Assert.Equal("D-V8-88", LowerToolType(0.005));
+            Assert.NotEqual("D-V8-88", LowerToolType(0.003));
+        }
     }
 }
