@@ -236,17 +236,6 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public int Revision { get; private set; }
         public bool IsVisible { get; private set; } = true;
         public Color Color { get; private set; }
-        public List<string> FailedBendMonikers { get; } = new List<string>();
-        public List<string> IncompatibleBendMonikers { get; } = new List<string>();
-        public List<string> UnRecognizedBendMonikers { get; } = new List<string>();
-        public List<string> UnrecognizedFormMonikers { get; } = new List<string>();
-        public List<string> UnrecognizedEngravingFormMonikers { get; } = new List<string>();
-        public List<Edge> FusedEdges { get; } = new List<Edge>();
-        public List<Edge> ConnectivityErrorEdges { get; } = new List<Edge>();
-        public List<Primitive> OverlapGraphics { get; } = new List<Primitive>();
-        public List<Point> OverlapPoints { get; } = new List<Point>();
-        public List<string> MissingFlangeMonikers { get; } = new List<string>();
-        public List<string> OverlappingCornerMonikers { get; } = new List<string>();
 
         public void Update(TcCADPartGeometry geometry, IEnumerable<TcCADBendFeature> bends, IEnumerable<TcCADFormFeature> forms, IEnumerable<Tc2DFormFeature> twoDFormFeatures)
         {
@@ -305,34 +294,36 @@ namespace Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel
         public bool IsValidSheetMetalPart() => IsValid && IsSheetMetal;
         public bool IsPartAnAssembly() => Component != null && Component.IsAssembly;
         public bool CheckIfPartCorrupted() => CadPartGeometry == null;
+        // The unfold's verdict comes from the part as it is when asked: a plain flat layout of its flanges about its bends
+        // (Valdano.Unfold.TcFlatLayout), its failed bends and overlapping flanges. The layout finds no incompatible,
+        // unrecognized or missing features, fused edges, overlapping corners or connectivity errors.
+        private Valdano.Unfold.TcFlatLayout Unfold() => new Valdano.Unfold.TcFlatLayout(Component?.Template);
         public bool HasValidUnfold() => !HasFailedBends() && !HasOverlaps() && !HasConnectivityProblem();
+        // Nothing is kept between unfolds: the next question lays the part out again.
         public void ResetUnfoledPart()
         {
-            FailedBendMonikers.Clear();
-            OverlapGraphics.Clear();
-            OverlapPoints.Clear();
         }
 
         public bool RectifyFailedBends() => !HasFailedBends();
-        public IEnumerable<string> GetFailedBendMonikers() => FailedBendMonikers;
-        public IEnumerable<string> GetIncompatibleBendMonikers() => IncompatibleBendMonikers;
-        public IEnumerable<string> GetUnRecognizedBendMonikers() => UnRecognizedBendMonikers;
-        public IEnumerable<string> GetUnrecognizedFormMonikers() => UnrecognizedFormMonikers;
-        public IEnumerable<string> GetUnrecognizedEngarvingFormMonikers() => UnrecognizedEngravingFormMonikers;
-        public IEnumerable<Edge> GetFusedEdges() => FusedEdges;
-        public IEnumerable<Edge> GetPartConnectivityErrorInfo() => ConnectivityErrorEdges;
-        public IEnumerable<Primitive> GetOverlapGraphics() => OverlapGraphics;
-        public IEnumerable<Point> GetOverlapPoints() => OverlapPoints;
-        public bool HasFailedBends() => FailedBendMonikers.Any();
-        public bool HasIncompatibleBends() => IncompatibleBendMonikers.Any();
-        public bool HasUnknownBends() => UnRecognizedBendMonikers.Any();
-        public bool HasUnrecognizedForms() => UnrecognizedFormMonikers.Any();
-        public bool HasUnrecognizedEngravingForms() => UnrecognizedEngravingFormMonikers.Any();
-        public bool HasFusedEdges() => FusedEdges.Any();
-        public bool HasConnectivityProblem() => ConnectivityErrorEdges.Any();
-        public bool HasOverlaps() => OverlapGraphics.Any() || OverlapPoints.Any();
-        public bool HasMissingFlange() => MissingFlangeMonikers.Any();
-        public bool HasOverlappingCorners() => OverlappingCornerMonikers.Any();
+        public IEnumerable<string> GetFailedBendMonikers() => Unfold().FailedBends.SelectMany(b => b.Faces).Select(f => f.Moniker.ToString()).ToList();
+        public IEnumerable<string> GetIncompatibleBendMonikers() => Enumerable.Empty<string>();
+        public IEnumerable<string> GetUnRecognizedBendMonikers() => Enumerable.Empty<string>();
+        public IEnumerable<string> GetUnrecognizedFormMonikers() => Enumerable.Empty<string>();
+        public IEnumerable<string> GetUnrecognizedEngarvingFormMonikers() => Enumerable.Empty<string>();
+        public IEnumerable<Edge> GetFusedEdges() => Enumerable.Empty<Edge>();
+        public IEnumerable<Edge> GetPartConnectivityErrorInfo() => Enumerable.Empty<Edge>();
+        public IEnumerable<Primitive> GetOverlapGraphics() => Unfold().OverlapGraphics;
+        public IEnumerable<Point> GetOverlapPoints() => Unfold().OverlapPoints;
+        public bool HasFailedBends() => Unfold().FailedBends.Any();
+        public bool HasIncompatibleBends() => false;
+        public bool HasUnknownBends() => false;
+        public bool HasUnrecognizedForms() => false;
+        public bool HasUnrecognizedEngravingForms() => false;
+        public bool HasFusedEdges() => false;
+        public bool HasConnectivityProblem() => false;
+        public bool HasOverlaps() => Unfold().OverlapPoints.Any();
+        public bool HasMissingFlange() => false;
+        public bool HasOverlappingCorners() => false;
         public bool HasOnlySurfaces() => Component != null && Component.Bodies.Any() && Component.Bodies.All(b => !b.SCBody.DesignBody.Shape.IsClosed);
         public bool HasBendsWithNegativeAllowance() => mBends.Any(b => b.BendAllowance != null && b.BendAllowance.Value < 0);
     }

@@ -63,6 +63,36 @@ namespace BoostDesign.Tests
             DesignCurve.Create(part, CurveSegment.Create(rim)).SetTextAttribute(Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.TcModelerPart.FormProfileAttribute, toolId);
         }
 
+        // A sheet-metal part of one body, faces joined at shared edges: a 5 cm square flange with a bend on its right side
+        // and one on its front side, each turning a flange 4 cm up. The right flange reaches 3 cm in front of the square and
+        // the front flange 5 cm right of it, so laid flat the two cover the same corner.
+        public static Part CornerPart(Window window)
+        {
+            Part part = Part.Create(window.Document, "Corner");
+            Component.Create(window.Document.MainPart, part);
+            var body = new Body();
+            var edges = new System.Collections.Generic.Dictionary<string, Edge>();
+            Edge E(double[] a, double[] b)
+            {
+                string key = string.Join(",", a) + "|" + string.Join(",", b), back = string.Join(",", b) + "|" + string.Join(",", a);
+                return edges.TryGetValue(key, out Edge e) || edges.TryGetValue(back, out e) ? e
+                    : edges[key] = body.AddEdge(CurveSegment.Create(Point.Create(a[0], a[1], a[2]), Point.Create(b[0], b[1], b[2])));
+            }
+            void Face(Plane plane, params double[][] corners) => body.AddFace(plane, new[] { corners.Select((c, i) => E(c, corners[(i + 1) % corners.Length])).ToList() });
+            Face(Plane.PlaneXY, new[] { 0, 0, 0.0 }, new[] { 0.05, 0, 0.0 }, new[] { 0.05, 0.05, 0.0 }, new[] { 0, 0.05, 0.0 });
+            Face(Plane.PlaneXY, new[] { 0.05, 0, 0.0 }, new[] { 0.06, 0, 0.0 }, new[] { 0.06, 0.05, 0.0 }, new[] { 0.05, 0.05, 0.0 });
+            Face(Plane.Create(Frame.Create(Point.Create(0.06, 0, 0), Direction.DirY, Direction.DirZ)),
+                new[] { 0.06, 0, 0.0 }, new[] { 0.06, 0.05, 0.0 }, new[] { 0.06, 0.05, 0.04 }, new[] { 0.06, -0.03, 0.04 }, new[] { 0.06, -0.03, 0.0 });
+            Face(Plane.PlaneXY, new[] { 0, -0.01, 0.0 }, new[] { 0.05, -0.01, 0.0 }, new[] { 0.05, 0, 0.0 }, new[] { 0, 0, 0.0 });
+            Face(Plane.Create(Frame.Create(Point.Create(0, -0.01, 0), Direction.DirX, Direction.DirZ)),
+                new[] { 0, -0.01, 0.0 }, new[] { 0.05, -0.01, 0.0 }, new[] { 0.1, -0.01, 0.0 }, new[] { 0.1, -0.01, 0.04 }, new[] { 0, -0.01, 0.04 });
+            DesignBody sheet = DesignBody.Create(part, "Sheet", body);
+            part.MakeSheetMetal(0.002);
+            part.SheetMetal.AddBend(new CylindricalBend(part, 0.002, System.Math.PI / 2, new[] { sheet.Faces.ElementAt(1) }));
+            part.SheetMetal.AddBend(new CylindricalBend(part, 0.002, System.Math.PI / 2, new[] { sheet.Faces.ElementAt(3) }));
+            return part;
+        }
+
         // The data session the platform starts for the window's document (the active window's).
         public static TiDataSession Session(Window window) => TcComponentRegistry.Instance.GetRegisteredComponent<TiDataSessionManager>().CurrentDataSession;
     }

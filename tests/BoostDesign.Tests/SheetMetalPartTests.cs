@@ -273,5 +273,23 @@ namespace BoostDesign.Tests
             Assert.Equal("D-V8-88", LowerToolType(0.005));
             Assert.NotEqual("D-V8-88", LowerToolType(0.003));
         }
+
+        // Unfolded, the flanges of the corner part overlap: the part does not unfold and is not valid; a strip of two
+        // flanges and a bend lies flat without overlap.
+        [Fact]
+        public void UnfoldFailsWhereFlangesOverlapInTheFlat()
+        {
+            Window window = SheetMetalPartInput.NewWindow();
+            SheetMetalPartInput.CornerPart(window);
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            TcComponentRegistry.Instance.GetRegisteredComponent<TiUndoRedoClientManager>().CreateCheckPoint("Corner");
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Unfold_UnfoldPart"), null);
+            Assert.False(CadPart(session).IsValid);
+            Assert.Contains("Create_New_Geometry_Problem", Problems(session)); // the add-in's problem for a part that does not unfold
+
+            Window strip = SheetMetalPartInput.NewWindow();
+            DfMInput.FlangedPart(strip, 0.03);
+            Assert.True(CadPart((TcDesignDataSession)SheetMetalPartInput.Session(strip)).IsValid);
+        }
     }
 }
