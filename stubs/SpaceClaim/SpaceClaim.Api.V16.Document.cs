@@ -346,7 +346,7 @@ namespace SpaceClaim.Api.V16
         }
 
         public Part Template { get; }
-        public IPart Content => Template;
+        public IPart Content => new PartOccurrence(this);
         public Matrix Placement { get; set; } = Matrix.Identity;
         private string name;
 
@@ -363,6 +363,44 @@ namespace SpaceClaim.Api.V16
         public new UpdateState UpdateState => Template.UpdateState;
         public static Component Create(Part parent, Part template) => new Component(parent, template);
         public void Transform(Matrix trans) => Placement = trans * Placement;
+    }
+
+    // The template as it occurs under a component: its content is the template's, its parent the component and its
+    // root the root part that holds the component, as the host's occurrences are.
+    public sealed class PartOccurrence : IPart
+    {
+        private readonly Component component;
+
+        internal PartOccurrence(Component component) => this.component = component;
+
+        public Part Master => component.Template;
+        DocObject IDocObject.Master => Master;
+        public IDocObject Parent => component;
+        public IDocObject Root => component.Root;
+        public Document Document => Master.Document;
+        public bool IsDeleted => Master.IsDeleted;
+        public string Moniker => Master.Moniker;
+        public string Name => Master.Name;
+        public Instance Instance => Master.Instance;
+        public IEnumerable<IDesignBody> Bodies => Master.Bodies;
+        public IEnumerable<IComponent> Components => Master.Components;
+        public IEnumerable<IDatumPlane> DatumPlanes => Master.DatumPlanes;
+        public IEnumerable<IDesignCurve> Curves => Master.Curves;
+        public SheetMetalAspect SheetMetal => Master.SheetMetal;
+        public IDictionary<string, string> TextAttributes => Master.TextAttributes;
+        public IDictionary<string, double> NumberAttributes => Master.NumberAttributes;
+        public IEnumerable<T> GetChildren<T>() where T : class, IDocObject => Master.GetChildren<T>();
+        public T GetAncestor<T>() where T : class, IDocObject => component.GetAncestor<T>();
+        public void Delete() => Master.Delete();
+        public void SetTextAttribute(string name, string value) => Master.SetTextAttribute(name, value);
+        public bool TryGetTextAttribute(string name, out string value) => Master.TryGetTextAttribute(name, out value);
+        public void RemoveTextAttribute(string name) => Master.RemoveTextAttribute(name);
+        public void SetNumberAttribute(string name, double value) => Master.SetNumberAttribute(name, value);
+        public bool TryGetNumberAttribute(string name, out double value) => Master.TryGetNumberAttribute(name, out value);
+        public void RemoveNumberAttribute(string name) => Master.RemoveNumberAttribute(name);
+        public System.Drawing.Color? GetColor(object context = null) => Master.GetColor(context);
+        public override bool Equals(object obj) => obj is PartOccurrence other && other.component == component;
+        public override int GetHashCode() => component.GetHashCode();
     }
 
     public interface IDesignBody : IDocObject

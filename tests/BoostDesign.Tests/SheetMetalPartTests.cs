@@ -221,6 +221,8 @@ namespace BoostDesign.Tests
             TcDesignDataSession session = NewPart(out _);
             TcCADBendFeature Bend() => CadPart(session).Bends.Single();
             Edit(session, CadPart(session), "DesignToolList", "Standard");
+            // the tool-assignment table the user placed in the main part
+            var table = new Valdano.DradaRio.BoostDesign.Utilities.TcToolAssignmentTableFactory().CreateToolAssignmentTable(false, SpaceClaim.Api.V16.Geometry.Plane.PlaneXY, default);
             Edit(session, Bend(), "UpperToolType", "P-88-R08");
             Edit(session, Bend(), "LowerToolType", "D-V12-88");
 
@@ -228,6 +230,7 @@ namespace BoostDesign.Tests
             Assert.Equal("V12", Bend().LowerToolCategory);
             Assert.True(CadPart(session).IsValid);
             Assert.DoesNotContain("SheetMetal_NoToolTypeAssigned", Problems(session));
+            Assert.Contains("D-V12-88", table.Rows.SelectMany(r => r.Cells).SelectMany(c => c.Callouts).Select(t => t.Text));
         }
 
         // A closed hem is a fold and a bend whose outer wall bends around it a double wall: each gets its DIN calculator.
