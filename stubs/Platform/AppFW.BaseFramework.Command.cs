@@ -86,8 +86,24 @@ namespace Valdano.DradaRio.AppFW.BaseFramework.Command
             if (!IsRegistered)
             {
                 ScCommand.CommandExecuted += (sender, e) => Register(e.Subject);
+                RegisterToolFilterCommand();
                 IsRegistered = true;
             }
+        }
+
+        // The platform's SheetMetal entry ToolFilterLabelCommand: checked while tool filtering is on (setting
+        // "Bend.ToolingPlan.EnableToolFiltering"); executing it switches the filtering off.
+        private static void RegisterToolFilterCommand()
+        {
+            const string setting = "Bend.ToolingPlan.EnableToolFiltering";
+            var settings = Valdano.DradaRio.SystemFW.TcComponentRegistry.Instance.GetRegisteredComponent<ApplicationSettings.TiApplicationSettingsManager>();
+            var command = ScCommand.Create("ToolFilterLabelCommand");
+            command.Updating += (sender, e) => command.IsChecked = settings.GetValue<bool>(setting);
+            command.Executed += (sender, e) =>
+            {
+                settings.SetValue(setting, false);
+                command.Update();
+            };
         }
 
         public TiCommand GetCommandByName(string name) => string.IsNullOrEmpty(name) ? null : Register(ScCommand.GetCommand(name));

@@ -116,6 +116,12 @@ namespace Valdano.DradaRio.AppFW.UserTaskFramework
                 }
                 mStandardTasksRepository.Object.Register(taskInfo);
             }
+            // The providers of the task types that ask the user for a value, each made for its task type.
+            foreach (var provider in TcTechnologyAgentConfiguration.Elements(userTaskInfoProvidersFileName, "Provider"))
+            {
+                mUserTaskInfoProviderRepository.Object.Register((TiUserTaskInfoProvider)Activator.CreateInstance(TcTechnologyAgentConfiguration.Types(provider, "Type").Single(),
+                    new TcTaskTypeIdentification((string)provider.Attribute("TaskType")), default(CoreComponents.Constants.TeTaskUserInputType)));
+            }
         }
 
         public string ReactorConfigurationFileName { get; }
@@ -130,12 +136,14 @@ namespace Valdano.DradaRio.AppFW.UserTaskFramework
 
         protected abstract TeTechnologyContext Context { get; }
 
-        /// <summary>Creates an agent; its string constructor parameters (its configuration files) all name the agent's one
-        /// configuration file, the agent's name with .xml, shipped beside the add-in.</summary>
+        /// <summary>Creates an agent; its string constructor parameters (its configuration files) name the agent's
+        /// configuration file, the agent's name with .xml, shipped beside the add-in; its user task info providers file is
+        /// the agent's name with .UserTaskInfoProviders.xml.</summary>
         public static TcTechnologyAgentBase Create(Type agentType)
         {
             var constructor = agentType.GetConstructors().OrderBy(c => c.GetParameters().Length).First();
-            var arguments = constructor.GetParameters().Select(p => p.ParameterType == typeof(string) ? (object)(agentType.Name + ".xml") : null).ToArray();
+            var arguments = constructor.GetParameters().Select(p => p.ParameterType != typeof(string) ? null
+                : p.Name == "userTaskInfoProvidersFileName" ? agentType.Name + ".UserTaskInfoProviders.xml" : (object)(agentType.Name + ".xml")).ToArray();
             return (TcTechnologyAgentBase)constructor.Invoke(arguments);
         }
 

@@ -396,10 +396,12 @@ namespace Valdano.DradaRio.TaskFramework
     // PreExecution="type type .."/></TechnologyAgent>, types by full name in the add-in's assembly.
     internal static class TcTechnologyAgentConfiguration
     {
-        public static IEnumerable<XElement> Problems(string fileName)
+        public static IEnumerable<XElement> Problems(string fileName) => Elements(fileName, "Problem");
+
+        public static IEnumerable<XElement> Elements(string fileName, string name)
         {
             var path = Path.Combine(Path.GetDirectoryName(SystemFW.Helper.TcAssemblyHelper.RootAssembly.Location) ?? ".", fileName ?? string.Empty);
-            return fileName != null && File.Exists(path) ? XDocument.Load(path).Root.Elements("Problem") : Enumerable.Empty<XElement>();
+            return fileName != null && File.Exists(path) ? XDocument.Load(path).Root.Elements(name) : Enumerable.Empty<XElement>();
         }
 
         public static IEnumerable<Type> Types(XElement problem, string attribute) =>

@@ -294,5 +294,35 @@ namespace BoostDesign.Tests
             DfMInput.FlangedPart(strip, 0.03);
             Assert.True(CadPart((TcDesignDataSession)SheetMetalPartInput.Session(strip)).IsValid);
         }
+
+        // The solution that switches tool filtering off does it through the platform's tool-filter entry, which then
+        // shows the filtering off.
+        [Fact]
+        public void DisableToolFilteringSwitchesTheFilteringOff()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            var settings = TcComponentRegistry.Instance.GetRegisteredComponent<Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings.TiApplicationSettingsManager>();
+            try
+            {
+                session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("DisableToolFiltering"), null);
+                Assert.False(settings.GetValue<bool>("Bend.ToolingPlan.EnableToolFiltering"));
+                Assert.False(Command.GetCommand("ToolFilterLabelCommand").IsChecked);
+            }
+            finally
+            {
+                settings.SetValue("Bend.ToolingPlan.EnableToolFiltering", true);
+            }
+        }
+
+        // The providers of the tasks that ask the user for a value come from the file shipped beside the add-in: the
+        // material task offers the library's materials.
+        [Fact]
+        public void TaskThatAsksForAMaterialOffersTheLibrarysMaterials()
+        {
+            NewPart(out _);
+            var generator = (Valdano.DradaRio.TaskFramework.TcUserTaskGenerator)TcComponentRegistry.Instance.GetRegisteredComponent<Valdano.DradaRio.CoreComponents.Interface.UserTaskFramework.TiUserTaskGenerator>();
+            var provider = generator.UserTaskInfoProviderRepository.GetProvider(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("SheetMetal_AssignMaterial"));
+            Assert.Contains("Aluminium AlMg3", provider.GetSolutionDataSource(null));
+        }
     }
 }
