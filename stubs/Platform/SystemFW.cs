@@ -125,10 +125,26 @@ namespace Valdano.DradaRio.SystemFW
             foreach (var component in GetAll<TiAppRegistry>().Where(c => mInitialized.Add(c)))
             {
                 component.InitializeStartupComponent();
+                if (component is CoreComponents.Interface.QualityAttribute.TiCustomAttributePDMUpdaterInitializer updaters)
+                {
+                    updaters.InitializePDMUpdaters();
+                    SpaceClaim.Api.V16.DocObject.AttributeChanged += (sender, e) =>
+                    {
+                        if (updaters.TryGetUpdater(GetCustomAttributeId(e.Subject), out var updater))
+                        {
+                            updater.UpdatePDMData();
+                        }
+                    };
+                }
             }
 
             TcLogger.LogMessage($"Component registry initialized with {GetAll<object>().Count} components", TeLoggingLevel.Info, TeLoggingCategory.SystemFw);
         }
+
+        // The custom attribute a host attribute holds: "VALDANO.DradaRio." and its name; a 2D form profile's curves hold
+        // the 2D form definition (TcModelerPart.FormProfileAttribute).
+        private static string GetCustomAttributeId(string hostAttributeName) =>
+            "VALDANO.DradaRio." + (hostAttributeName == TcModelerPart.FormProfileAttribute ? "2DFormDefinition" : hostAttributeName);
 
         public void CleanUpRegistry()
         {

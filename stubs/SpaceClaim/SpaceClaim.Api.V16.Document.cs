@@ -145,10 +145,14 @@ namespace SpaceClaim.Api.V16
             Parent?.Touch();
         }
 
+        // The host tells of each attribute set on or removed from an object: the object, with the attribute's name.
+        public static event EventHandler<SubjectEventArgs<string>> AttributeChanged;
+
         public void SetTextAttribute(string name, string value)
         {
             TextAttributes[name] = value;
             Touch();
+            AttributeChanged?.Invoke(this, new SubjectEventArgs<string>(name));
         }
 
         public bool TryGetTextAttribute(string attrName, out string textValue) => TextAttributes.TryGetValue(attrName, out textValue);
@@ -157,6 +161,7 @@ namespace SpaceClaim.Api.V16
         {
             TextAttributes.Remove(name);
             Touch();
+            AttributeChanged?.Invoke(this, new SubjectEventArgs<string>(name));
         }
 
         public void SetNumberAttribute(string name, double value)

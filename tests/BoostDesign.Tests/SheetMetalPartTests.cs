@@ -163,7 +163,6 @@ namespace BoostDesign.Tests
         {
             TcDesignDataSession session = NewPart(out Part part);
             SheetMetalPartInput.TwoDForm(part, "FT-7");
-            new Valdano.DradaRio.BoostDesign.CustomAttributeUpdaters.Tc2DFormDefinitionPDMUpdater().UpdatePDMData(); // as the platform does when the 2D form attribute changes
 
             Assert.Equal("FT-7", CadPart(session).TwoDFormFeatures.Single().Profile.Descriptor);
             Assert.False(CadPart(session).IsValid);
