@@ -232,7 +232,7 @@ namespace BoostDesign.Tests
             Assert.Contains("D-V12-88", table.Rows.SelectMany(r => r.Cells).SelectMany(c => c.Callouts).Select(t => t.Text));
         }
 
-        // A closed hem is a fold and a bend whose outer wall bends around it a double wall: each gets its DIN calculator.
+        // A hem without a gap is a fold and a bend whose outer wall bends around it a double wall: each gets its DIN calculator.
         // Fold (opening 0): the neutral fibre's half circle pi (r + s/2 k). Double wall: both walls as one sheet 2s thick,
         // v = pi/2 (r + s k) - 2 (r + 2s) with k of r / 2s, half of it on the inner wall, a deduction like any other bend's.
         [Fact]
