@@ -166,7 +166,6 @@ namespace BoostDesign.Tests
         {
             TcDesignDataSession session = NewPart(out Part part);
             SheetMetalPartInput.TwoDForm(part, "FT-7");
-            new Valdano.DradaRio.BoostDesign.CustomAttributeUpdaters.Tc2DFormDefinitionPDMUpdater().UpdatePDMData(); // as the platform does when the 2D form attribute changes
 
             Assert.Equal("FT-7", CadPart(session).TwoDFormFeatures.Single().Profile.Descriptor);
             Assert.False(CadPart(session).IsValid);
@@ -224,6 +223,8 @@ namespace BoostDesign.Tests
             TcDesignDataSession session = NewPart(out _);
             TcCADBendFeature Bend() => CadPart(session).Bends.Single();
             Edit(session, CadPart(session), "DesignToolList", "Standard");
+            // the tool-assignment table the user placed in the main part
+            var table = new Valdano.DradaRio.BoostDesign.Utilities.TcToolAssignmentTableFactory().CreateToolAssignmentTable(false, SpaceClaim.Api.V16.Geometry.Plane.PlaneXY, default);
             Edit(session, Bend(), "UpperToolType", "P-88-R08");
             Edit(session, Bend(), "LowerToolType", "D-V12-88");
 
@@ -231,6 +232,99 @@ namespace BoostDesign.Tests
             Assert.Equal("V12", Bend().LowerToolCategory);
             Assert.True(CadPart(session).IsValid);
             Assert.DoesNotContain("SheetMetal_NoToolTypeAssigned", Problems(session));
+            Assert.Contains("D-V12-88", table.Rows.SelectMany(r => r.Cells).SelectMany(c => c.Callouts).Select(t => t.Text));
+        }
+
+        // A hem without a gap is a fold and a bend whose outer wall bends around it a double wall: each gets its DIN calculator.
+        // Fold (opening 0): the neutral fibre's half circle pi (r + s/2 k). Double wall: both walls as one sheet 2s thick,
+        // v = pi/2 (r + s k) - 2 (r + 2s) with k of r / 2s, half of it on the inner wall, a deduction like any other bend's.
+        [Fact]
+        public void HemAndDoubleWallBendsOfAPartGetTheirDinValues()
+        {
+            double r = 0.002, s = 0.002;
+            Window window = SheetMetalPartInput.NewWindow();
+            Part part = SheetMetalPartInput.BentPart(window, "Hemmed");
+            var hem = part.SheetMetal.AddBend(new HemBend(part, r, System.Math.PI, new[] { SheetMetalPartInput.Flange(part, 0.2, 0.01) }));
+            var inner = part.SheetMetal.AddBend(new CylindricalBend(part, r, System.Math.PI / 2, new[] { SheetMetalPartInput.Flange(part, 0.3, 0.01) }));
+            part.SheetMetal.AddBend(new CylindricalBend(part, r + s, System.Math.PI / 2, new[] { DfMInput.PlanarFace(part, 0.3, 0.01, 0.05, -s, true) }));
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            TcComponentRegistry.Instance.GetRegisteredComponent<TiUndoRedoClientManager>().CreateCheckPoint("Hem");
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Unfold_UnfoldPart"), null);
+
+            Assert.Equal(new[] { "DOUBLE_WALL", "FOLDING", "radius_bend" }, CadPart(session).Bends.Select(b => b.StrBendingType).OrderBy(t => t));
+            foreach (var feature in CadPart(session).Bends.Where(b => b.StrBendingType == "FOLDING" || b.StrBendingType == "DOUBLE_WALL"))
+            {
+                Valdano.DradaRio.BoostDesign.BendAllowanceCalculator.TcBendAllowanceDINCalculatorFactory.GetInstance(feature).GetBendDeductionRadiusCorrection(s,
+                    new TsCADBendFeatureToolTypeInfo { CadBendFeature = feature }, null, null, null, default);
+            }
+
+            double k = 0.65 + 0.5 * System.Math.Log10(0.5);
+            Assert.Equal(System.Math.PI * (r + s / 2 * 0.65), hem.Allowance, 9); // r / s = 1: k = 0.65
+            Assert.Equal(2 * (r + s) + (System.Math.PI / 2 * (r + s * k) - 2 * (r + 2 * s)) / 2, inner.Allowance, 9);
+        }
+
+        // The die is chosen by the flanges beside the bend: half the opening of D-V8-88 (4 mm) fits a 5 mm flange, not a 3 mm one.
+        [Fact]
+        public void DieIsChosenByTheFlangeLengthsBesideTheBend()
+        {
+            string LowerToolType(double flange)
+            {
+                Window window = SheetMetalPartInput.NewWindow();
+                DfMInput.FlangedPart(window, flange);
+                var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+                return CadPart(session).Bends.Single().LowerToolType;
+            }
+
+            Assert.Equal("D-V8-88", LowerToolType(0.005));
+            Assert.NotEqual("D-V8-88", LowerToolType(0.003));
+        }
+
+        // Unfolded, the flanges of the corner part overlap: the part does not unfold and is not valid; a strip of two
+        // flanges and a bend lies flat without overlap.
+        [Fact]
+        public void UnfoldFailsWhereFlangesOverlapInTheFlat()
+        {
+            Window window = SheetMetalPartInput.NewWindow();
+            SheetMetalPartInput.CornerPart(window);
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            TcComponentRegistry.Instance.GetRegisteredComponent<TiUndoRedoClientManager>().CreateCheckPoint("Corner");
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Unfold_UnfoldPart"), null);
+            Assert.False(CadPart(session).IsValid);
+            Assert.Contains("Create_New_Geometry_Problem", Problems(session)); // the add-in's problem for a part that does not unfold
+
+            Window strip = SheetMetalPartInput.NewWindow();
+            DfMInput.FlangedPart(strip, 0.03);
+            Assert.True(CadPart((TcDesignDataSession)SheetMetalPartInput.Session(strip)).IsValid);
+        }
+
+        // The solution that switches tool filtering off does it through the platform's tool-filter entry, which then
+        // shows the filtering off.
+        [Fact]
+        public void DisableToolFilteringSwitchesTheFilteringOff()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            var settings = TcComponentRegistry.Instance.GetRegisteredComponent<Valdano.DradaRio.AppFW.BaseFramework.ApplicationSettings.TiApplicationSettingsManager>();
+            try
+            {
+                session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("DisableToolFiltering"), null);
+                Assert.False(settings.GetValue<bool>("Bend.ToolingPlan.EnableToolFiltering"));
+                Assert.False(Command.GetCommand("ToolFilterLabelCommand").IsChecked);
+            }
+            finally
+            {
+                settings.SetValue("Bend.ToolingPlan.EnableToolFiltering", true);
+            }
+        }
+
+        // The providers of the tasks that ask the user for a value come from the file shipped beside the add-in: the
+        // material task offers the library's materials.
+        [Fact]
+        public void TaskThatAsksForAMaterialOffersTheLibrarysMaterials()
+        {
+            NewPart(out _);
+            var generator = (Valdano.DradaRio.TaskFramework.TcUserTaskGenerator)TcComponentRegistry.Instance.GetRegisteredComponent<Valdano.DradaRio.CoreComponents.Interface.UserTaskFramework.TiUserTaskGenerator>();
+            var provider = generator.UserTaskInfoProviderRepository.GetProvider(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("SheetMetal_AssignMaterial"));
+            Assert.Contains("Aluminium AlMg3", provider.GetSolutionDataSource(null));
         }
 
         [Fact]
