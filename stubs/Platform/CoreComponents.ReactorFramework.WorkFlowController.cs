@@ -17,6 +17,7 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.WorkFlowController
     {
         private readonly Queue<TiTask> mQueue = new Queue<TiTask>();
         private bool mProcessing;
+        private static int sUpdating;
         private readonly HashSet<TcReactorCore> mStartedReactors = new HashSet<TcReactorCore>();
 
         public TcWorkflowController(TiPDMManager pdmManager)
@@ -102,6 +103,10 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.WorkFlowController
 
         public IList<Exception> ReactorErrors { get; } = new List<Exception>();
 
+        // Whether a workflow controller is running a task or its reactors' update: a change on the host then is the
+        // platform's own, not the user's.
+        public static bool IsUpdating => sUpdating > 0;
+
         public TcReactorCore GetReactor(TcTaskTypeIdentification taskType) => Reactors.FirstOrDefault(reactor => reactor.CanExecute(taskType));
 
         public void QueueTask(TiTask task)
@@ -136,6 +141,7 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.WorkFlowController
         private void Run(TiTask task)
         {
             task.Status = TeTaskStatus.Running;
+            sUpdating++;
             try
             {
                 foreach (var preExecution in task.TaskInfo.PreExecutions)
@@ -171,6 +177,7 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.WorkFlowController
             }
             finally
             {
+                sUpdating--;
                 ExecutedTasks.Add(task);
                 if (task.TaskInfo.NotifyOnExecutionCompletion)
                 {
@@ -186,17 +193,25 @@ namespace Valdano.DradaRio.CoreComponents.ReactorFramework.WorkFlowController
         private void OnNodeChanged(object sender, TcPDMManagerEventArgs e)
         {
             var eventData = new TcPDMManagerEventData(PDMManager, e.NodeUri);
-            foreach (var reactor in Reactors.Where(r => !r.IsExecuting && r.ReactorInfo?.ActivationUri == e.NodeUri).ToList())
+            sUpdating++;
+            try
             {
-                if (e.NodeEvent == TePDMNodeEvent.Deleted)
+                foreach (var reactor in Reactors.Where(r => !r.IsExecuting && r.ReactorInfo?.ActivationUri == e.NodeUri).ToList())
                 {
-                    reactor.HandleNodeDeleted(eventData);
+                    if (e.NodeEvent == TePDMNodeEvent.Deleted)
+                    {
+                        reactor.HandleNodeDeleted(eventData);
+                    }
+                    else
+                    {
+                        StartReactor(reactor);
+                        reactor.HandleNodeUpdate(eventData, new TcUpdateEventInfo(e.NodeUri));
+                    }
                 }
-                else
-                {
-                    StartReactor(reactor);
-                    reactor.HandleNodeUpdate(eventData, new TcUpdateEventInfo(e.NodeUri));
-                }
+            }
+            finally
+            {
+                sUpdating--;
             }
         }
     }

@@ -130,7 +130,7 @@ namespace Valdano.DradaRio.SystemFW
                     updaters.InitializePDMUpdaters();
                     SpaceClaim.Api.V16.DocObject.AttributeChanged += (sender, e) =>
                     {
-                        if (updaters.TryGetUpdater(GetCustomAttributeId(e.Subject), out var updater))
+                        if (!CoreComponents.ReactorFramework.WorkFlowController.TcWorkflowController.IsUpdating && updaters.TryGetUpdater(GetCustomAttributeId(e.Subject), out var updater))
                         {
                             updater.UpdatePDMData();
                         }

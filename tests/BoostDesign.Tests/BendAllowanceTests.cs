@@ -60,7 +60,8 @@ namespace BoostDesign.Tests
                 new TsCADBendFeatureToolTypeInfo { CadBendFeature = feature }, null, null, null, TeBendTechnologyType.Virtual);
 
             double k = 0.65 + 0.5 * Math.Log10(r / s);
-            Assert.Equal(Math.PI / 12 * (r + s / 2 * k) - 2 * (r + s) * Math.Tan(Math.PI / 24), sheetMetalBend.SecondBendAllowance, 9);
+            Assert.True(sheetMetalBend.TryGetNumberAttribute("SECOND_BEND_ALLOWANCE", out double second));
+            Assert.Equal(Math.PI / 12 * (r + s / 2 * k) - 2 * (r + s) * Math.Tan(Math.PI / 24), second, 9);
             Assert.Equal(k / 2, feature.KFactor, 9);
         }
     }
