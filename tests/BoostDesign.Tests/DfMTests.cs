@@ -160,6 +160,19 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void ToolTypeAssignmentRuleFlagsADieTooWideForTheFlange()
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.FlangedPart(window, 0.003, lowerToolType: "D-V8-88");
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.Contains("DFM_Check_ToolType_Assignment_Problem", DfMInput.ProblemIds(window));
+            Window other = DfMInput.NewWindow();
+            DfMInput.FlangedPart(other, 0.05, lowerToolType: "D-V8-88");
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            Assert.DoesNotContain("DFM_Check_ToolType_Assignment_Problem", DfMInput.ProblemIds(other));
+        }
+
+        [Fact]
         public void RuleCommandsSwitchRulesOffAndTheAnalyserLeavesThemOut()
         {
             Command all = TcAddInFixture.Execute("AllDFMRulesCommand");
