@@ -407,11 +407,13 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
         private static IEnumerable<DesignFace> PlanarFaces(Component component) =>
             component?.Template.Bodies.SelectMany(b => b.Faces).Where(f => f.Shape.GetGeometry<Plane>() != null) ?? Enumerable.Empty<DesignFace>();
 
-        // The planar face of the active part that contains the point (or lies in the section plane).
+        // The planar face of the active part that contains the point, one in the section plane first (a point on the
+        // sheet's edge is on a side face too).
         public static IDesignFace GetSketcherDesignFace(Point point, Plane sectionPlane)
         {
             var component = new TcActiveComponentHelper().GetActiveComponent();
-            return PlanarFaces(component).FirstOrDefault(f => f.Shape.ContainsPoint(point));
+            return PlanarFaces(component).Where(f => f.Shape.ContainsPoint(point))
+                .OrderBy(f => sectionPlane != null && sectionPlane.IsCoincident(f.Shape.Geometry) ? 0 : 1).FirstOrDefault();
         }
 
         public static IDesignFace GetSketcherDesignFace(Component component, Plane sectionPlane) =>
