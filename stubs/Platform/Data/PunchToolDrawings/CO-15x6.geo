@@ -1,5 +1,5 @@
 DRGEO 1
-# Drawing of the cut tool CO-15x6 of the cut library (CutTools.csv), centred at the origin.
+# Data of the cut library replacement: drawing of the cut tool CO-15x6 (CutTools.csv), centred at the origin.
 UNIT mm
 CONTOUR OUTER
 LINE -4.5 -3 4.5 -3

@@ -1,5 +1,5 @@
 DRGEO 1
-# Drawing of the cut tool EM-1 of the cut library (CutTools.csv), centred at the origin.
+# Data of the cut library replacement: drawing of the cut tool EM-1 (CutTools.csv), centred at the origin.
 UNIT mm
 CONTOUR OUTER
 CIRCLE 0 0 6

@@ -1,5 +1,5 @@
 DRGEO 1
-# Drawing of the cut tool RD-20 of the cut library (CutTools.csv), centred at the origin.
+# Data of the cut library replacement: drawing of the cut tool RD-20 (CutTools.csv), centred at the origin.
 UNIT mm
 CONTOUR OUTER
 CIRCLE 0 0 10
