@@ -14,7 +14,8 @@ namespace SpaceClaim.Api.V16.Modeler
 
         public IEnumerable<Face> Faces => faces;
         public IEnumerable<Edge> Edges => edges;
-        public bool IsClosed { get; private set; }
+        // Closed (a solid) when each of its edges is shared by two of its faces.
+        public bool IsClosed => faces.Any() && edges.All(e => e.Faces.Count() == 2);
         public Box GetBoundingBox(Matrix trans) => edges.Aggregate(Box.Empty, (box, e) => box | e.GetBoundingBox(trans));
         internal IEnumerable<Point> SamplePoints() => edges.SelectMany(e => Separation.Sample(e));
         public Separation GetClosestSeparation(ITrimmedCurve curve) => Separation.Closest(SamplePoints(), Separation.Sample(curve));
