@@ -304,8 +304,8 @@ namespace SpaceClaim.Api.V16
         public void MakeSheetMetal(double thickness) => SheetMetal = new SheetMetalAspect(this, thickness);
 
         // Makes the part sheet metal: the thickness is the smallest gap between parallel planar faces
-        // of its bodies (a part without bodies, or a single planar face: zero, the caller sets it), and the faces
-        // at that gap become each other's opposites. Other bodies without two such faces (a film) are refused.
+        // of its bodies (a part without bodies, or an open surface of any number of faces: zero, the caller sets it), and
+        // the faces at that gap become each other's opposites. A closed body without two such faces (a wedge) is refused.
         public void ConvertToSheetMetal()
         {
             var planar = Bodies.SelectMany(b => b.Faces).Where(f => f.Shape.Geometry is Plane).ToList();
@@ -324,8 +324,7 @@ namespace SpaceClaim.Api.V16
                 }
             }
 
-            var faces = Bodies.SelectMany(b => b.Faces).ToList();
-            if (pairs.Count == 0 && faces.Count > 1)
+            if (pairs.Count == 0 && Bodies.Any(b => b.Shape.IsClosed))
             {
                 throw new InvalidOperationException("Unable to convert the part to sheet metal: no two parallel faces at a thickness apart.");
             }

@@ -286,10 +286,9 @@ namespace BoostDesign.Tests
         {
             Window window = NewWindow();
             var panels = Assembly(window, 0.1, 0.05);
-            Part film = Part.Create(window.Document, "Film"); // two faces on one another: no thickness
-            SheetMetalPartInput.Flange(film, 0, 0.02);
-            SheetMetalPartInput.Flange(film, 0, 0.02);
-            Component.Create(window.Document.MainPart.Components.Single().Template, film);
+            Part wedge = Part.Create(window.Document, "Wedge"); // a solid without two sides
+            SheetMetalPartInput.Wedge(wedge);
+            Component.Create(window.Document.MainPart.Components.Single().Template, wedge);
             new SmitBehindTheLicence().Run();
             var buttons = window.ActiveTool.ToolGuideLayout.Buttons.Select(b => b.Value).ToList();
 
@@ -299,10 +298,10 @@ namespace BoostDesign.Tests
             buttons[4].Execute();
 
             Assert.NotNull(panels[1].SheetMetal);
-            Assert.Null(film.SheetMetal);
+            Assert.Null(wedge.SheetMetal);
             Assert.Contains(mStatus, s => s.EndsWith(": 0; 1; 2"));
             buttons[2].Update();
-            Assert.True(buttons[2].IsEnabled); // the wizard ends on the film, still to be marked
+            Assert.True(buttons[2].IsEnabled); // the wizard ends on the wedge, still to be marked
         }
 
         [Fact]
@@ -341,13 +340,13 @@ namespace BoostDesign.Tests
         {
             Window window = NewWindow();
             Part part = window.Document.MainPart;
-            SheetMetalPartInput.Flange(part, 0, 0.1); // a film: two faces on one another
-            SheetMetalPartInput.Flange(part, 0, 0.1);
+            SheetMetalPartInput.Wedge(part);
 
             TcAddInFixture.Execute("AutoConvertCommand");
             TcAddInFixture.Execute("AutoConvertCompleteCmd");
 
             Assert.Null(part.SheetMetal);
+            Assert.True(part.Bodies.Single().Shape.IsClosed);
             Assert.Contains("Unable to convert the part to sheet metal, please check the part.", mStatus);
         }
 

@@ -19,6 +19,22 @@ namespace BoostDesign.Tests
             return DesignBody.Create(part, "Flange", Body.CreatePlanarBody(Plane.Create(Frame.Create(corners[0], Direction.DirX, Direction.DirY)), boundary)).Faces.Single();
         }
 
+        // A closed wedge of the user's (a solid): four triangular faces joined at their edges, no two of them parallel.
+        public static void Wedge(Part part)
+        {
+            var corners = new[] { Point.Origin, Point.Create(0.05, 0, 0), Point.Create(0, 0.03, 0), Point.Create(0, 0, 0.02) };
+            var body = new Body();
+            var edges = new System.Collections.Generic.Dictionary<int, Edge>();
+            Edge E(int a, int b) => edges.TryGetValue(a * 4 + b, out Edge e) || edges.TryGetValue(b * 4 + a, out e) ? e : edges[a * 4 + b] = body.AddEdge(CurveSegment.Create(corners[a], corners[b]));
+            foreach (var t in new[] { new[] { 0, 1, 2 }, new[] { 0, 1, 3 }, new[] { 0, 2, 3 }, new[] { 1, 2, 3 } })
+            {
+                var plane = Plane.Create(Frame.Create(corners[t[0]], (corners[t[1]] - corners[t[0]]).Direction, (corners[t[2]] - corners[t[0]]).Direction));
+                body.AddFace(plane, new[] { new[] { E(t[0], t[1]), E(t[1], t[2]), E(t[2], t[0]) } });
+            }
+
+            DesignBody.Create(part, "Wedge", body);
+        }
+
         // A sheet-metal part in a component of the window's main part: two flanges joined by one bend.
         public static Part BentPart(Window window, string name, double thickness = 0.002, double radius = 0.002, bool cup = false)
         {

@@ -132,6 +132,33 @@ namespace BoostDesign.Tests
             window.Close();
         }
 
+        // An open surface of two faces (an L of the user's) is thickened to a sheet-metal part of the chosen thickness.
+        [Fact]
+        public void ThickenUpMakesASheetMetalPartOfAnOpenSurfaceOfSeveralFaces()
+        {
+            Window window = NewWindow();
+            Part sheet = Part.Create(window.Document, "Sheet");
+            Component.Create(window.Document.MainPart, sheet);
+            var body = new SpaceClaim.Api.V16.Modeler.Body();
+            var fold = body.AddEdge(CurveSegment.Create(Point.Origin, Point.Create(0.05, 0, 0)));
+            SpaceClaim.Api.V16.Modeler.Edge E(double x0, double y0, double z0, double x1, double y1, double z1) => body.AddEdge(CurveSegment.Create(Point.Create(x0, y0, z0), Point.Create(x1, y1, z1)));
+            body.AddFace(Plane.PlaneXY, new[] { new[] { fold, E(0.05, 0, 0, 0.05, 0.03, 0), E(0.05, 0.03, 0, 0, 0.03, 0), E(0, 0.03, 0, 0, 0, 0) } });
+            body.AddFace(Plane.PlaneZX, new[] { new[] { fold, E(0.05, 0, 0, 0.05, 0, 0.02), E(0.05, 0, 0.02, 0, 0, 0.02), E(0, 0, 0.02, 0, 0, 0) } });
+            DesignBody l = DesignBody.Create(sheet, "Sheet", body);
+            TcAddInFixture.Execute("ThickenUpCmd");
+            var tool = (TcThickenUpTool)window.ActiveTool;
+
+            window.ActiveContext.Selection = new IDocObject[] { l.Faces.First() };
+            ToolGuide(tool, 2).Execute();
+            OptionCommands(tool).Single(c => c.Name.StartsWith("DEFINE_PART_OPTION_ENABLE_THICKENUP_CMD_")).Execute();
+            ToolGuide(tool, 3).Execute();
+
+            Part made = window.Document.Parts.Single(p => p.Name == "Design1_1");
+            Assert.Equal(tool.DataContext.Thickness.Value, made.SheetMetal.Thickness);
+            Assert.Equal(2, made.Bodies.Single().Faces.Count);
+            window.Close();
+        }
+
         [Fact]
         public void PartIdentificationMakesAComponentForEachClosedContour()
         {
