@@ -351,15 +351,16 @@ namespace Valdano.DradaRio.SpaceClaimInfra.GeometryFramework
             return map;
         }
 
-        // For each flange beside the bend (a face that shares an edge with a bend face) its length: the farthest distance of
-        // its edges from the line it shares with the bend; or, to its inner contours, the nearest distance of its holes' edges.
+        // For each flange beside the bend (a face that meets a bend face along its bend line, not the sheet's side face across
+        // its end) its length: the farthest distance of its edges from the line it shares with the bend; or, to its inner
+        // contours, the nearest distance of its holes' edges.
         internal IEnumerable<double> GetFlangeLengths(Bend bend, bool toInnerContours)
         {
             foreach (var bendFace in bend.Faces)
             {
                 foreach (var flange in bendFace.AdjacentFaces.Where(f => !bend.Faces.Contains(f)))
                 {
-                    var shared = bendFace.Shape.Edges.Intersect(flange.Shape.Edges).FirstOrDefault();
+                    var shared = Valdano.Unfold.TcFlatLayout.FlangeEdge(bendFace, flange);
                     if (shared == null)
                     {
                         continue;

@@ -51,11 +51,12 @@ namespace Valdano.Unfold
         }
     }
 
-    // A plain flat layout of a sheet-metal part, not an unfolding kernel. A flange is a planar face that shares an edge
-    // with a bend face. From the first flange of each group of joined flanges, each flange across a bend is turned flat
-    // about the edge it shares with the bend and set off by the bend's allowance. A bend fails when it cannot be laid out:
-    // its angle is not in (0, 180] degrees, its flanges do not join it along parallel straight edges, or a flange reached
-    // over it lands elsewhere than over another bend. Flanges overlap when a boundary point of one lies inside another.
+    // A plain flat layout of a sheet-metal part, not an unfolding kernel. A flange is a planar face that meets a bend face
+    // along its bend line (FlangeEdge); the sheet's side faces meet it across its ends. From the first flange of each group
+    // of joined flanges, each flange across a bend is turned flat about the edge it shares with the bend and set off by
+    // the bend's allowance. A bend fails when it cannot be laid out: its angle is not in (0, 180] degrees, its flanges do
+    // not join it along parallel straight edges, or a flange reached over it lands elsewhere than over another bend.
+    // Flanges overlap when a boundary point of one lies inside another.
     internal class TcFlatLayout
     {
         private const double Tolerance = 1e-6;
@@ -67,8 +68,8 @@ namespace Valdano.Unfold
             var bends = part?.SheetMetal?.Bends.ToList() ?? new List<Bend>();
             var bendFaces = new HashSet<DesignFace>(bends.SelectMany(b => b.Faces));
             var joins = bends.ToDictionary(b => b, b => b.Faces.SelectMany(f => f.AdjacentFaces
-                .Where(a => !bendFaces.Contains(a) && a.Shape.GetGeometry<Plane>() != null)
-                .Select(a => new Join(a, f.Shape.Edges.Intersect(a.Shape.Edges).First()))).ToList());
+                .Where(a => !bendFaces.Contains(a) && a.Shape.GetGeometry<Plane>() != null && FlangeEdge(f, a) != null)
+                .Select(a => new Join(a, FlangeEdge(f, a)))).ToList());
             foreach (var first in joins.Values.SelectMany(j => j).Select(j => j.Flange).Distinct().ToList())
             {
                 if (mFlat.ContainsKey(first))
@@ -154,6 +155,14 @@ namespace Valdano.Unfold
             }
             double allowance = bend.BendAllowanceOverride ?? bend.Allowance;
             return p => start + Vector.Dot(p - from.Edge.StartPoint, axis) * along + (allowance + Vector.Dot(p - to.Edge.StartPoint, away)) * beyond;
+        }
+
+        // The edge the face shares with the bend face along its bend line (the bend face's longest edge, as for parallel
+        // bends), or none when the face meets it only across its ends.
+        internal static Edge FlangeEdge(DesignFace bendFace, DesignFace face)
+        {
+            var line = bendFace.Shape.Edges.OrderByDescending(e => e.Length).First();
+            return bendFace.Shape.Edges.Intersect(face.Shape.Edges).FirstOrDefault(e => (e.EndPoint - e.StartPoint).Direction.IsParallel((line.EndPoint - line.StartPoint).Direction));
         }
 
         private static Point Centre(DesignFace face)

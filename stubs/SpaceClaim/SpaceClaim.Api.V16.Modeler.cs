@@ -340,17 +340,28 @@ namespace SpaceClaim.Api.V16.Modeler
         public bool IsOuter { get; }
         public bool IsDeleted { get; internal set; }
 
+        // The loop's points head to tail, whatever the order and run of its edges: from the first edge's end, each time the edge
+        // that meets the point reached, taken reversed when it is its end that meets it.
         internal IEnumerable<Point> SamplePoints()
         {
-            foreach (var edge in Edges)
+            var rest = Edges.ToList();
+            Point? reached = null;
+            while (rest.Any())
             {
+                var edge = reached.HasValue ? rest.OrderBy(e => Gap(reached.Value, e)).First() : rest[0];
+                rest.Remove(edge);
+                bool reversed = reached.HasValue && (edge.EndPoint - reached.Value).Magnitude < (edge.StartPoint - reached.Value).Magnitude;
                 int n = edge.Geometry is Line ? 1 : 8;
                 for (int i = 0; i < n; i++)
                 {
-                    yield return edge.Geometry.PointAt(edge.Bounds.Parameter((double)i / n));
+                    yield return edge.Geometry.PointAt(edge.Bounds.Parameter(reversed ? 1 - (double)i / n : (double)i / n));
                 }
+
+                reached = reversed ? edge.StartPoint : edge.EndPoint;
             }
         }
+
+        private static double Gap(Point point, Edge edge) => Math.Min((point - edge.StartPoint).Magnitude, (point - edge.EndPoint).Magnitude);
     }
 
     public class Edge : ITrimmedCurve

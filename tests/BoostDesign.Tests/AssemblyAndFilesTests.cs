@@ -234,6 +234,7 @@ namespace BoostDesign.Tests
             TcCADPart cadPart = SheetMetalPartInput.Session(window).DataScope.GetPDMObject<TcCADPart>();
             Assert.Equal(new[] { true, false }, plate.Bodies.Single().Shape.Faces.Single().Loops.Select(l => l.IsOuter));
             Assert.Equal(new[] { 4, 1 }, plate.Bodies.Single().Shape.Faces.Single().Loops.Select(l => l.Edges.Count()));
+            Assert.Equal(0.1 * 0.04 - Math.PI * 0.005 * 0.005, plate.Bodies.Single().Shape.Faces.Single().Area, 1e-5); // the outline less its hole
             Assert.NotNull(plate.SheetMetal);
             Assert.Equal(TeGeoExportGeometryType.ThickenedGeometry, cadPart.ExportGeometryType);
             Assert.True(cadPart.Use2DExportPlaneGeometry);

@@ -70,24 +70,32 @@ namespace BoostDesign.Tests
             return part;
         }
 
-        // A sheet-metal part of one body: a 5 cm flange, a bend face 1 cm wide, then a flange `flange` long, joined at shared edges;
-        // the bend's tools as the user fixed them, if given.
-        public static Part FlangedPart(Window window, double flange, string upperToolType = null, string lowerToolType = null)
+        // A sheet-metal part of one body: a 5 cm flange, a bend face 1 cm wide, then a flange `flange` long, all `depth` deep and
+        // joined at shared edges, with the sheet's side face (one thickness high) at the bend's end if asked; the bend's inner
+        // radius is the thickness, its tools as the user fixed them, if given.
+        public static Part FlangedPart(Window window, double flange, string upperToolType = null, string lowerToolType = null,
+            double thickness = 0.002, double depth = 0.05, bool sideFace = false)
         {
             Part part = Part.Create(window.Document, "Part");
             Component.Create(window.Document.MainPart, part);
             var body = new Body();
             double[] xs = { -0.05, 0, 0.01, 0.01 + flange };
-            Edge[] across = xs.Select(x => body.AddEdge(CurveSegment.Create(Point.Create(x, 0, 0), Point.Create(x, 0.05, 0)))).ToArray();
+            Edge[] across = xs.Select(x => body.AddEdge(CurveSegment.Create(Point.Create(x, 0, 0), Point.Create(x, depth, 0)))).ToArray();
             for (int i = 0; i < 3; i++)
             {
-                Edge along(double y) => body.AddEdge(CurveSegment.Create(Point.Create(xs[i], y, 0), Point.Create(xs[i + 1], y, 0)));
-                body.AddFace(Plane.PlaneXY, new[] { new[] { along(0), across[i + 1], along(0.05), across[i] } });
+                Edge along(double y, double z = 0) => body.AddEdge(CurveSegment.Create(Point.Create(xs[i], y, z), Point.Create(xs[i + 1], y, z)));
+                Edge end = along(0);
+                body.AddFace(Plane.PlaneXY, new[] { new[] { end, across[i + 1], along(depth), across[i] } });
+                if (i == 1 && sideFace)
+                {
+                    Edge down(double x) => body.AddEdge(CurveSegment.Create(Point.Create(x, 0, 0), Point.Create(x, 0, -thickness)));
+                    body.AddFace(Plane.Create(Frame.Create(Point.Origin, Direction.DirX, Direction.DirZ)), new[] { new[] { end, down(xs[2]), along(0, -thickness), down(xs[1]) } });
+                }
             }
 
             DesignBody sheet = DesignBody.Create(part, "Sheet", body);
-            part.MakeSheetMetal(0.002);
-            var bend = new CylindricalBend(part, 0.002, System.Math.PI / 2, new[] { sheet.Faces.ElementAt(1) });
+            part.MakeSheetMetal(thickness);
+            var bend = new CylindricalBend(part, thickness, System.Math.PI / 2, new[] { sheet.Faces.ElementAt(1) });
             if (upperToolType != null)
             {
                 bend.SetTextAttribute("UPPER_TOOL_TYPE", upperToolType);

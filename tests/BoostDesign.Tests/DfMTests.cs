@@ -137,6 +137,23 @@ namespace BoostDesign.Tests
         public void PartThicknessRuleFlagsABendNeedingMorePressForceThanTheStrongestCell(double thickness, double bendLength, bool broken) =>
             Assert.Equal(broken, Analyse("Part", thickness, thickness, bendLength, 0).Contains("DFM_Part_Thickness_Problem"));
 
+        // A 2 m beam of 3 mm sheet, flanges 50 | 20 mm: with or without the sheet's side face at the bend, the bend gets its
+        // tools, the part is valid and unfolds, and the thickness rule finds the press force the bend needs too high.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PartThicknessRuleChecksTheBeamWhoseSideFaceIsNoFlange(bool sideFace)
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.FlangedPart(window, 0.02, thickness: 0.003, depth: 2.0, sideFace: sideFace);
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+
+            TcCADPart cadPart = DfMInput.Session(window).DataScope.GetPDMObject<TcCADPart>();
+            Assert.Equal(new[] { "P-88-R08", "D-V8-88" }, new[] { cadPart.Bends.Single().UpperToolType, cadPart.Bends.Single().LowerToolType });
+            Assert.True(cadPart.IsValid && cadPart.HasValidUnfold());
+            Assert.Equal(new[] { "3 mm", "1300 kN" }, DfMInput.Problems(window).Single(p => p.ProblemId.TaskTypeID == "DFM_Part_Thickness_Problem").DisplayNameParams);
+        }
+
         [Theory]
         [InlineData(0.001, true)]
         [InlineData(0.05, false)]
