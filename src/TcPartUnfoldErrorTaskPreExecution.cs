@@ -72,6 +72,7 @@ namespace Valdano.DradaRio.BoostDesign
                 case TeCADPartState.UnfoldFromPreviewShapingImpossible:
                 case TeCADPartState.UnfoldFromPreviewShapingImpossibleByDesign:
                     break;
+                case TeCADPartState.OverlappingFlanges:
                 case TeCADPartState.TouchingBends:
                     HighlightOverlappingFlanges(cadPart); 
                     break;

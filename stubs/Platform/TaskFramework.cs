@@ -460,7 +460,7 @@ namespace Valdano.DradaRio.TaskFramework
         }
 
         // What the information panel does when the user picks a problem: each pre-execution of the problem's type shows it,
-        // given a new object provider that holds the problem's parameters.
+        // given a new object provider that holds the problem's parameters and the objects they are about.
         public void Show(TiUserTask userTask)
         {
             foreach (var preExecution in userTask.TaskInfo.PreExecutions)
@@ -471,6 +471,7 @@ namespace Valdano.DradaRio.TaskFramework
                     if (provider != null)
                     {
                         provider.CustomParam = userTask.TaskParam;
+                        provider.CollectAssociatedObjects(userTask.TaskParam?.AssociatedObjects ?? new List<TcPDMObject>());
                     }
                     problemPreExecution.ObjectProvider = provider;
                     problemPreExecution.ParentTask = userTask;

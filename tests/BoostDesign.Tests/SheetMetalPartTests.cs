@@ -297,6 +297,18 @@ namespace BoostDesign.Tests
             Assert.True(CadPart((TcDesignDataSession)SheetMetalPartInput.Session(strip)).IsValid);
         }
 
+        // Picked in the information panel, the problem of a bend no tool type fits (its 3 mm flange is too short for every
+        // die) selects that bend.
+        [Fact]
+        public void PickingAToolTypeProblemSelectsItsBend()
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.FlangedPart(window, 0.003);
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            DfMInput.Pick("SheetMetal_NoToolTypeAssigned");
+            Assert.Equal(CadPart(session).Bends, session.InteractionResourceManager.GetSelectedObjects());
+        }
+
         // The solution that switches tool filtering off does it through the platform's tool-filter entry, which then
         // shows the filtering off.
         [Fact]
