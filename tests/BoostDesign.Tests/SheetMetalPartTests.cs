@@ -309,6 +309,34 @@ namespace BoostDesign.Tests
             Assert.Equal(CadPart(session).Bends, session.InteractionResourceManager.GetSelectedObjects());
         }
 
+        // Picked in the information panel, the problem of a part whose flanges overlap in the flat (a part that holds a solid, so
+        // not of surfaces only) shows the overlap in the failed-unfold highlight tool.
+        [Fact]
+        public void PickingAnUnfoldProblemShowsItInTheFailedUnfoldHighlight()
+        {
+            Window window = SheetMetalPartInput.NewWindow();
+            SheetMetalPartInput.Wedge(SheetMetalPartInput.CornerPart(window));
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Create_New_Geometry_Solution"), null);
+            DfMInput.Pick("Unfold_PartNotUnfolded");
+            Assert.IsType<Valdano.DradaRio.BoostDesign.Tools.TcFailedUnfoldHighlightTool>(window.ActiveTool);
+        }
+
+        // A bend an import could not make is left as an edge carrying its angle and radius: the rebuilt part has the failed
+        // bends problem, which, picked in the information panel, draws that edge.
+        [Fact]
+        public void PickingTheFailedBendsProblemDrawsTheirEdges()
+        {
+            Window window = DfMInput.NewWindow();
+            DesignEdge edge = DfMInput.FlangedPart(window, 0.03).Bodies.Single().Edges.First();
+            edge.SetNumberAttribute("BEND_ANGLE", System.Math.PI / 2);
+            edge.SetNumberAttribute("BEND_RADIUS", 0.002);
+            var session = (TcDesignDataSession)SheetMetalPartInput.Session(window);
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Create_New_Geometry_Solution"), null);
+            DfMInput.Pick("Failed_Bends_As_Edges_Problem");
+            Assert.Single(Assert.IsType<Valdano.DradaRio.BoostDesign.Tools.TcFailedUnfoldHighlightTool>(window.ActiveTool).Rendering.Graphics);
+        }
+
         // The solution that switches tool filtering off does it through the platform's tool-filter entry, which then
         // shows the filtering off.
         [Fact]
