@@ -133,7 +133,7 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
 
     /// <summary>
     /// This follows the same steps as GetBendDeductionRadiusCorrection, except that the first
-    /// lookup also passes the K factor and whether the user defined it.
+    /// lookup of each branch also passes the K factor and whether the user defined it.
     /// </summary>
     public TcBendDeductionRadiusCorrection GetBendDeductionUsingGeomCompensation(double materialThickness,
       TsCADBendFeatureToolTypeInfo cadBendFeatureToolType, TiBendTechnologyProvider bendTechnologyProvider,
@@ -176,7 +176,7 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
         // first.
         bendFactorParamsForSingleBend.OpeningAngle = angleBetweenBends;
 
-        // The K factor is not passed to this lookup or to the single-step lookup below.
+        // The K factor is not passed to this lookup.
         TcBendDeductionRadiusCorrection lessAngleBendDeductionRadius =
           TcBendDeductionRadiusCorrectionHelper.GetDeductionAndRadius(
             new TsBendFactorParamsProvider()
@@ -217,7 +217,9 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
             BendFactorParams = bendFactorParams,
             UnfoldStrategy = cadBendFeatureToolType.UnfoldStrategy,
             IsToConsiderUnfoldStrategy = cadBendFeatureToolType.IsUserModifiedUnfoldStrategy,
-            WorkStep = cadBendFeatureToolType.CadBendFeature.WorkStep
+            WorkStep = cadBendFeatureToolType.CadBendFeature.WorkStep,
+            KFactor = cadBendFeatureToolType.KFactor,
+            IsKFactorUserDefined = cadBendFeatureToolType.IsKFactorUserDefined
           },
           bendTechnologyProvider, rawMaterialInfo, materialInfo, technologyType);
 

@@ -64,5 +64,22 @@ namespace BoostDesign.Tests
             Assert.Equal(Math.PI / 12 * (r + s / 2 * k) - 2 * (r + s) * Math.Tan(Math.PI / 24), second, 9);
             Assert.Equal(k / 2, feature.KFactor, 9);
         }
+
+        // A conical bend in one step keeps the K-factor 0.3 that the user defined, and its allowance is the arc at it, pi/2 (r + 0.3 s).
+        [Fact]
+        public void ConicalBendInOneStepKeepsTheKFactorTheUserDefined()
+        {
+            double r = 0.003, s = 0.0015;
+            Part part = Part.Create(Document.Create(), "Conical");
+            part.MakeSheetMetal(s);
+            var bend = new ConicalBend(part, r, Math.PI / 2, null);
+            var feature = new TcCADBendFeature(new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(bend)), TeBendingMethod.AirBending, TeBendingType.CONICAL, new TcLength(s), default) { StrBendingType = "CONICAL" };
+
+            TcBendAllowanceDINCalculatorFactory.GetInstance(feature).GetBendDeductionUsingGeomCompensation(s,
+                new TsCADBendFeatureToolTypeInfo { CadBendFeature = feature, KFactor = 0.3, IsKFactorUserDefined = true }, null, null, null, TeBendTechnologyType.Virtual);
+
+            Assert.Equal(0.3, feature.KFactor, 9);
+            Assert.Equal(Math.PI / 2 * (r + 0.3 * s), bend.Allowance, 9);
+        }
     }
 }
