@@ -71,11 +71,14 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
                 }
             }
 
-            // The allowance is computed with the corrected radius, not the original inner radius,
-            // and it is written only when non-zero.
+            // The allowance is computed with the corrected radius when one is given, else with the
+            // original inner radius, and it is written only when non-zero.
             if (TcAccuracy.CompareLengths(bendDeductionRadiusCorrection.BendDeductionCorrection, 0.0) != 0)
             {
-                mBendFeature.SheetMetalBend.SetBendAllowance(-bendDeductionRadiusCorrection.BendDeductionCorrection, materialThickness, bendDeductionRadiusCorrection.BendRadiusCorrection, bendAngle);
+                double allowanceRadius = TcAccuracy.CompareLengths(bendDeductionRadiusCorrection.BendRadiusCorrection, 0.0) != 0
+                                             ? bendDeductionRadiusCorrection.BendRadiusCorrection
+                                             : bendInnerRadius;
+                mBendFeature.SheetMetalBend.SetBendAllowance(-bendDeductionRadiusCorrection.BendDeductionCorrection, materialThickness, allowanceRadius, bendAngle);
             }
 
             return bendDeductionRadiusCorrection;
