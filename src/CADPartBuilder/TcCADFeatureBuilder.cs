@@ -588,11 +588,11 @@ namespace Valdano.DradaRio.BoostDesign.CADPartBuilder
         {
             TeBendingMethod bendingMethodEnum = TeBendingMethod.AirBending;
 
-            // The text is upper-cased with the current culture before matching. A null value, or
+            // The text is upper-cased with the invariant culture before matching. A null value, or
             // text matching no case, gives air bending.
             if (bendingMethodStr != null)
             {
-                bendingMethodStr = bendingMethodStr.ToUpper(CultureInfo.CurrentCulture);
+                bendingMethodStr = bendingMethodStr.ToUpper(CultureInfo.InvariantCulture);
             }
 
             switch (bendingMethodStr)
