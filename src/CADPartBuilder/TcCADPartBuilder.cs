@@ -981,10 +981,10 @@ namespace Valdano.DradaRio.BoostDesign.CADPartBuilder
         {
             TsMaterilaInfo materialInfo = new TsMaterilaInfo();
 
-            // This dereferences CadPart without a null check when a valid design material exists.
+            // A missing CAD part is treated like an invalid one when a valid design material exists.
             // The first assignment to MaterialName is immediately overwritten by the design
             // material name.
-            if (this.DesignPart != null && this.DesignPart.IsMaterialValid() && !this.CadPart.IsValid)
+            if (this.DesignPart != null && this.DesignPart.IsMaterialValid() && (this.CadPart == null || !this.CadPart.IsValid))
             {
                 materialInfo.MaterialName = this.DesignPart.RawMaterialName;
 
