@@ -85,9 +85,9 @@ namespace Valdano.DradaRio.BoostDesign.CADPartBuilder
                     string existingFormToolID;
                     formFeature.SheetMetalForm.GetTextAttribute("FORM_TOOL_ID", out existingFormToolID);
                     // An existing id of "0" counts as a placeholder and gets overwritten. Any
-                    // other existing id is kept. A non-numeric existing id makes Convert.ToInt32
-                    // throw.
-                    if (!string.IsNullOrEmpty(existingFormToolID) && Convert.ToInt32(existingFormToolID) == 0 && !string.IsNullOrEmpty(toolIdent))
+                    // other existing id is kept. A non-numeric existing id is also kept.
+                    int existingIdValue;
+                    if (!string.IsNullOrEmpty(existingFormToolID) && int.TryParse(existingFormToolID, out existingIdValue) && existingIdValue == 0 && !string.IsNullOrEmpty(toolIdent))
                     {
                         formFeature.SheetMetalForm.SetTextAttribute("FORM_TOOL_ID", toolIdent.ToString());
                     }
@@ -370,7 +370,8 @@ namespace Valdano.DradaRio.BoostDesign.CADPartBuilder
             // If toolId does not parse, parsedValue is 0. In that case an existing id of "0" is
             // kept, and no id is added when none exists.
             int.TryParse(toolId, out parsedValue);
-            if (!string.IsNullOrEmpty(existingFormToolID) && Convert.ToInt32(existingFormToolID) == 0 && parsedValue != 0)
+            int existingIdValue;
+            if (!string.IsNullOrEmpty(existingFormToolID) && int.TryParse(existingFormToolID, out existingIdValue) && existingIdValue == 0 && parsedValue != 0)
             {
                 formFeature.SetTextAttribute("FORM_TOOL_ID", toolId.ToString());
             }
