@@ -51,7 +51,7 @@ namespace Valdano.DradaRio.BoostDesign.CADPartBuilder
         }
 
         /// <summary>
-        /// Maps an unfold outcome to a part state. Success maps to NotValid, which is also the
+        /// Maps an unfold outcome to a part state. Success maps to NoStateInfo; NotValid is the
         /// fallback for any value not listed.
         /// </summary>
         public static TeCADPartState GetCadPartState(TeUnfoldState unfoldState)
@@ -75,7 +75,7 @@ namespace Valdano.DradaRio.BoostDesign.CADPartBuilder
                     teCadPartState = TeCADPartState.NoWallFound;
                     break;
                 case TeUnfoldState.Success:
-                    teCadPartState = TeCADPartState.NotValid;
+                    teCadPartState = TeCADPartState.NoStateInfo;
                     break;
                 case TeUnfoldState.Error:
                     teCadPartState = TeCADPartState.NotUnfoldable;
