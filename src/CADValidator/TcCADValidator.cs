@@ -122,7 +122,7 @@ namespace Valdano.DradaRio.BoostDesign.CADValidator
                         if (cornerRelief is LaserSymmetricRelief)
                         {
                             LaserSymmetricRelief cornerReliefTemp = cornerRelief as LaserSymmetricRelief;
-                            corner.Relief = new LaserEdgeRelief(cornerReliefTemp.Diameter);
+                            corner.Relief = new LaserSymmetricRelief(cornerReliefTemp.Diameter);
                         }
                     }
                     catch (System.InvalidOperationException)
@@ -213,7 +213,7 @@ namespace Valdano.DradaRio.BoostDesign.CADValidator
                         {
                             Direction planeNormalDirection = oneFace.Shape.ProjectPoint(midPoint).Normal;
 
-                            if (face.Shape.IsReversed)
+                            if (oneFace.Shape.IsReversed)
                                 planeNormalDirection = -planeNormalDirection;
 
                             // Directions are expected to be parallel if the side edge is perpendicular as well. projection normal direction of adj faces
@@ -378,9 +378,8 @@ namespace Valdano.DradaRio.BoostDesign.CADValidator
         /// <returns></returns>
         public bool VerifyPartBendsAndForms()
         {
-            // This dereferences SheetMetal directly, so callers need a part whose SheetMetal is
-            // non-null.
-            return mSCPart.SheetMetal.Bends.Any() || mSCPart.SheetMetal.Forms.Any();
+            // A part without a sheet-metal aspect has no bends or forms.
+            return null != mSCPart && null != mSCPart.SheetMetal && (mSCPart.SheetMetal.Bends.Any() || mSCPart.SheetMetal.Forms.Any());
         }
 
         #endregion
