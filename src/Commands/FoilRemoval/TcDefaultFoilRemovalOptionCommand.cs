@@ -48,6 +48,11 @@ namespace Valdano.DradaRio.BoostDesign.Commands.FoilRemoval
             // FoilRemovalTool is null when no window is open or the active tool is another tool;
             // the cast also gives null if the tool has no view model of this type, and then only
             // the mode flags are skipped.
+            if (FoilRemovalTool == null)
+            {
+                return;
+            }
+
             TcFoilRemovalToolViewModel foilRemovalToolViewModel = FoilRemovalTool.DataContext as TcFoilRemovalToolViewModel;
             if (foilRemovalToolViewModel != null)
             {
