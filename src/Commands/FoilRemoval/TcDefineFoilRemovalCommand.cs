@@ -48,7 +48,9 @@ namespace Valdano.DradaRio.BoostDesign.Commands.FoilRemoval
         {
             // The view model may be missing; in that case only the mode flags are skipped and the
             // panel is still updated.
-            TcFoilRemovalToolViewModel foilRemovalToolViewModel = FoilRemovalTool.DataContext as TcFoilRemovalToolViewModel;
+            TcFoilRemovalToolViewModel foilRemovalToolViewModel = FoilRemovalTool != null
+                ? FoilRemovalTool.DataContext as TcFoilRemovalToolViewModel
+                : null;
             if (foilRemovalToolViewModel != null)
             {
                 // The three flags are set together so that only the click mode is active.
@@ -77,7 +79,10 @@ namespace Valdano.DradaRio.BoostDesign.Commands.FoilRemoval
             SetToolGuideCommandsState();
 
             // Set message to message bar
-            FoilRemovalTool.SetStatusMessageText(Resources.CadViewResources.DefineFoilRemovalProfileThroughClicksMsg);
+            if (FoilRemovalTool != null)
+            {
+                FoilRemovalTool.SetStatusMessageText(Resources.CadViewResources.DefineFoilRemovalProfileThroughClicksMsg);
+            }
         }
 
         /// <summary>
