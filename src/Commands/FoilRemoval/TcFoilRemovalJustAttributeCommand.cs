@@ -47,7 +47,7 @@ namespace Valdano.DradaRio.BoostDesign.Commands.FoilRemoval
         protected override void OnExecute(Command command, ExecutionContext context, Rectangle buttonRect)
         {
             // The three flags are only set when the tool and its view model are both present.
-            TcFoilRemovalToolViewModel foilRemovalToolViewModel = FoilRemovalTool.DataContext as TcFoilRemovalToolViewModel;
+            TcFoilRemovalToolViewModel foilRemovalToolViewModel = FoilRemovalTool == null ? null : FoilRemovalTool.DataContext as TcFoilRemovalToolViewModel;
             if (foilRemovalToolViewModel != null)
             {
                 // The mode flags are exclusive; the attribute mode turns the other two off.
@@ -83,7 +83,10 @@ namespace Valdano.DradaRio.BoostDesign.Commands.FoilRemoval
             SetToolGuideCommandsState();
 
             // Set message to message bar
-            FoilRemovalTool.SetStatusMessageText(Resources.CadViewResources.MarkContourWithFoilRemovalAttributeMsg);
+            if (FoilRemovalTool != null)
+            {
+                FoilRemovalTool.SetStatusMessageText(Resources.CadViewResources.MarkContourWithFoilRemovalAttributeMsg);
+            }
         }
 
         /// <summary>
