@@ -247,10 +247,10 @@ namespace Valdano.DradaRio.BoostDesign.Commands
 
             // Folders that hold .scdoc files keep those and lose everything else; folders without
             // them are removed whole.
-            if (explodedFiles.Any(f => f.Extension.Equals(".scdoc")))
+            if (explodedFiles.Any(f => f.Extension.Equals(".scdoc", StringComparison.OrdinalIgnoreCase)))
             {
                 explodedFiles
-                    .Where(f => !f.Extension.Equals(".scdoc"))
+                    .Where(f => !f.Extension.Equals(".scdoc", StringComparison.OrdinalIgnoreCase))
                     .ToList()
                     .ForEach(f =>
                 {
@@ -313,10 +313,19 @@ namespace Valdano.DradaRio.BoostDesign.Commands
                 var settings = TsReNotchSettings.DefaultSettings;
                 if (cadPart != null)
                 {
-                    cadPart.GetNotchReplacementOptions();
+                    settings = cadPart.GetNotchReplacementOptions();
+                }
+                else
+                {
+                    if (activeDocument != null)
+                    {
+                        activeDocument.IsExploded = false;
+                    }
+
+                    return;
                 }
 
-                // cadPart is dereferenced here even though the lines above allow for null.
+                // cadPart is known to be set here.
                 new TcAssemblyPackageBuilder(storagePath, explosionData, cadPart.GetThickness().Value, settings)
                     .Build();
 

@@ -337,6 +337,22 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void ClosingAnExplodedDocumentKeepsItsDocumentsWhateverTheCaseOfTheirExtension()
+        {
+            Window window = NewWindow();
+            Assembly(window, 0.1);
+            string folder = Path.Combine(mFolder, "Frame");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Panel0.SCDOC"), "");
+            File.WriteAllText(Path.Combine(folder, "Panel0.ttng"), "");
+            TcComponentRegistry.Instance.GetRegisteredComponent<TiDocumentManager>().ActiveDocument.ExplodePath = folder;
+
+            window.Close();
+
+            Assert.Equal(new[] { "Panel0.SCDOC" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+        }
+
+        [Fact]
         public void AutoConvertOfABodyWithoutTwoSidesReportsThatItCannotConvert()
         {
             Window window = NewWindow();
