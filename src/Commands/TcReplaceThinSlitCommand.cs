@@ -36,10 +36,9 @@ namespace Valdano.DradaRio.BoostDesign.Commands
             var document = TcComponentRegistry.Instance.GetRegisteredComponent<TiDocumentManager>().ActiveDocument;
             var component = document?.Components.FirstOrDefault();
 
-            // Only the first component of the active document is checked; with no document or
-            // component, IsEnabled keeps its previous value instead of becoming false.
-            if (component != null)
-                command.IsEnabled = component.Bodies.Any() || component.HasOnly2DGeometry;
+            // Only the first component of the active document is checked; with no document,
+            // IsEnabled becomes false, and a document without components enables it.
+            command.IsEnabled = document != null && (component == null || component.Bodies.Any() || component.HasOnly2DGeometry);
         }
     }
 }
