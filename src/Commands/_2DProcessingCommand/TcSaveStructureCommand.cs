@@ -60,9 +60,9 @@ namespace Valdano.DradaRio.BoostDesign.Commands._2DProcessingCommand
 		protected override void OnExecute(Command command, ExecutionContext context, Rectangle buttonRect)
 		{
 			var doc = mDocumentManager.ActiveDocument;
-			// With no managed document the active window's main part is exploded instead, and only
-			// the first root component is used.
-			var activePart = (doc != null) ? doc.NativeDocument.RootPart.Components.First().SpaceClaimComponent.Component.Content.Master 
+			// With no managed document the active window's main part is exploded instead, otherwise
+			// the active component is used.
+			var activePart = (doc != null) ? TcComponentRegistry.Instance.GetRegisteredComponent<TiActiveComponentHelper>().GetActiveComponent(doc.NativeDocument.RootPart.Components).SpaceClaimComponent.Component.Content.Master 
 				: Window.ActiveWindow.Document.MainPart;
 
 			var sourceFolderPath = GetStoragePath(activePart.Document);
