@@ -39,8 +39,9 @@ namespace Valdano.DradaRio.BoostDesign.Commands._2DTemplate
         protected override void OnExecute(Command command, ExecutionContext context, System.Drawing.Rectangle buttonRect)
         {
             // The three options are mutually exclusive, and clearing complement falls back to
-            // union, so exactly one option stays on. ViewModel is not null-checked here, so it
-            // relies on a tool being active.
+            // union, so exactly one option stays on. With no active tool, nothing is changed.
+            if (ViewModel == null)
+                return;
             command.IsChecked = !ViewModel.EnableComplementOperationOption;
             ViewModel.EnableComplementOperationOption = !ViewModel.EnableComplementOperationOption;
             ViewModel.EnableIntersectionOperationOption = false;
