@@ -77,7 +77,7 @@ namespace Valdano.DradaRio.BoostDesign.DfMRules
                             var affectedFeatures = sheetMetalBendArray.Cast<TiSerializable>().ToList();
 
                             // @NOTE : The InnerBendRadius and Thickness values are fetched in mm already, no need to convert them explicetly to CAD user defined units
-                            SetValuesInUserUnits(innerBendRadius, scPart.Thickness);
+                            SetValuesInUserUnits(innerBendRadius, thickness);
 
                             var problemData = new TsDfMProblemData
                             {
