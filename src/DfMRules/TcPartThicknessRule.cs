@@ -113,7 +113,7 @@ namespace Valdano.DradaRio.BoostDesign.DfMRules
                             AffectedFeatures = new List<TiSerializable> { firstPart },
                             FailureMessage = GetFailureMessage(DFMResource.PartThicknessFailureMsg),
                             DisplayNameParams = new List<string> { Thickness, MaxPressForceInDb },
-                            Readouts = AddDisplayReadOuts(DFMResource.DFM_RULE_DISPLAYTEXT_THICKNESS, Thickness, TeReadOutValueConverter.MillimeterToUserDefinedUnit)
+                            Readouts = AddDisplayReadOuts(DFMResource.DFM_RULE_DISPLAYTEXT_THICKNESS, ThicknessInMm.ToString(CultureInfo.InvariantCulture), TeReadOutValueConverter.MillimeterToUserDefinedUnit)
                         };
 
                         HandleProblem(problemData);
