@@ -43,8 +43,17 @@ namespace Valdano.DradaRio.BoostDesign.DfMTaskPreExecution
       var sheetMetalPart = taskParam.AffectedFeatureList.OfType<TcSpaceClaimPart>().FirstOrDefault();
       var sheetMetalFaces = TcDisplayPrimitivesHelper.GetFacesPerpendicularToBend(sheetMetalPart.GetAllBends());
       var faces = sheetMetalFaces.ToList();
-      // First throws when the part has no faces perpendicular to a bend, so the part must have at
-      // least one bend.
+      // First throws when the part has no faces perpendicular to a bend, so that case returns
+      // the empty face list with the readout at the origin, without a leader.
+      if (!faces.Any())
+      {
+        return new TsDfmHighlightInfo(faces)
+        {
+          Readouts = taskParam.Readouts,
+          ReadOutStartPos = TcPosition.Origin,
+          ReadOutEndPos = TcPosition.Origin
+        };
+      }
       var box = faces.First().GetBoundingBox(TcTransform.Identity);
       // The arrow runs from the centre of the first face to its minimum corner, so it stays half
       // the length of the box diagonal.

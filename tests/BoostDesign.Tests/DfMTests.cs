@@ -138,7 +138,8 @@ namespace BoostDesign.Tests
             Assert.Equal(broken, Analyse("Part", thickness, thickness, bendLength, 0).Contains("DFM_Part_Thickness_Problem"));
 
         // A 2 m beam of 3 mm sheet, flanges 50 | 20 mm: with or without the sheet's side face at the bend, the bend gets its
-        // tools, the part is valid and unfolds, and the thickness rule finds the press force the bend needs too high.
+        // tools, the part is valid and unfolds, and the thickness rule finds the press force the bend needs too high; its
+        // problem, picked, shows the thickness.
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -152,6 +153,10 @@ namespace BoostDesign.Tests
             Assert.Equal(new[] { "P-88-R08", "D-V8-88" }, new[] { cadPart.Bends.Single().UpperToolType, cadPart.Bends.Single().LowerToolType });
             Assert.True(cadPart.IsValid && cadPart.HasValidUnfold());
             Assert.Equal(new[] { "3 mm", "1300 kN" }, DfMInput.Problems(window).Single(p => p.ProblemId.TaskTypeID == "DFM_Part_Thickness_Problem").DisplayNameParams);
+
+            DfMInput.Pick("DFM_Part_Thickness_Problem");
+            Readout readout = Assert.IsType<TcDfMTool>(window.ActiveTool).Readouts.Single();
+            Assert.Equal("3 mm", Assert.IsAssignableFrom<TcValueConverter>(readout.Fields.Single().Converter).Text);
         }
 
         [Theory]
