@@ -90,6 +90,7 @@ namespace Valdano.DradaRio.BoostDesign.GeoExport
             InitializeData();
 
             TcCADPart cadPart = GetCADPart();
+            bool exportedWithPlane = false;
 
             if (cadPart != null && mActiveDocument != null)
             {
@@ -109,6 +110,7 @@ namespace Valdano.DradaRio.BoostDesign.GeoExport
                     // from an earlier export is not reused.
                     cadPart.ActiveDatum = exportPlane != null ? new TcDatumPlane(new TcSpaceClaimDatumPlane(exportPlane)) : null;
                     TryToExport2DSketches(path, rawMaterialName, materialName, thickness, cadPart.GetNotchReplacementOptions(), true);
+                    exportedWithPlane = true;
                 }
 
                 else if (cadPart.HasGeometry && !cadPart.IsPartAnAssembly() && cadPart.IsValidSheetMetalPart())
@@ -140,13 +142,13 @@ namespace Valdano.DradaRio.BoostDesign.GeoExport
                 TryToExport2DSketches(path, 23311068, null, null, 0.001, TsReNotchSettings.DefaultSettings);
             }
 
-            // These checks run after the export branches above, so the assembly error or a second
-            // sketch export can follow an earlier attempt.
+            // These checks run after the export branches above, so the assembly error can follow
+            // an earlier attempt.
             if (cadPart != null && cadPart.HasGeometry && cadPart.IsPartAnAssembly())
             {
                 TcMessageUtility.ReportStatus(23311064, TeMessageType.Error);
             }
-            else if (cadPart != null && !cadPart.HasGeometry && mActiveDocument != null && TcSpaceClaimUtils.Is2DSketches())
+            else if (cadPart != null && !cadPart.HasGeometry && mActiveDocument != null && TcSpaceClaimUtils.Is2DSketches() && !exportedWithPlane)
             {
                 string rawMaterial = string.Empty;
                 double thickness = cadPart.GetThickness().Value;
@@ -218,7 +220,7 @@ namespace Valdano.DradaRio.BoostDesign.GeoExport
                                                                                                     .GetActiveComponent(mActiveDocument.RootPart.Components);
                 TcSpaceClaimUtils.GeoExport(path, component, cadPart.GetThickness().Value, cadPart.GetNotchReplacementOptions());
             });
-            if (mIsBendDataSession)
+            if (mIsBendDataSession && mDataSession.InteractionResourceManager.ViewNavigationManager != null)
             {
                 // Turned off before restoring the index so that moving back to the step does not
                 // start a collision check.
