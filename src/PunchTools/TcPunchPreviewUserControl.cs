@@ -129,8 +129,6 @@ namespace Valdano.DradaRio.BoostDesign.PunchTools
             xbase -= box.MinCorner.X*zoomFactor;
             ybase -= box.MinCorner.Y*zoomFactor;
 
-            dc.PushTransform(new ScaleTransform(zoomFactor, zoomFactor));
-
             // A factor still at 0 falls back to 0.7, giving a pen width of 0.35 before the
             // transforms scale it.
             this.mDpiFactor =Math.Abs(mDpiFactor-0)>0 ? mDpiFactor : 0.7;
