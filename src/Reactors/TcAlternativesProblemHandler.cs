@@ -107,6 +107,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                 {
                     //Remove problem
                     PDMAccessor.RemoveProblemFor(CADPart, GetNonBendMaterialProblem(cadSerializableParam));
+                    PDMAccessor.RemoveProblemFor(CADPart, new TcProblem(TcCadProblemIdentifiers.BendAngleExceedsPiProblem, cadSerializableParam));
 
                     if (isAlternativePresent)
                     {
@@ -134,6 +135,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                 // Also raised when the part has no bend-step features at all, because
                 // CheckBendFeatureGeometry treats an empty list as invalid.
                 TcProblem angleGreaterThanPi = new TcProblem(TcCadProblemIdentifiers.BendAngleExceedsPiProblem, cadSerializableParam);
+                PDMAccessor.RemoveProblemFor(CADPart, GetNonBendMaterialProblem(cadSerializableParam));
                 ReportWarning(angleGreaterThanPi, cadSerializableParam);
             }
         }
