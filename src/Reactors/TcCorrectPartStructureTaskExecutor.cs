@@ -145,6 +145,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                         WriteBlock.ExecuteTask("Correct Structure", (Task)(() =>
                         {
                             Component newComp = Component.Create(rootPart, part);
+                            newComp.Placement = firstComponent.Placement * component.Placement;
                             // The new component and its template take the wrapper's name, so the
                             // lifted part shows up under the old top-level name.
                             newComp.Name = newComp.Template.Name = firstCompPart.Name;
