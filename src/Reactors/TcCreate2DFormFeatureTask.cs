@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Globalization;
 using System.Linq;
 using SpaceClaim.Api.V16;
 using Valdano.DradaRio.BoostDesign.Tasks;
@@ -77,7 +78,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
 
             // Coordinates are joined with commas in X,Y,Z order; for example, the point (10, 0, 5)
             // gives "10,0,5".
-            var startPoint = formData.StartPoint.X.ToString() + "," + formData.StartPoint.Y.ToString() + "," + formData.StartPoint.Z.ToString();
+            var startPoint = formData.StartPoint.X.ToString(CultureInfo.InvariantCulture) + "," + formData.StartPoint.Y.ToString(CultureInfo.InvariantCulture) + "," + formData.StartPoint.Z.ToString(CultureInfo.InvariantCulture);
             var startPointAttribute = new TsQualtityAttribute("VALDANO.DradaRio.FormReferencePoint",
                                                                       startPoint,
                                                                       TeQualityAttributeType.Array);
