@@ -31,7 +31,10 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
         public void Execute(Valdano.DradaRio.TaskFramework.TiTask task)
         {
             // Node data is initialized first so that CadPart is available for the commit below.
-            InitializeDesignNodeData();
+            if (!InitializeDesignNodeData())
+            {
+                return;
+            }
             TcExportErrorParam errorParam = task.AdditionalParam as TcExportErrorParam;
             // An empty list is passed as the first argument, so only the errors converted from the
             // export parameter are handled.
