@@ -81,6 +81,8 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                 TcCadProblemIdentifiers.BendFaceEdgesNonLinearProblem,
                 TcCadProblemIdentifiers.InappropriateFeatureProblem,
                 TcCadProblemIdentifiers.AsymmetricJoggleBends,
+                TcCadProblemIdentifiers.GeometryThicknessMismatchProblem,
+                TcCadProblemIdentifiers.PartContainsFormWithOpenProfile,
                 TcCadProblemIdentifiers.PartAwayFromGlobalOrigin,
             });
             // Every type is removed whether or not it is present on the part.
