@@ -254,6 +254,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                 // bends are listed but no problem is recorded.
                 if (!isMfgPartNotNull)
                 {
+                    result = false;
                     var problem = new TcProblem(TcCadProblemIdentifiers.ToolTypeNotAssignedProblem, new List<string> { bendIndex.ToString(CultureInfo.CurrentCulture) }, param);
                     pdmAccessor.AddProblemFor(cadPart, problem);
                 }
