@@ -72,6 +72,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
 
             // The part is marked invalid before revalidation, so it stays invalid unless a later
             // step sets it valid again.
+            if (CadPart == null) return;
             CadPart.IsValid = false;
             // Cleaning Problems
             RemoveAllProblems(ReactorCore.TaskToken);
