@@ -201,7 +201,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
         /// <summary>
         /// No non-empty component counts as valid. More than one non-empty component is invalid, as
         /// is a single one holding more than one body. Otherwise the result is the IsAssembly flag
-        /// of the root part's first component. Example: components A (empty) and B (one body) leave
+        /// of that single non-empty component. Example: components A (empty) and B (one body) leave
         /// one non-empty component with one body, so the last branch decides.
         /// </summary>
         private bool IsValidAssemblyStructure()
@@ -229,7 +229,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                 }
                 else
                 {
-                    isValidStructure = modelerPart.Components.First().IsAssembly;
+                    isValidStructure = nonemptyComponents.First().IsAssembly;
                 }
             }
 
