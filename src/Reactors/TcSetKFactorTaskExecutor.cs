@@ -98,12 +98,12 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                         bendInfo.SetIsModifiedByUser();
 
                         // The allowance is computed from kFactor, part thickness and the radius
-                        // and angle of bendFeature, and stored on bendFeature.
-                        bendFeature.BendAllowance =
+                        // and angle of bendInfo, and stored on bendInfo.
+                        bendInfo.BendAllowance =
                             new TcLength(TcBendFactorCalculator.CalculateBendAllowanceFromKFactor(kFactor,
                                 thickness,
-                                bendFeature.BendRadius.Value,
-                                bendFeature.BendAngle.Value));
+                                bendInfo.BendRadius.Value,
+                                bendInfo.BendAngle.Value));
                     }
                 }
             }
