@@ -55,12 +55,18 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
             var cadPartTrackerRepo = TcComponentRegistry.Instance.GetRegisteredComponent<TcCadPartTrackerRepo>();
 
             // Part tracking for the root part is switched off while the material and the 2D export
-            // plane change, then switched back on. An exception in between skips the Activate
-            // call.
+            // plane change, then switched back on. The Activate call runs even after an exception
+            // in between.
             cadPartTrackerRepo.Deactivate(ReactorCore.DataScope.RootPartUri);
-            SetMaterial(taskParam);
-            CadPart?.ValidateAndUpdate2DExportPlane();
-            cadPartTrackerRepo.Activate(ReactorCore.DataScope.RootPartUri);
+            try
+            {
+                SetMaterial(taskParam);
+                CadPart?.ValidateAndUpdate2DExportPlane();
+            }
+            finally
+            {
+                cadPartTrackerRepo.Activate(ReactorCore.DataScope.RootPartUri);
+            }
         }
 
         #endregion
