@@ -116,6 +116,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                         // update, and released straight after.
                         this.PDMAccessor.GetWriteLock(this.DesignPart);
                         this.DesignPart.SetValidity(true);
+                        this.DesignPart.SetMaterialValidity(true);
                         this.DesignPart.Update(this.CadPart.MaterialName, this.CadPart.RawMaterial.RawMaterialName,
                             this.CadPart.RawMaterial.RawMaterialId, this.CadPart.RawMaterial.RawMaterialThickness.Value,
                             0d, false);
@@ -126,7 +127,6 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                         // Older problems were cleared above, so the checks below start from an
                         // empty problem list.
                         pt.Progress += 50;
-                        this.DesignPart.SetMaterialValidity(false);
                         bool isPartValid = this.CadPart.IsValidSheetMetalPart();
                         bool isPartGeometryInvalid = false;
                         // Geometry is checked only for a part already valid as sheet metal; a

@@ -74,6 +74,15 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void ThicknessChangedInThePanelKeepsTheDesignedPartsMaterialValid()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            Edit(session, CadPart(session), "MaterialThickness", new TcLength(0.001));
+            Assert.Equal("St37-1.0", CadPart(session).RawMaterial.RawMaterialName);
+            Assert.True(session.DataScope.GetPDMObject<TcDesignedPart>().IsMaterialValid());
+        }
+
+        [Fact]
         public void ThicknessWithoutASheetInTheLibraryLeavesThePart()
         {
             TcDesignDataSession session = NewPart(out _);
