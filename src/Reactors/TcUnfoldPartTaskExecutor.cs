@@ -56,9 +56,9 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
         {
             try
             {
-                // Stays false when an existing valid CAD part is reused, so a reused part is never
-                // marked valid here and the task is not completed.
-                bool isValidCadPart = false;
+                // Starts true so an existing valid CAD part that is reused stays valid; otherwise
+                // it takes the result of the build.
+                bool isValidCadPart = true;
 
                 if (this.CadPart == null || !this.CadPart.IsValid)
                 {

@@ -202,6 +202,16 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void UnfoldOfAValidPartKeepsItValid()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            Assert.True(CadPart(session).IsValid);
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Unfold_UnfoldPart"), null);
+
+            Assert.True(CadPart(session).IsValid);
+        }
+
+        [Fact]
         public void FailedUnfoldHighlightCommandSwitchesToItsTool()
         {
             NewPart(out _);
