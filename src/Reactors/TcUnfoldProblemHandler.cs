@@ -233,6 +233,8 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
             PDMAccessor.ClearAllProblemsFor(CADPart, TcCadProblemIdentifiers.FoldUnfoldProblem);
             PDMAccessor.ClearAllProblemsFor(CADPart, TcCadProblemIdentifiers.BendLengthAccessProblem);
             PDMAccessor.ClearAllProblemsFor(CADPart, TcCadProblemIdentifiers.FoldUnfoldWarning);
+            PDMAccessor.ClearAllProblemsFor(CADPart, TcCadProblemIdentifiers.PartNotCompletlyUnfoldProblem);
+            PDMAccessor.ClearAllProblemsFor(CADPart, TcCadProblemIdentifiers.PartNotCompletlyUnfoldWarning);
         }
 
         private void ClearBendingProgramTasks()
