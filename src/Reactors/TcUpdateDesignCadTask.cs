@@ -247,12 +247,20 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
             {
                 // Commit, display update, tracker reactivation and node release run even when the
                 // update throws, so the part is never left untracked or locked.
-                CommitCadPart();
-                Model.DisplayThickness = CadPart.GeometryThickness.Value;
-                Model.RenderCustomObject = true;
-
-                tcCadPartTrackerRepo.Activate(ReactorCore.DataScope.RootPartUri);
-                PDMAccessor.ReleaseNode<TcCADPart>();
+                try
+                {
+                    CommitCadPart();
+                    if (CadPart != null)
+                    {
+                        Model.DisplayThickness = CadPart.GeometryThickness.Value;
+                    }
+                    Model.RenderCustomObject = true;
+                }
+                finally
+                {
+                    tcCadPartTrackerRepo.Activate(ReactorCore.DataScope.RootPartUri);
+                    PDMAccessor.ReleaseNode<TcCADPart>();
+                }
             }
 
         }
