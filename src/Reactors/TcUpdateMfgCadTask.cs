@@ -49,6 +49,8 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
 					// change geometry, and resumed after the commit.
 					var trackerRepo = TcComponentRegistry.Instance.GetRegisteredComponent<TcCadPartTrackerRepo>();
 					trackerRepo.Deactivate(ReactorCore.DataScope.RootPartUri);
+					try
+					{
 					if (CadPart != null)
 					{
 						updated = UnfoldPart(PDMManager);
@@ -61,7 +63,11 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
 					AddValidationProblem();
 					CommitCadPart();
 					Model.RenderCustomObject = true;
+					}
+					finally
+					{
 					trackerRepo.Activate(ReactorCore.DataScope.RootPartUri);
+					}
 				}
 				else
 				{
