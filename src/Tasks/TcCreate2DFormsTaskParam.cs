@@ -47,8 +47,8 @@ namespace Valdano.DradaRio.BoostDesign.Tasks
         public TcCreate2DFormsTaskParam(IEnumerable<TcPDMObject> associatedObjects , bool isUpdate)
             : base(associatedObjects)
         {
-            // This constructor leaves the curve list null, so ProfileCurves returns null and
-            // Equals or serialization would throw on it.
+            // This constructor starts with an empty curve list, so ProfileCurves returns no curves.
+            mProfileCurves = new List<TcWireCurve>();
             IsUpdateFeatureList = isUpdate;
         }
 
