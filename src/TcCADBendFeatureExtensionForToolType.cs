@@ -309,7 +309,7 @@ namespace Valdano.DradaRio.BoostDesign
 				}
 
 				tupel.LowerBendTool = lowerTool;
-				tupel.LowerToolType = lowerTool.Name;
+				tupel.LowerToolType = lowerTool != null ? lowerTool.Name : string.Empty;
 
 				if (!string.IsNullOrEmpty(tupel.LowerToolType))
 				{
@@ -528,7 +528,10 @@ namespace Valdano.DradaRio.BoostDesign
 						// Fallback order for dies: same die width, then filtered defaults, then
 						// tools matched only by bending method and type. Only the last step
 						// records a problem.
-						tools = toolTypeProvider.GetLowerToolsByDieWidth(teLowerToolTypes.ToolWidth).ToList();
+						if (teLowerToolTypes != null)
+						{
+							tools = toolTypeProvider.GetLowerToolsByDieWidth(teLowerToolTypes.ToolWidth).ToList();
+						}
 						if (!tools.Any())
 						{
 							tools = GetDefaultToolType(cadBendFeature, toolTypeProvider, material, flangeLength, considerInnerContours, lengthOfCumulatedBendZone, TeToolType.Lower).ToList();
@@ -616,7 +619,7 @@ namespace Valdano.DradaRio.BoostDesign
 							// defaults, then tools matched only by method and type.
 							tools = toolTypeProvider.GetUpperToolsByToolCategoryName(teToolTypes2.ToolCategory.Name).ToList();
 						}
-						if (!tools.Any())
+						if (!tools.Any() && teToolTypes2 != null)
 						{
 							tools = toolTypeProvider.GetUpperToolsByRadius(teToolTypes2.ToolRadius).ToList();
 						}
