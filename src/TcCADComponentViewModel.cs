@@ -64,6 +64,12 @@ namespace Valdano.DradaRio.BoostDesign
                 item.ShowComponent(true);
             }
 
+            // Every wrapper that HideComponents made invisible is shown again.
+            foreach (TcPdmDocObjectWrapper pdmObject in mWrapperObjectRepository.GetWrapperObjects(mDataSession.DataScope))
+            {
+                pdmObject.SetVisibility(true);
+            }
+
             foreach (TcPdmDocObjectWrapper pdmObject in
                 mWrapperObjectRepository.GetWrapperObjects(mDataSession.DataScope).Where(item => item.PDMObject is TcCADPart))
             {
