@@ -309,6 +309,11 @@ namespace Valdano.DradaRio.BoostDesign
                       // direction.
                       var faceToBeModified = feature.SheetMetalBend.BendFaces.GetReferenceFace(anchorFace);
                       isAngleSet = feature.SetBendAngle(angle, faceToBeModified);
+                      if (!isAngleSet)
+                      {
+                        break;
+                      }
+
                       var coupledFeatures = mapPrimaryAndCoupleBends[feature];
                       foreach (var coupledFeature in coupledFeatures)
                       {
