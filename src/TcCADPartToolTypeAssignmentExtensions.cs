@@ -77,9 +77,9 @@ namespace Valdano.DradaRio.BoostDesign
                     foreach (Bend bend in cadPart.Component.GetBends())
                     {
                         // When no recorded moniker matches, FirstOrDefault yields a default pair
-                        // whose Key is null, and the next line then dereferences that null.
+                        // whose Key is null, and that bend is skipped.
                         var cadFeature = cadFeaturesWitToolTypes.FirstOrDefault(val => val.Value.Equals(bend.Moniker.ToString())).Key;
-                        if (cadFeature.SheetMetalBend.SheetMetalBend.IsDeleted)
+                        if (cadFeature != null && cadFeature.SheetMetalBend.SheetMetalBend.IsDeleted)
                             cadFeature.SheetMetalBend = new TcSheetMetalBend(new TcSpaceClaimSheetMetalBend(bend));
                     }
                 }
@@ -942,12 +942,13 @@ namespace Valdano.DradaRio.BoostDesign
 
         /// <summary>
         /// Applies geometric compensation bend by bend and copies the resulting strategy and
-        /// attributes to coupled bends. The return value reflects only the last bend that produced
-        /// a result, not all of them.
+        /// attributes to coupled bends. The return value is false if any bend that produced a
+        /// result failed.
         /// </summary>
         internal static bool SetBendAllowanceUsingGeomCompensation(this TcCADPart cadPart, IEnumerable<TsCADBendFeatureToolTypeInfo> cadBendFeaturesToolTypes, TiBendTechnologyProvider provider)
         {
             bool status = false;
+            bool anyFailed = false;
 
             //Kept simple on purpose do not overload functions simply for ease of passing same data instead of invoke expensive vatiants
             string rawMatName = cadPart.Component.ModelerPart.RawMaterialName;
@@ -978,9 +979,10 @@ namespace Valdano.DradaRio.BoostDesign
 
                     if (assignmentResult != null)
                     {
-                        // This overwrites the status of earlier bends, so an earlier failure can
-                        // be hidden by a later success.
+                        // An earlier failure is remembered so a later success cannot hide it.
                         status = assignmentResult.IsAssignmentSuccessful;
+                        if (!status)
+                            anyFailed = true;
                         cadBendFeatureToolType.CadBendFeature.SetUnfoldStrategyType(assignmentResult.UnfoldStrategyType.ToString());
                         // The user-modified flag is kept only while the feature's strategy differs
                         // from the part's. Once the two are equal again, the flag is cleared.
@@ -1016,7 +1018,7 @@ namespace Valdano.DradaRio.BoostDesign
                     }
                 }
             }
-            return status;
+            return status && !anyFailed;
         }
 
         /// <summary>
