@@ -122,6 +122,8 @@ namespace Valdano.DradaRio.BoostDesign
             this.mDataScope = dataScope;
             this.mTaskFactory = taskFactory;
             this.mComponents = new List<TcComponent>();
+            // The sibling components seen now are the baseline that IsValidStructure compares against.
+            this.IsValidStructure();
 
             // Subscriptions made here stay until CleanUpPartTracker runs; without that call the
             // tracker keeps reacting to undo/redo of other documents.
@@ -455,7 +457,11 @@ namespace Valdano.DradaRio.BoostDesign
                                     .Select(comp1 => new TcComponent(new TcSpaceClaimComponent(comp1))).ToList();
                     // Only components that disappeared are detected, since this checks stored
                     // minus current; newly added ones alone leave the structure valid.
-                    if (this.mComponents.Except(comps).Any())
+                    if (!this.mComponents.Any())
+                    {
+                        this.mComponents.AddRange(comps);
+                    }
+                    else if (this.mComponents.Except(comps).Any())
                     {
                         this.mComponents.Clear();
                         this.mComponents.AddRange(comps);
