@@ -72,7 +72,12 @@ namespace Valdano.DradaRio.BoostDesign
             }
             if (key == "ToolId")
             {
-                return !(Math.Abs(System.Convert.ToDouble(value)) < 0.000001) ? value : String.Empty;
+                double toolId;
+                if (!double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out toolId))
+                {
+                    return value;
+                }
+                return !(Math.Abs(toolId) < 0.000001) ? value : String.Empty;
             }
             if (key == "FilePath")
             {
