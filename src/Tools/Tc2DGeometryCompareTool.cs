@@ -122,7 +122,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
             // Each face's geometry must be a plane; the planar profile is built from that plane
             // and the face's own edges.
-            var prims = docObjects.Select(docObject => docObject.Master as DesignFace)
+            var prims = docObjects.Select(docObject => docObject as IDesignFace)
                 .Select(fc => new {fc, plane = fc.Shape.GetGeometry<Plane>()}).Select(a => new
                     {a, tmcvs = a.fc.Shape.Edges.Cast<ITrimmedCurve>().ToList()}).Select(
                         a => MeshPrimitive.CreatePlanar(new Profile(a.a.plane, a.tmcvs)))
