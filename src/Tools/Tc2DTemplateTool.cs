@@ -651,6 +651,11 @@ namespace Valdano.DradaRio.BoostDesign.Tools
         /// <param name="cursorRay">The cursor ray.</param>
         private void CreateForm(SpaceClaim.Api.V16.Geometry.Line cursorRay)
         {
+            if (TcLaPuProcessingToolBase.SectionPlane == null)
+            {
+                return;
+            }
+
             var spaceClaimUndoManager = Valdano.DradaRio.SystemFW.TcComponentRegistry.Instance.GetRegisteredComponent<TiSpaceClaimUndoManager>();
             try
             {
@@ -659,8 +664,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                 bool isSketcherFaceModified;
                 this.mSketcherFace = this.UpdateSketcherFace(cursorRay, this.mSketcherFace, out isSketcherFaceModified);
                 // Everything placed here is derived from the cursor ray's intersection with the
-                // section plane, so this method assumes SectionPlane is set; unlike OnMouseMove it
-                // does not check for null first.
+                // section plane, so this method returns early when SectionPlane is not set.
                 TcLaPuProcessingToolBase.SectionPlane.TryIntersectLine(cursorRay, out var point);
                 var isModifierKeyPressed = false;
 
