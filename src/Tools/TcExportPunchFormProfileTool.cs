@@ -364,7 +364,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 			if (IsToExecute())
 			{
 				UpdateSelection();
-				if (mDataContext.Notes.Any() || mDataContext.Curves.Any())
+				if ((mDataContext.Notes.Any() || mDataContext.Curves.Any()) && mDataContext.ReferencePoint.HasValue)
 				{
 					if (AreCurvesCoplaner() && AreNotesCoplaner())
 					{
@@ -440,7 +440,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 			// is unset or black.
 			return !geometryData.TextAttributes.Keys.Contains("CurveProcessingType") &&
 				   !geometryData.TextAttributes.Keys.Contains("EdgeProcessingType") &&
-				   (geometryData.CurveColor == null || geometryData.CurveColor == Color.Black);
+				   (geometryData.CurveColor == null || geometryData.CurveColor.Value.ToArgb() == Color.Black.ToArgb());
 		}
 
 		private void RenderRefPoint(Point point, bool isSketcherFaceModified = false)
@@ -812,6 +812,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 			var objectsInSelection = Window.ActiveWindow.ActiveContext.Selection.ToList();
 			var exportData = new Dictionary<IDocObject, List<Ts2DGeometryExportData>>();
 			mDataContext.ExportGeometryData = new Dictionary<IDocObject, List<Ts2DGeometryExportData>>();
+			mDataContext.SheetMetalForms.Clear();
 			var notes = new List<INote>();
 			var sheetMetalForms = new List<SheetMetalForm>();
 			foreach (var item in objectsInSelection)
@@ -906,8 +907,8 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 					}
 				}
 				// Form features come from the selection manager rather than the window selection.
-				// SheetMetalForms is never cleared here, so forms from earlier calls stay in the
-				// list.
+				// SheetMetalForms is cleared at the start of each call, so only the current
+				// selection is kept.
 				var punches = mSelectionManager.GetSelectedObjects().OfType<TcCADFormFeature>().Select(f => f.SheetMetalForm).ToList();
 
 				if (punches.Any())

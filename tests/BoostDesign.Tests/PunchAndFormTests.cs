@@ -209,6 +209,26 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void ExportPunchFormProfileSavesTheFormSelectedWithANoteBeforeAReferencePointIsPicked()
+        {
+            var cup = mInput.AddCup(0.03, 0.03, 0.005, 0.002, "CUP_CIRCLE");
+            var plane = DatumPlane.Create(mInput.Part, "Notes", Plane.Create(Frame.Create(Point.Create(0, 0, PunchAndFormInput.Thickness), Direction.DirX, Direction.DirY)));
+            var note = Note.Create(plane, Point.Create(0.01, 0.05, PunchAndFormInput.Thickness), LocationPoint.Center, 0.005, "A1");
+            TcAddInFixture.Execute("ExportPunchFormProfileCommand");
+            mInput.Window.ActiveContext.Selection = new IDocObject[] { cup, note };
+            Tool.MouseMove(System.Drawing.Point.Empty, PunchAndFormInput.Ray(0.03, 0.03), MouseButtons.None);
+            string outline = Path.Combine(Path.GetTempPath(), "NoteWithoutReferencePoint.geo");
+            File.Delete(outline);
+            TcAddInFixture.ExecuteChoosingFiles("ExportPunchFormToolCompleteCmd", outline);
+
+            // Without a reference point the note is not written, but the form is.
+            var path = Path.Combine(TcComponentRegistry.Instance.GetRegisteredComponent<TiProductFolder>().GetPunch3DFormsPath(), "Sheet_Form1.xml");
+            Assert.True(File.Exists(path));
+            File.Delete(path);
+            Assert.False(File.Exists(outline));
+        }
+
+        [Fact]
         public void ExportPunchFormProfileTakesTheReferencePointWhereTheUserPicks()
         {
             mInput.Window.ActiveContext.Selection = new IDocObject[] { mInput.Top };
