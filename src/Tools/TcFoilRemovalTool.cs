@@ -421,6 +421,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                 if (SectionPlane.TryIntersectLine(cursorRay, out point))
                 {
                     mStartPoint = point;
+                    mEndPoint = null;
                     StatusText = CadViewResources.ClickStartStatusTextMsg;
                     return true;
                 }
@@ -448,7 +449,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                     this.DeleteReadouts();
 
                     var tuple = this.GetPointOnPlane(cursorRay);
-                    mEndPoint = tuple.Item1;
+                    mEndPoint = tuple.Item2 ? tuple.Item1 : (Point?)null;
                     if (tuple.Item2 && mStartPoint.HasValue && mEndPoint.HasValue && !(mStartPoint.Equals(mEndPoint)))
                     {
                         //// Calculating the rotation angle.
@@ -922,7 +923,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                     var designCurve = ((IDesignCurveParent)mSketcherFace.Parent.Parent).Curves;
                     if (designCurve.Any())
                     {
-                        var connectedCurves = Tc2DProcessingHelper.GetConnectedCurves(new List<ITrimmedCurve> { selectedCurve.Shape }, designCurve.Select(o => o.Shape));
+                        var connectedCurves = Tc2DProcessingHelper.GetConnectedCurves(new List<ITrimmedCurve> { CurveSegment.Create(selectedCurve.Shape.Geometry.CreateTransformedCopy(ComponentPlacement.Inverse), selectedCurve.Shape.Bounds) }, designCurve.Select(o => o.Shape));
                         isIntersecting = TcFoilRemovalHelper.AreProfilesIntersecting(masterCurveSegmentCollection, connectedCurves);
                     }
                 }

@@ -89,6 +89,11 @@ namespace BoostDesign.Tests
             var profile = CurvesOf("PROCESS_TYPE", "Foil_Removal");
             Assert.Equal(12, profile.Count);
             Assert.All(profile, c => Assert.InRange(c.Shape.StartPoint.X, 0.01 - 1e-9, 0.04));
+
+            // A second click that is not dragged imprints nothing.
+            Tool.ClickStart(System.Drawing.Point.Empty, TwoDTechnologyInput.Ray(0.01, 0.03));
+            Tool.ClickEnd(System.Drawing.Point.Empty, TwoDTechnologyInput.Ray(0.01, 0.03));
+            Assert.Equal(12, CurvesOf("PROCESS_TYPE", "Foil_Removal").Count);
         }
 
         [Fact]
