@@ -3,6 +3,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
     using System;
     using System.Collections.Generic;
     using System.Drawing;
+    using System.Globalization;
     using System.Linq;
     using System.Windows.Forms;
 
@@ -764,10 +765,10 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                 TcQualityAttributeSetter.AddConnectedAttribute(new TsQualtityAttribute("VALDANO.DradaRio.TextProcessingSample", alternativeText, TeQualityAttributeType.String), formProfile2D);
             }
 
-            var rotationAngleAttribute = new TsQualtityAttribute("VALDANO.DradaRio.FormRotationAngle", formData.RotationAngle.ToString(), TeQualityAttributeType.Double);
-            // The reference point is stored as "X,Y,Z" built with the current culture's number
+            var rotationAngleAttribute = new TsQualtityAttribute("VALDANO.DradaRio.FormRotationAngle", formData.RotationAngle.ToString(CultureInfo.InvariantCulture), TeQualityAttributeType.Double);
+            // The reference point is stored as "X,Y,Z" built with the invariant culture's number
             // format.
-            var referencePointAttributeValue = formData.StartPoint.X + "," + formData.StartPoint.Y + "," + formData.StartPoint.Z;
+            var referencePointAttributeValue = formData.StartPoint.X.ToString(CultureInfo.InvariantCulture) + "," + formData.StartPoint.Y.ToString(CultureInfo.InvariantCulture) + "," + formData.StartPoint.Z.ToString(CultureInfo.InvariantCulture);
             var referencePointAttribute = new TsQualtityAttribute("VALDANO.DradaRio.FormReferencePoint", referencePointAttributeValue, TeQualityAttributeType.Point);
             foreach (var docObject in formProfile2D)
             {
