@@ -35,11 +35,12 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
     private readonly Command mCommand;
     private DesignEdge mCurrentSelectedEdge;
-    private List<Graphic> mGraphics;
-    private List<Handle> mArrowPrimitives;
-    private List<Handle> mOuterContourArrowConnectors;
-    private List<DesignFace> mAllAdjacentFaces;
+    private List<Graphic> mGraphics = new List<Graphic>();
+    private List<Handle> mArrowPrimitives = new List<Handle>();
+    private List<Handle> mOuterContourArrowConnectors = new List<Handle>();
+    private List<DesignFace> mAllAdjacentFaces = new List<DesignFace>();
     private bool mIsReachedAtEnd;
+    private int mEnableRequest;
     
     #endregion
 
@@ -121,12 +122,17 @@ namespace Valdano.DradaRio.BoostDesign.Tools
     /// <param name="enable">If this is enabled or disabled.</param>
     protected override async void OnEnable( bool enable )
     {
+      var enableRequest = ++this.mEnableRequest;
       if ( enable )
       {
         // Setup waits until the view is in solid mode. Because the method is async void,
         // everything after this await, including the command check state and base.OnEnable, runs
         // later.
         await this.WaitTillInteractionModeIsSolid();
+        if ( enableRequest != this.mEnableRequest )
+        {
+          return;
+        }
         this.SelectionTypes = new[] { typeof( IDesignEdge ) };
         this.DataContext.SelectedEdges = new List<DesignEdge>();
         this.mGraphics = new List<Graphic>();
@@ -329,9 +335,10 @@ namespace Valdano.DradaRio.BoostDesign.Tools
         if ( contourData.Any() )
         {
           var previousSeqNo = this.DataContext.GetImmediatePreviousSequenceNumber(this.DataContext.SequenceNumber);
-          // With the move option on, the rubber band starts from the contour before the current
-          // number; otherwise it starts from the contour holding the current number.
-          var previousElement = toggleMoveSeqOptionCmd.IsChecked ?
+          // With the move option on, or past the last number, the rubber band starts from the
+          // contour before the current number; otherwise it starts from the contour holding the
+          // current number.
+          var previousElement = toggleMoveSeqOptionCmd.IsChecked || this.DataContext.SequenceNumber > this.DataContext.LastSequenceNumber ?
             contourData.FirstOrDefault(el => el.SequenceNumber == previousSeqNo) : contourData.FirstOrDefault(el => el.SequenceNumber == this.DataContext.SequenceNumber);
           var lastElement = contourData.LastOrDefault();
 
@@ -546,7 +553,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
               projectedPointPos = this.GetCurveEvaluationParamOnBottomEdge( this.mCurrentSelectedEdge, bottomEdge, position );
             }
           }
-          tcSelectedEdge.AddPropagatedAttribute( new TsQualtityAttribute( "CLICKED_POSITION", Convert.ToString( projectedPointPos, CultureInfo.CurrentCulture ), TeQualityAttributeType.PartInstanceBound ) );
+          new TcEdge( new TcSpaceClaimEdge( this.mCurrentSelectedEdge ) ).AddPropagatedAttribute( new TsQualtityAttribute( "CLICKED_POSITION", Convert.ToString( projectedPointPos, CultureInfo.CurrentCulture ), TeQualityAttributeType.PartInstanceBound ) );
         } ) );
 
         this.mGraphics = new List<Graphic>();
@@ -657,6 +664,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                 edge.RemoveTextAttribute("OPEN_CONTOUR_CLICK_POSITION");
                 tcEdge.RemovePropagatedAttribute( "OPEN_CONTOUR_CLICK_POSITION", TeQualityAttributeType.PartEntryBound );
                 edge.SetTextAttribute("OPEN_CONTOUR_CLICK_POSITION", positionToApply);
+                tcEdge.AddPropagatedAttribute( new TsQualtityAttribute( "OPEN_CONTOUR_CLICK_POSITION", positionToApply, TeQualityAttributeType.PartEntryBound ) );
 
                 edge.RemoveNumberAttribute( "OPEN_CONTOUR_END_POSITION" );
                 tcEdge.RemovePropagatedAttribute( "OPEN_CONTOUR_END_POSITION", TeQualityAttributeType.PartInstanceBound );
@@ -700,9 +708,9 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
             if (selectedLoop.IsOuter)
             {
-              // For the outer loop the propagated orientation is derived from the tool's
-              // ContourDirection, not from the toggled value written locally.
-              var outerContourOrientation = this.DataContext.ContourDirection == TeLaserContourElementOrientation.COUNTER_CLOCKWISE
+              // For the outer loop the propagated orientation is the opposite of the toggled
+              // value written locally.
+              var outerContourOrientation = orientationToApply == TeLaserContourElementOrientation.COUNTER_CLOCKWISE
                                               ? TeLaserContourElementOrientation.CLOCKWISE
                                               : TeLaserContourElementOrientation.COUNTER_CLOCKWISE;
               var tcDesingEdge = new TcEdge(new TcSpaceClaimEdge(sameLoopEdge.GetDesignEdge()));
@@ -1230,11 +1238,11 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
       var tcEdge = new TcEdge(new TcSpaceClaimEdge(selectedEdge));
       // When another edge of the loop already held the start point, CLICKED_POSITION is cleared on
-      // the picked edge before being set again, so it ends up with a single fresh value.
+      // that edge before being set on the picked one, so the loop keeps a single start edge.
       if (edgeWithPositionAttribute != null && !edgeWithPositionAttribute.SCEdge.SCDesignEdge.Equals( selectedEdge ) )
       {
-        selectedEdge.RemoveNumberAttribute("CLICKED_POSITION");
-        tcEdge.RemovePropagatedAttribute( "CLICKED_POSITION", TeQualityAttributeType.PartInstanceBound );
+        edgeWithPositionAttribute.SCEdge.SCDesignEdge.RemoveNumberAttribute("CLICKED_POSITION");
+        edgeWithPositionAttribute.RemovePropagatedAttribute( "CLICKED_POSITION", TeQualityAttributeType.PartInstanceBound );
       }
       selectedEdge.SetNumberAttribute("CLICKED_POSITION", position);
       double projectedPointPos = position;

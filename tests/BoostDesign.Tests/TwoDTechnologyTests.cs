@@ -184,6 +184,19 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void LaserPreparationTurnsTheOuterContourAndItsPropagatedOrientation()
+        {
+            TcAddInFixture.Execute("LaserPreparationCmd");
+            var outer = mInput.Loop(0);
+            Click(0.03, 0.0, outer[0]);
+            TcAddInFixture.Execute("LaserPreparationChangeContourOrientationCmd");
+            Click(0.03, 0.0, outer[0]);
+
+            Assert.All(outer, e => Assert.Equal("COUNTER_CLOCKWISE", e.TextAttributes["LASER_CONTOUR_ORIENTATION"]));
+            Assert.All(outer, e => Assert.Equal("CLOCKWISE", e.TextAttributes[TcModelerEntity.PropagatedPrefix + "LASER_CONTOUR_ORIENTATION"]));
+        }
+
+        [Fact]
         public void LaserPreparationInsertsAContourAfterTheReferenceElement()
         {
             var plate = new TwoDTechnologyInput(0.02, 0.05, 0.08);
