@@ -267,9 +267,9 @@ namespace Valdano.DradaRio.BoostDesign.Tools
         {
             // In marking mode this returns the unmarked bends; otherwise it returns the marked
             // ones. Each bend lands in exactly one of the two lists.
-            var modelerPart = TcModelerEntityFactory.Create(
-                TcComponentRegistry.Instance.GetRegisteredComponent<TiActiveComponentHelper>().GetActiveComponent()
-                    .Template, true) as TcModelerPart;
+            var activeComponent = TcComponentRegistry.Instance.GetRegisteredComponent<TiActiveComponentHelper>().GetActiveComponent();
+            var modelerPart = activeComponent == null ? null : TcModelerEntityFactory.Create(
+                activeComponent.Template, true) as TcModelerPart;
             var selectedBends = new List<Bend>();
             if (modelerPart != null)
             {

@@ -45,6 +45,23 @@ namespace BoostDesign.Tests
             window.Close();
         }
 
+        // The bent part is the document's main part itself, so no component is active.
+        [Fact]
+        public void MarkBendMarksABendOfAMainPartWithoutComponents()
+        {
+            Window window = NewWindow();
+            Part part = window.Document.MainPart;
+            PlanarFace(part, 0, 0, 0.1, 0.05);
+            DesignFace bendFace = PlanarFace(part, 0.1, 0, 0.01, 0.05);
+            part.MakeSheetMetal(0.002);
+            Bend bend = part.SheetMetal.AddBend(new CylindricalBend(part, 0.002, System.Math.PI / 2, new[] { bendFace }));
+            TcAddInFixture.Execute("MarkBendCmd");
+
+            Click((TcMarkBendTool)window.ActiveTool, bend);
+            Assert.True(bend.TryGetTextAttribute("MarkBend", out _));
+            window.Close();
+        }
+
         [Fact]
         public void LayoutAssistantCopiesTheSelectionExpandedByItsNeighboursToANamedPart()
         {
