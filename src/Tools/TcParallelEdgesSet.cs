@@ -48,8 +48,8 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                         }
 
                         // Ordering by X, then Y, picks the two outermost points of the line, but
-                        // for a line of constant X the ordering is decided only by Y.
-                        var orderedPointList = pointsInColinearSet.OrderBy(p => p.X).ThenBy(p => p.Y);
+                        // for a line of constant X the ordering is decided by Y, then Z.
+                        var orderedPointList = pointsInColinearSet.OrderBy(p => p.X).ThenBy(p => p.Y).ThenBy(p => p.Z);
 
                         // The merged segment spans the first to the last ordered point, so gaps
                         // between collinear edges are covered by the new segment.
