@@ -127,12 +127,13 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
         /// <summary>
         /// Builds one shared part for a group of same-shape profiles and places the rest of the
-        /// group as rotated copies of it. Expects at least one entry marked IsMaster; the first one
-        /// found is the reference.
+        /// group as rotated copies of it. The first entry marked IsMaster is the reference, or the
+        /// first entry when none is marked.
         /// </summary>
         private static Component CreateComponents(List<TcProfileCustomObject> customObjects, Part part, IEnumerable<Note> allNotes)
         {
-            TcProfileCustomObject refCustomObject = customObjects.FirstOrDefault(obj => obj.ProfileCustomObject.IsMaster);  //select the first master part from the list 
+            TcProfileCustomObject refCustomObject = customObjects.FirstOrDefault(obj => obj.ProfileCustomObject.IsMaster) ?? customObjects.First();  //select the first master part from the list 
+            var refAngle = refCustomObject.ProfileCustomObject.IsMaster ? 0 : refCustomObject.ProfileCustomObject.RotationAngle;
 
             // Notes are carried over only when every entry in the group is a master.
             bool isMaster = customObjects.All(obj => obj.ProfileCustomObject.IsMaster);
@@ -162,7 +163,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
             foreach (var customObj in customObjects)
             {
-                if (!customObj.ProfileCustomObject.IsMaster)
+                if (!customObj.ProfileCustomObject.IsMaster && !customObj.Equals(refCustomObject))
                 {
                     // The copy shares the master's template, so it has no geometry of its own.
                     var morph2 = Component.Create(part, morphComp.Template); // copy the translated component
@@ -171,7 +172,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                     var t2 = Matrix.CreateTranslation(centerPoint - customObj.ProfileCustomObject.CentreOfGravity);
                     // RotationAngle is in degrees, so 90 becomes PI/2 radians. The axis is the Z
                     // line through the master's centre.
-                    var r2 = Matrix.CreateRotation(Line.Create(centerPoint, Direction.DirZ), Math.PI * customObj.ProfileCustomObject.RotationAngle / 180);
+                    var r2 = Matrix.CreateRotation(Line.Create(centerPoint, Direction.DirZ), Math.PI * (customObj.ProfileCustomObject.RotationAngle - refAngle) / 180);
                     // The order matters: the rotation pivots on centerPoint, so the copy must sit
                     // at the master position before it is rotated.
                     morph2.Transform(t1); // 1. transform component to origin
@@ -279,8 +280,8 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
                     foreach (var currentOccurrence in GetSelectedParts(profileCustomObjects))
                     {
-                        //case : mirroring not selected
-                        if (!ConsiderMirroring)
+                        //case : mirroring not selected, or no unmirrored master in the group
+                        if (!ConsiderMirroring || !currentOccurrence.Any(obj => obj.ProfileCustomObject.IsMaster && !obj.ProfileCustomObject.IsMirroed))
                         {
                             // When mirroring is off, mirrored and unmirrored profiles form two
                             // separate masters per group. Each master advances the counter.
