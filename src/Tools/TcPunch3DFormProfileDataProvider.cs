@@ -61,14 +61,20 @@ namespace Valdano.DradaRio.BoostDesign.Tools
         {
             TsFormProfileData formProfileData;
             // The three template branches hide SpaceClaim checkpoints while files are loaded, so
-            // the loading does not create undo steps. If a loader throws, the flag is not reset,
-            // because no finally block is used.
+            // the loading does not create undo steps. In the 2D processing branch, if the loader
+            // throws, the flag is not reset, because no finally block is used there.
             if (profile == "TemplateProfile")
             {
                 TiUndoRedoClientManager undoRedoManager = TcComponentRegistry.Instance.GetRegisteredComponent<TiUndoRedoClientManager>();
                 undoRedoManager.SpaceClaimCheckPointHidden = true;
-                formProfileData = Get3DTemplateProfileData(formParameters.GetValue("FilePath"));
-                undoRedoManager.SpaceClaimCheckPointHidden = false;
+                try
+                {
+                    formProfileData = Get3DTemplateProfileData(formParameters.GetValue("FilePath"));
+                }
+                finally
+                {
+                    undoRedoManager.SpaceClaimCheckPointHidden = false;
+                }
             }
             else if (profile == "2DTemplateProfile")
             {
@@ -81,8 +87,14 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                 {
                     formTemplateFilePath = formParameters.GetValue("AlternativeGeometry");
                 }
-                formProfileData = Get2DTemplateProfileData(formTemplateFilePath, formShapeParameters);
-                undoRedoManager.SpaceClaimCheckPointHidden = false;
+                try
+                {
+                    formProfileData = Get2DTemplateProfileData(formTemplateFilePath, formShapeParameters);
+                }
+                finally
+                {
+                    undoRedoManager.SpaceClaimCheckPointHidden = false;
+                }
             }
             else if (profile == "2DProcessingTemplate")
             {
