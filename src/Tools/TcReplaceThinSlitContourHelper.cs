@@ -160,8 +160,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
 		/// <summary>
 		/// True only when every edge is a circle of the reference radius and exactly two distinct
-		/// centre frames occur. Any radius mismatch stops the loop, and the result then depends
-		/// only on the frames gathered so far.
+		/// centre frames occur. Any radius mismatch makes the result false.
 		/// </summary>
 		public static bool AreCircularEdgesWithSameRadius(List<ITrimmedCurve> circularEdges)
 		{
@@ -175,7 +174,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 					var circle = edge.Geometry as Circle;
 					if (TcAccuracy.EqualLengths(refRadius, circle.Radius) == false)
 					{
-						break;
+						return false;
 					}
 					else if (!centers.Any(ce => ce.Equals(circle.Frame)) && !centers.Contains(circle.Frame))
 					{
