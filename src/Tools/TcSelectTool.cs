@@ -44,6 +44,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
             {
                 // Toggle: an item already in the selection is removed, otherwise it is added; the
                 // rest of the selection is kept.
+                if (Window.ActiveWindow.ActiveContext.Preselection != null)
                 Window.ActiveWindow.ActiveContext.Selection = Window.ActiveWindow.ActiveContext.Selection.Contains(Window.ActiveWindow.ActiveContext.Preselection)
                     ? Window.ActiveWindow.ActiveContext.Selection.Except(new List<IDocObject> { Window.ActiveWindow.ActiveContext.Preselection }).ToList()
                     : Window.ActiveWindow.ActiveContext.Selection.Union(new List<IDocObject> { Window.ActiveWindow.ActiveContext.Preselection }).ToList();
