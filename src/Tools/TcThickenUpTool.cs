@@ -140,12 +140,11 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
         protected override bool OnMouseWheel(System.Drawing.Point cursorPos, int delta)
         {
-            // Divides by the usual wheel step of 120; a partial step such as 60 becomes 0, counts
-            // as not positive and so reduces the selection.
-            delta /= 120;
+            // The direction is taken from the raw delta, so partial steps below the usual wheel
+            // step of 120 still count in their own direction.
             var deltaIsPositive = delta > 0;
 
-            // The base handler gets the scaled delta, not the raw one.
+            // The base handler gets the raw delta.
             if (Window.ActiveContext.Selection.Any())
                 DataContext.ExpandOrReduce(Window.ActiveContext.Selection, deltaIsPositive);
 
@@ -397,9 +396,9 @@ namespace Valdano.DradaRio.BoostDesign.Tools
 
         private void SetMaterialAndThicknessOptions()
         {
-            // With one material or none the combo box is not built; the view model's material
+            // With no material the combo box is not built; the view model's material
             // stays as it is.
-            if (DataContext.Materials.Count() <= 1)
+            if (DataContext.Materials.Count() < 1)
                 return;
 
             var materials = DataContext.Materials.ToList();
