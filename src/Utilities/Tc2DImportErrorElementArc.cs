@@ -106,15 +106,22 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
             CurveSegment item = null;
             if (Clockwise == true)
             {
-                interval = SpaceClaim.Api.V16.Geometry.Interval.Create(GetEndAngle(), GetStartAngle());
-                // Only the clockwise branch applies the mapping transform to the frame; the other
-                // branch uses the frame untransformed.
+                double spanStart = GetEndAngle();
+                double spanEnd = GetStartAngle();
+                if (spanEnd < spanStart)
+                    spanEnd += 2 * Math.PI;
+                interval = SpaceClaim.Api.V16.Geometry.Interval.Create(spanStart, spanEnd);
+                // Both branches apply the mapping transform to the frame.
                 item = CurveSegment.Create(Circle.Create(Mapping.GetMatrix() * spaceClaimFrame, Radius), interval, true);
             }
             else
             {
-                interval = Interval.Create(GetStartAngle(), GetEndAngle());
-                item = CurveSegment.Create(Circle.Create(spaceClaimFrame, Radius), interval, false);
+                double spanStart = GetStartAngle();
+                double spanEnd = GetEndAngle();
+                if (spanEnd < spanStart)
+                    spanEnd += 2 * Math.PI;
+                interval = Interval.Create(spanStart, spanEnd);
+                item = CurveSegment.Create(Circle.Create(Mapping.GetMatrix() * spaceClaimFrame, Radius), interval, false);
             }
             return item;
         }
