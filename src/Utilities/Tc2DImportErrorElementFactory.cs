@@ -26,8 +26,8 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
 
             foreach (var importErrorInfo in importErrorInfos)
             {
-                // Contour and marker elements share this list, so the marker entry also holds the
-                // contour elements added just before it.
+                // Holds the elements of one result entry; contour and marker entries each get their
+                // own list.
                 List<Ti2DImportErrorElement> errorElements = new List<Ti2DImportErrorElement>();
 
                 // Create all error data for contour information
@@ -51,6 +51,7 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
                 // Create error data for marker elements
                 if (importErrorInfo.MarkerElements != null && importErrorInfo.MarkerElements.Any())
                 {
+                    errorElements = new List<Ti2DImportErrorElement>();
                     foreach (var markerElement in importErrorInfo.MarkerElements.Where(c => c != null))
                     {
                         Ti2DImportErrorElement importErrorElement = CreateMarkerElement(markerElement, importErrorInfo.Mapping);
