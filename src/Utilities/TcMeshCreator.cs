@@ -44,12 +44,12 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
             if (bendFaces.Any())
             {
                 // Create meshes from bend faces
-                List<TriangleMesh> runeMeshes = GetAgmMesh(bendFaces, 0.05, 0.2, instanceTransform);
+                List<TriangleMesh> runeMeshes = bendFaces.Select(aFace => GetAgmMesh(new List<DesignFace> { aFace }, 0.05, 0.2, instanceTransform)[0]).ToList();
 
                 // Assign color according to bend or forms or other faces
                 for (int i = 0; i < bendFaces.Count; i++)
                 {
-                    // Relies on GetAgmMesh returning meshes in the same order as bendFaces; index
+                    // Meshes are built one face at a time in the order of bendFaces; index
                     // i pairs a face with its mesh.
                     facesWithColor.Add(anchorSideFaces.Contains(bendFaces[i]) ? Tuple.Create(runeMeshes[i], Color.FromArgb(51, 153, 204)) : Tuple.Create(runeMeshes[i], Color.FromArgb(180, 120, 210)));
                 }
@@ -58,7 +58,7 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
             if (formFaces.Any())
             {
                 // Create meshes from form faces
-                List<TriangleMesh> runeMeshes = GetAgmMesh(formFaces, 0.05, 0.2, instanceTransform);
+                List<TriangleMesh> runeMeshes = formFaces.Select(aFace => GetAgmMesh(new List<DesignFace> { aFace }, 0.05, 0.2, instanceTransform)[0]).ToList();
 
                 // Assign color according to bend or forms or other faces
                 for (int i = 0; i < runeMeshes.Count; i++)
@@ -73,7 +73,7 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
             // Other faces keep their own face color when one is set, otherwise a neutral default.
             if (otherFaces.Any())
             {
-                var runeMeshes = GetAgmMesh(otherFaces, 0.05, 0.2, instanceTransform);
+                var runeMeshes = otherFaces.Select(aFace => GetAgmMesh(new List<DesignFace> { aFace }, 0.05, 0.2, instanceTransform)[0]).ToList();
                 for (int i = 0; i < otherFaces.Count; i++)
                 {
                     Color faceColor = Color.FromArgb(140, 160, 170);
