@@ -104,7 +104,9 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			int upperHash = this.UpperToolGroup == null ? 0 : this.UpperToolGroup.GetHashCode();
+			int lowerHash = this.LowerToolGroup == null ? 0 : this.LowerToolGroup.GetHashCode();
+			return unchecked((upperHash * 397) ^ lowerHash);
 		}
 	}
 }
