@@ -164,14 +164,15 @@ namespace Valdano.DradaRio.CADInfrastructure
             FlatteningBarType = container.GetString(FLATTENING_BAR_TYPE);
             MaterialName = container.GetString(MATERIAL_NAME);
             RawMaterialName = container.GetString(RAW_MATERIAL_NAME);
-            // RAW_MATERIAL_THICKNESS and RAW_MATERIAL_ID share the same key string, so both reads
-            // look up one stored entry.
+            // RAW_MATERIAL_THICKNESS and RAW_MATERIAL_ID use separate key strings, so each read
+            // looks up its own stored entry.
             RawMaterailThickness = container.GetDouble(RAW_MATERIAL_THICKNESS);
             RawMaterialId = container.GetLong(RAW_MATERIAL_ID);
             IsFormFeature = container.GetBoolean(IS_FORM_FEATURE);
             IsPropertyBasedTaskParam = container.GetBoolean(IS_PROPERTY_BASED_TASK_PARAM);
             IsAlternativePresent = container.GetBoolean(IS_ALTERNATIVE_PRESENT);
             ToolListFilterName = container.GetString(TOOL_LIST_FILTER_NAME);
+            FormToolType = container.GetString(FORM_TOOL_TYPE);
             TaskDisplayParameter = container.GetString(TASK_DISPLAY_PARAMETER);
             // The state travels as its integer value, so reordering or renumbering TeCADPartState
             // changes how stored parameters are read back.
@@ -342,6 +343,7 @@ namespace Valdano.DradaRio.CADInfrastructure
             container.AddValue(IS_PROPERTY_BASED_TASK_PARAM, IsPropertyBasedTaskParam);
             container.AddValue(IS_ALTERNATIVE_PRESENT, IsAlternativePresent);
             container.AddValue(TOOL_LIST_FILTER_NAME, ToolListFilterName);
+            container.AddValue(FORM_TOOL_TYPE, FormToolType);
             container.AddValue(TASK_DISPLAY_PARAMETER, TaskDisplayParameter);
             // Written as an int to match the GetInt32 read in the container constructor.
             container.AddValue(CAD_PART_STATE, (int)CadPartState);
@@ -363,11 +365,12 @@ namespace Valdano.DradaRio.CADInfrastructure
         private const string MATERIAL_NAME = "MaterialName";
         private const string RAW_MATERIAL_NAME = "RawMaterialName";
         private const string RAW_MATERIAL_THICKNESS = "MaterialThickness";
-        private const string RAW_MATERIAL_ID = "MaterialThickness";
+        private const string RAW_MATERIAL_ID = "RawMaterialId";
         private const string IS_FORM_FEATURE = "IsFormFeature";
         private const string IS_PROPERTY_BASED_TASK_PARAM = "IsPropertyBasedTaskParam";
         private const string IS_ALTERNATIVE_PRESENT = "IsAlternativePresent";
         private const string TOOL_LIST_FILTER_NAME = "ToolListFilterName";
+        private const string FORM_TOOL_TYPE = "FormToolType";
         private const string TASK_DISPLAY_PARAMETER = "TaskDisplayParameter";
         private const string CAD_PART_STATE = "CadPartState";
         private const string UPADETE_2D_PLANE = "IsUpdate2DPlane";
