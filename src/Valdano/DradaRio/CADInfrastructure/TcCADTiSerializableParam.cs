@@ -151,7 +151,7 @@ namespace Valdano.DradaRio.CADInfrastructure
                     {
                         // Equality here rests on the sub-type and the part value only; the base
                         // fields such as FeatureIndex are not compared.
-                        result = TaskSubTypeInfo.Equals(targetObj.TaskSubTypeInfo) && targetObj.PDMTiSerializableValue.Equals(value);
+                        result = TaskSubTypeInfo.Equals(targetObj.TaskSubTypeInfo) && null != targetObj.PDMTiSerializableValue && targetObj.PDMTiSerializableValue.Equals(value);
                     }
                 }
             }
