@@ -306,6 +306,21 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void SheetMetalIdentificationGoesBackToTheLastPartLeftWhenItsCurrentPartIsEmptied()
+        {
+            Window window = NewWindow();
+            var panels = Assembly(window, 0.1, 0.05);
+            new SmitBehindTheLicence().Run();
+            var buttons = window.ActiveTool.ToolGuideLayout.Buttons.Select(b => b.Value).ToList();
+            buttons[1].Execute(); // forward to the last panel
+
+            panels[1].Bodies.Single().Delete();
+            buttons[2].Execute();
+
+            Assert.NotNull(panels[0].SheetMetal);
+        }
+
+        [Fact]
         public void SaveStructureSavesEachPanelOfTheAssemblyAsAPart()
         {
             Window window = NewWindow();

@@ -66,9 +66,22 @@ namespace Valdano.DradaRio.RepairInfrastructure
         {
             get
             {
-                // Throws when ExplodableParts is empty or mIndex is past its end; callers check
+                // Throws when ExplodableParts is empty; callers check
                 // HasApplicableComponents first.
+                ClampIndex();
                 return ExplodableParts.ElementAt(mIndex);
+            }
+        }
+
+        /// <summary>
+        /// Pulls the index back onto the last explodable part when parts have dropped out.
+        /// </summary>
+        private void ClampIndex()
+        {
+            var count = ExplodableParts.Count();
+            if (count > 0 && mIndex >= count)
+            {
+                mIndex = count - 1;
             }
         }
 
@@ -78,7 +91,11 @@ namespace Valdano.DradaRio.RepairInfrastructure
         public bool IsNextPossible
         {
             // With no explodable parts Count()-1 is -1, so this reads true at index 0.
-            get { return !mIndex.Equals(ExplodableParts.Count() - 1); }
+            get
+            {
+                ClampIndex();
+                return !mIndex.Equals(ExplodableParts.Count() - 1);
+            }
         }
 
         /// <summary>
@@ -152,6 +169,7 @@ namespace Valdano.DradaRio.RepairInfrastructure
         {
             // At the last part the index stays put and null is returned, telling the caller no
             // move happened.
+            ClampIndex();
             if (mIndex.Equals(ExplodableParts.Count() - 1))
             {
                 return null;
@@ -177,6 +195,7 @@ namespace Valdano.DradaRio.RepairInfrastructure
         /// <returns>New Current</returns>
         public Part MovePrevious()
         {
+            ClampIndex();
             if (mIndex.Equals(0))
             {
                 return null;
