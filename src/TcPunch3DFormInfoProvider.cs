@@ -71,7 +71,7 @@ namespace Valdano.DradaRio.BoostDesign
         public static TeFormingProfile GetFormProfileOutline(string formType)
         {
             var formOutline = TeFormingProfile.Trapezoid;
-            if (formType.ToUpper().Contains("CIRCLE"))
+            if (formType.ToUpperInvariant().Contains("CIRCLE"))
                 formOutline = TeFormingProfile.Round;
             else if (formType.ToUpper().Contains("RECTANGLE"))
             {
