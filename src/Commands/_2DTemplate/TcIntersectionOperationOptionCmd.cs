@@ -42,7 +42,9 @@ namespace Valdano.DradaRio.BoostDesign.Commands._2DTemplate
         protected override void OnExecute(Command command, ExecutionContext context, Rectangle buttonRect)
         {
             // This mirrors the complement option: selecting it clears the others, and clearing it
-            // falls back to union. ViewModel must not be null.
+            // falls back to union. With no active tool, nothing is changed.
+            if (ViewModel == null)
+                return;
             command.IsChecked = !ViewModel.EnableIntersectionOperationOption;
             ViewModel.EnableIntersectionOperationOption = !ViewModel.EnableIntersectionOperationOption;
             ViewModel.EnableComplementOperationOption = false;
