@@ -25,7 +25,9 @@ namespace Valdano.DradaRio.BoostDesign.Commands._2DTemplate
         protected override void OnExecute(SpaceClaim.Api.V16.Command command, SpaceClaim.Api.V16.ExecutionContext context, System.Drawing.Rectangle buttonRect)
         {
             // The three options are kept mutually exclusive here, so exactly one operation flag is
-            // true after execution.
+            // true after execution. With no active tool, nothing is changed.
+            if (ViewModel == null)
+                return;
             command.IsChecked = true;
             ViewModel.EnableUnionOperationOption = true;
             ViewModel.EnableIntersectionOperationOption = false;
