@@ -61,11 +61,11 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                     // cleanup in finally runs.
                     if (InitializeDesignNodeData())
                     {
-                        var bNewCADPart = false;
+                        var bNewCADPart = true;
 
                         // An existing part is rebuilt only when it is missing or marked invalid;
-                        // otherwise bNewCADPart stays false, and the later chain leaves the part
-                        // marked invalid.
+                        // otherwise bNewCADPart stays true, so a reused valid part stays valid
+                        // when the later chain succeeds.
                         if (CadPart == null ||
                             !CadPart.IsValid)
                         {
