@@ -55,12 +55,12 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                 {
                     if (InitializeMfgNodeData())
                     {
-                        var bNewCADPart = false;
+                        var bNewCADPart = true;
 
                         var isFailedPart = false;
 
-                        // Rebuild only a missing or invalid part; a reused part ends up with
-                        // IsValid false, because bNewCADPart stays false.
+                        // Rebuild only a missing or invalid part; a reused part stays valid when
+                        // the later chain succeeds, because bNewCADPart stays true.
                         if (CadPart == null ||
                             !CadPart.IsValid)
 
