@@ -151,7 +151,7 @@ namespace Valdano.DradaRio.BoostDesign
 
             if (key == "ToolId")
             {
-                bool displayDiameter = !(Math.Abs(System.Convert.ToDouble(value)) < 1e-06);
+                bool displayDiameter = !double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out double toolId) || !(Math.Abs(toolId) < 1e-06);
                 return displayDiameter? value: string.Empty;
             }
 
