@@ -58,11 +58,17 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
             TcCadPartTrackerRepo cadPartTrackerRepo = TcComponentRegistry.Instance.GetRegisteredComponent<TcCadPartTrackerRepo>();
             // Disable tracking for all Cad Parts under the Root Cad Part
             cadPartTrackerRepo.Deactivate(this.ReactorCore.DataScope.RootPartUri);
-            this.SetThickness(cadParam);
-            // The null-conditional skips the export plane check when no CAD part was initialised.
-            this.CadPart?.ValidateAndUpdate2DExportPlane();
-            // Enable tracking for all Cad Parts under the Root Cad Part
-            cadPartTrackerRepo.Activate(this.ReactorCore.DataScope.RootPartUri);
+            try
+            {
+                this.SetThickness(cadParam);
+                // The null-conditional skips the export plane check when no CAD part was initialised.
+                this.CadPart?.ValidateAndUpdate2DExportPlane();
+            }
+            finally
+            {
+                // Enable tracking for all Cad Parts under the Root Cad Part, even after an exception
+                cadPartTrackerRepo.Activate(this.ReactorCore.DataScope.RootPartUri);
+            }
         }
 
         /// <summary>
