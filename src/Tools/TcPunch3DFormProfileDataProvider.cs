@@ -103,7 +103,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                 formProfileData = Get2DProcessingTemplateData(formParameters.GetValue("FilePath"));
                 undoRedoManager.SpaceClaimCheckPointHidden = false;
             }
-            else if (profile.ToUpper().Contains("CIRCLE"))
+            else if (profile.ToUpperInvariant().Contains("CIRCLE"))
             {
                 double radius = GetCircleDiameter(formParameters, partThickness);
                 // A circle passes its size as the third argument, with both lengths at 0.
