@@ -730,7 +730,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                     alternativeText = "None";
                 }
 
-                if (formData.DatabaseToolName.ToUpper() != "UNDEFINED")
+                if (formData.DatabaseToolName.ToUpperInvariant() != "UNDEFINED")
                 {
                     docObject.SetTextAttribute("FORM_TOOL_NAME", formData.DatabaseToolName);
                 }
