@@ -74,7 +74,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
             // The rotation angle and reference point attributes are built once and shared by every
             // curve of the profile.
             var formRotationAngle = new TsQualtityAttribute("VALDANO.DradaRio.FormRotationAngle",
-                                                            formData.RotationAngle.ToString(), TeQualityAttributeType.Double);
+                                                            formData.RotationAngle.ToString(CultureInfo.InvariantCulture), TeQualityAttributeType.Double);
 
             // Coordinates are joined with commas in X,Y,Z order; for example, the point (10, 0, 5)
             // gives "10,0,5".
