@@ -58,11 +58,17 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
             TcCadPartTrackerRepo cadPartTrackerRepo = TcComponentRegistry.Instance.GetRegisteredComponent<TcCadPartTrackerRepo>();
             // Disable tracking for all Cad Parts under the Root Cad Part
             cadPartTrackerRepo.Deactivate(this.ReactorCore.DataScope.RootPartUri);
-            this.SetThickness(cadParam);
-            // The null-conditional skips the export plane check when no CAD part was initialised.
-            this.CadPart?.ValidateAndUpdate2DExportPlane();
-            // Enable tracking for all Cad Parts under the Root Cad Part
-            cadPartTrackerRepo.Activate(this.ReactorCore.DataScope.RootPartUri);
+            try
+            {
+                this.SetThickness(cadParam);
+                // The null-conditional skips the export plane check when no CAD part was initialised.
+                this.CadPart?.ValidateAndUpdate2DExportPlane();
+            }
+            finally
+            {
+                // Enable tracking for all Cad Parts under the Root Cad Part, even after an exception
+                cadPartTrackerRepo.Activate(this.ReactorCore.DataScope.RootPartUri);
+            }
         }
 
         /// <summary>
@@ -116,6 +122,7 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                         // update, and released straight after.
                         this.PDMAccessor.GetWriteLock(this.DesignPart);
                         this.DesignPart.SetValidity(true);
+                        this.DesignPart.SetMaterialValidity(true);
                         this.DesignPart.Update(this.CadPart.MaterialName, this.CadPart.RawMaterial.RawMaterialName,
                             this.CadPart.RawMaterial.RawMaterialId, this.CadPart.RawMaterial.RawMaterialThickness.Value,
                             0d, false);
@@ -126,7 +133,6 @@ namespace Valdano.DradaRio.BoostDesign.Reactors
                         // Older problems were cleared above, so the checks below start from an
                         // empty problem list.
                         pt.Progress += 50;
-                        this.DesignPart.SetMaterialValidity(false);
                         bool isPartValid = this.CadPart.IsValidSheetMetalPart();
                         bool isPartGeometryInvalid = false;
                         // Geometry is checked only for a part already valid as sheet metal; a

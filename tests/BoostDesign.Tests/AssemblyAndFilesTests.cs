@@ -306,6 +306,21 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void SheetMetalIdentificationGoesBackToTheLastPartLeftWhenItsCurrentPartIsEmptied()
+        {
+            Window window = NewWindow();
+            var panels = Assembly(window, 0.1, 0.05);
+            new SmitBehindTheLicence().Run();
+            var buttons = window.ActiveTool.ToolGuideLayout.Buttons.Select(b => b.Value).ToList();
+            buttons[1].Execute(); // forward to the last panel
+
+            panels[1].Bodies.Single().Delete();
+            buttons[2].Execute();
+
+            Assert.NotNull(panels[0].SheetMetal);
+        }
+
+        [Fact]
         public void SaveStructureSavesEachPanelOfTheAssemblyAsAPart()
         {
             Window window = NewWindow();
@@ -334,6 +349,22 @@ namespace BoostDesign.Tests
             Assert.Contains(mStatus, s => s.StartsWith("23395100") && s.Contains("PN_FT_ID_BOOSTDESIGN"));
             Assert.False(document.IsExploded);
             Directory.Delete(Path.Combine(TcComponentRegistry.Instance.GetRegisteredComponent<TcTempFileFactoryProvider>().TempPathProvider.GetPath(), window.Document.MainPart.DisplayName), true);
+        }
+
+        [Fact]
+        public void ClosingAnExplodedDocumentKeepsItsDocumentsWhateverTheCaseOfTheirExtension()
+        {
+            Window window = NewWindow();
+            Assembly(window, 0.1);
+            string folder = Path.Combine(mFolder, "Frame");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Panel0.SCDOC"), "");
+            File.WriteAllText(Path.Combine(folder, "Panel0.ttng"), "");
+            TcComponentRegistry.Instance.GetRegisteredComponent<TiDocumentManager>().ActiveDocument.ExplodePath = folder;
+
+            window.Close();
+
+            Assert.Equal(new[] { "Panel0.SCDOC" }, Directory.GetFiles(folder).Select(Path.GetFileName));
         }
 
         [Fact]

@@ -74,6 +74,15 @@ namespace BoostDesign.Tests
         }
 
         [Fact]
+        public void ThicknessChangedInThePanelKeepsTheDesignedPartsMaterialValid()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            Edit(session, CadPart(session), "MaterialThickness", new TcLength(0.001));
+            Assert.Equal("St37-1.0", CadPart(session).RawMaterial.RawMaterialName);
+            Assert.True(session.DataScope.GetPDMObject<TcDesignedPart>().IsMaterialValid());
+        }
+
+        [Fact]
         public void ThicknessWithoutASheetInTheLibraryLeavesThePart()
         {
             TcDesignDataSession session = NewPart(out _);
@@ -189,6 +198,16 @@ namespace BoostDesign.Tests
             session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Unfold_UnfoldPart"), null);
 
             Assert.Contains(session.WorkflowController.ExecutedTasks, t => t.TaskInfo.TaskTypeIdentification.TaskTypeID == "Unfold_UnfoldPart");
+            Assert.True(CadPart(session).IsValid);
+        }
+
+        [Fact]
+        public void UnfoldOfAValidPartKeepsItValid()
+        {
+            TcDesignDataSession session = NewPart(out _);
+            Assert.True(CadPart(session).IsValid);
+            session.TaskFactory.CreateAndQueueTask(new Valdano.DradaRio.CoreComponents.Interface.TaskFramework.TcTaskTypeIdentification("Unfold_UnfoldPart"), null);
+
             Assert.True(CadPart(session).IsValid);
         }
 

@@ -89,6 +89,11 @@ namespace BoostDesign.Tests
             var profile = CurvesOf("PROCESS_TYPE", "Foil_Removal");
             Assert.Equal(12, profile.Count);
             Assert.All(profile, c => Assert.InRange(c.Shape.StartPoint.X, 0.01 - 1e-9, 0.04));
+
+            // A second click that is not dragged imprints nothing.
+            Tool.ClickStart(System.Drawing.Point.Empty, TwoDTechnologyInput.Ray(0.01, 0.03));
+            Tool.ClickEnd(System.Drawing.Point.Empty, TwoDTechnologyInput.Ray(0.01, 0.03));
+            Assert.Equal(12, CurvesOf("PROCESS_TYPE", "Foil_Removal").Count);
         }
 
         [Fact]
@@ -176,6 +181,19 @@ namespace BoostDesign.Tests
             Click(0.06, 0.03, hole[1]);
             Assert.All(hole, e => Assert.Equal("COUNTER_CLOCKWISE", e.TextAttributes["LASER_CONTOUR_ORIENTATION"]));
             Assert.Equal("1", hole[2].TextAttributes["SEQ_NUMBER"]);
+        }
+
+        [Fact]
+        public void LaserPreparationTurnsTheOuterContourAndItsPropagatedOrientation()
+        {
+            TcAddInFixture.Execute("LaserPreparationCmd");
+            var outer = mInput.Loop(0);
+            Click(0.03, 0.0, outer[0]);
+            TcAddInFixture.Execute("LaserPreparationChangeContourOrientationCmd");
+            Click(0.03, 0.0, outer[0]);
+
+            Assert.All(outer, e => Assert.Equal("COUNTER_CLOCKWISE", e.TextAttributes["LASER_CONTOUR_ORIENTATION"]));
+            Assert.All(outer, e => Assert.Equal("CLOCKWISE", e.TextAttributes[TcModelerEntity.PropagatedPrefix + "LASER_CONTOUR_ORIENTATION"]));
         }
 
         [Fact]
