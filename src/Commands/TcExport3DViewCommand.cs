@@ -120,10 +120,10 @@ namespace Valdano.DradaRio.BoostDesign.Commands
                     TcComponentRegistry.Instance.GetRegisteredComponent<TcCadPartTrackerRepo>()
                         .Activate(currentSession.DataScope.RootPartUri);
 
-                    // A new geometry task is created only when an error report was handed off;
-                    // with no reportable errors nothing more happens.
-                    var noErrors = ReportImportErrors(cadPart);
-                    if (!noErrors)
+                    // A new geometry task is created only when no error report was handed off;
+                    // with reported errors nothing more happens.
+                    var errorsReported = ReportImportErrors(cadPart);
+                    if (!errorsReported)
                     {
                         var taskparam = new TcCADParam(new List<TcPDMObject>()) {IsUpdate2DPlane = false};
                         var taskTypeId = new TcTaskTypeIdentification("Create_New_Geometry_Solution");
