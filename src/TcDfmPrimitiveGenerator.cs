@@ -111,7 +111,7 @@ namespace Valdano.DradaRio.BoostDesign
             // The cast result is not checked; this assumes the settings manager is always
             // registered. If the key is missing, TryGetValue leaves the flag false and all labels
             // are drawn in one plain style.
-            TiApplicationSettingsManager manager = TcComponentRegistry.Instance.GetRegisteredComponent<TiApplicationSettingsManager>() as TiApplicationSettingsManager;
+            TiApplicationSettingsManager manager = TcComponentRegistry.Instance.GetRegisteredComponent<TiApplicationSettingsManager>();
             manager.TryGetValue("HighlightNonCurrentProcessFeatures", out isPartHighlightingEnabled);
 
             TcGraphic bendIndexGraphics;

@@ -96,7 +96,7 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
           lessAngleBendDeductionRadius.BendRadiusCorrection, bigAngleBendDeductionRadius.BendRadiusCorrection);
         // For a stepped bend the caller gets the result of the half-angle lookup, with its
         // deduction already negated.
-        resultBendDeductionRadiusCorrection = lessAngleBendDeductionRadius as TcBendDeductionRadiusCorrection;
+        resultBendDeductionRadiusCorrection = lessAngleBendDeductionRadius;
       }
       else
       {
@@ -199,7 +199,7 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
         TcSheetMetalUtils.SetMfgRadiusDeductionInfoForBumping(mBendFeature,
           lessAngleBendDeductionRadius.BendDeductionCorrection, bigAngleBendDeductionRadius.BendDeductionCorrection,
           lessAngleBendDeductionRadius.BendRadiusCorrection, bigAngleBendDeductionRadius.BendRadiusCorrection);
-        resultBendDeductionRadiusCorrection = lessAngleBendDeductionRadius as TcBendDeductionRadiusCorrection;
+        resultBendDeductionRadiusCorrection = lessAngleBendDeductionRadius;
       }
       else
       {

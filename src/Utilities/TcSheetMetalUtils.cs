@@ -138,14 +138,14 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
                     {
                         string lowerToolCategory = feature.LowerToolCategory;
                         string upperToolCategory = feature.UpperToolCategory;
-                        string lowerToolType = ((TcCADBendFeature)feature).LowerToolType;
-                        string upperToolType = ((TcCADBendFeature)feature).UpperToolType;
+                        string lowerToolType = feature.LowerToolType;
+                        string upperToolType = feature.UpperToolType;
                         string bendType = null;
-                        ((DocObject)((TcCADBendFeature)feature).SheetMetalBend.SheetMetalBend).TryGetTextAttribute("BEND_TYPE", out bendType);
+                        ((DocObject)feature.SheetMetalBend.SheetMetalBend).TryGetTextAttribute("BEND_TYPE", out bendType);
                         string bendingMethod;
-                        ((DocObject)((TcCADBendFeature)feature).SheetMetalBend.SheetMetalBend).TryGetTextAttribute("BENDING_METHOD", out bendingMethod);
+                        ((DocObject)feature.SheetMetalBend.SheetMetalBend).TryGetTextAttribute("BENDING_METHOD", out bendingMethod);
                         string processStatusStr;
-                        ((DocObject)((TcCADBendFeature)feature).SheetMetalBend.SheetMetalBend).TryGetTextAttribute("PROCESS_STATUS", out processStatusStr);
+                        ((DocObject)feature.SheetMetalBend.SheetMetalBend).TryGetTextAttribute("PROCESS_STATUS", out processStatusStr);
                         // A bend without a process status is treated as part of the current
                         // process.
                         if (string.IsNullOrEmpty(processStatusStr))
@@ -195,14 +195,14 @@ namespace Valdano.DradaRio.BoostDesign.Utilities
                     {
                         string lowerToolCategory = feature.LowerToolCategory;
                         string upperToolCategory = feature.UpperToolCategory;
-                        string lowerToolType = ((TcCADBendFeature)feature).LowerToolType;
-                        string upperToolType = ((TcCADBendFeature)feature).UpperToolType;
+                        string lowerToolType = feature.LowerToolType;
+                        string upperToolType = feature.UpperToolType;
                         string bendType = null;
-                        ((DocObject)((TcCADBendFeature)feature).SheetMetalBend.SheetMetalBend).TryGetTextAttribute("BEND_TYPE", out bendType);
+                        ((DocObject)feature.SheetMetalBend.SheetMetalBend).TryGetTextAttribute("BEND_TYPE", out bendType);
                         string bendingMethod;
-                        ((DocObject)((TcCADBendFeature)feature).SheetMetalBend.SheetMetalBend).TryGetTextAttribute("BENDING_METHOD", out bendingMethod);
+                        ((DocObject)feature.SheetMetalBend.SheetMetalBend).TryGetTextAttribute("BENDING_METHOD", out bendingMethod);
                         string processStatusStr;
-                        ((DocObject)((TcCADBendFeature)feature).SheetMetalBend.SheetMetalBend).TryGetTextAttribute("PROCESS_STATUS", out processStatusStr);
+                        ((DocObject)feature.SheetMetalBend.SheetMetalBend).TryGetTextAttribute("PROCESS_STATUS", out processStatusStr);
                         if (string.IsNullOrEmpty(processStatusStr))
                         {
                             processStatusStr = "CURRENT_PROCESS";

@@ -21,7 +21,7 @@ namespace Valdano.DradaRio.BoostDesign.Commands._2DGeometryCompare
 
 		protected override void OnExecute(Command command, ExecutionContext context, Rectangle buttonRect)
 		{
-			Window.ActiveWindow.SetTool((Tool)new Tc2DGeometryCompareTool());
+			Window.ActiveWindow.SetTool(new Tc2DGeometryCompareTool());
 		}
 	}
 
