@@ -211,11 +211,11 @@ namespace Valdano.DradaRio.BoostDesign
         // The K-factor is derived from the entered allowance together with the bend's current
         // angle, inner radius and the part thickness, so that the unfold stays consistent with the
         // user-defined allowance.
-        var di = TcBendFactorCalculator.CalculateKFactorFromBendAllowance(length.Value, angle, innerRadius, thickness);
+        var kFactor = TcBendFactorCalculator.CalculateKFactorFromBendAllowance(length.Value, angle, innerRadius, thickness);
         // The value this returns is not stored; only the K-factor from the line above is kept on
         // the feature.
         SpaceClaim.Api.V16.Bend.ToDeduction(length.Value, innerRadius, thickness, angle);
-        cadFeature.KFactor = di;
+        cadFeature.KFactor = kFactor;
       }
     }
 
@@ -380,8 +380,8 @@ namespace Valdano.DradaRio.BoostDesign
         var innerRadius = cadFeature.SheetMetalBend.GetBendInnerRadius();  
         // The K-factor is recomputed from the allowance that SetBendDeduction left on the feature,
         // not from the entered deduction, so the deduction has to be applied first.
-        var di = TcBendFactorCalculator.CalculateKFactorFromBendAllowance(cadFeature.BendAllowance.Value, angle, innerRadius, thickness);
-        cadFeature.KFactor = di;
+        var kFactor = TcBendFactorCalculator.CalculateKFactorFromBendAllowance(cadFeature.BendAllowance.Value, angle, innerRadius, thickness);
+        cadFeature.KFactor = kFactor;
       }
     }
 

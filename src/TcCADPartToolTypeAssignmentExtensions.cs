@@ -201,14 +201,14 @@ namespace Valdano.DradaRio.BoostDesign
                 // The smallest of them decides the tool length.
                 var flangeLengths = (cadPart.CalculateFlangeLengthsForBendFeature(cadFeature)).ToList();
                
-                double tmpRl = cadFeature.BendRadius.Value;
-                double tmpMt = cadPart.GetThickness().Value;
-                double tmpAngle = cadFeature.SheetMetalBend.GetBendIncludedAngle();
+                double bendRadius = cadFeature.BendRadius.Value;
+                double thickness = cadPart.GetThickness().Value;
+                double includedAngle = cadFeature.SheetMetalBend.GetBendIncludedAngle();
                 // The second term approximates the bend zone as (radius + thickness) × included
                 // angle. Example: radius 1, thickness 2 and an angle of 1.5708 give 4.71, which is
                 // added to the summed outer flange lengths. Inner-contour lengths are added to
                 // flangeLengths only after this point, so they are not part of this total.
-                double lengthOfbendZoneAndFlanges = flangeLengths.Sum() + (tmpRl + tmpMt) * tmpAngle;
+                double lengthOfbendZoneAndFlanges = flangeLengths.Sum() + (bendRadius + thickness) * includedAngle;
                 bool considerInnerContours = false;
                 List<double> flangeLengthsWithInnerFlange  =( cadPart.CalculateFlangeLengthsForBendFeatureWithInnerContours(cadFeature)).ToList();
 
@@ -330,12 +330,12 @@ namespace Valdano.DradaRio.BoostDesign
                 bool considerInnerContours = false;
                 var flangeLengths = GetFlangeLength(cadPart, cadBendFeature, out considerInnerContours).ToList();
                 double minFlangeLength = flangeLengths.Any() ? flangeLengths.Min() : 0;
-                double tmpAngle = cadBendFeature.SheetMetalBend.GetBendIncludedAngle();
-                double tmpRl = cadBendFeature.BendRadius.Value;
-                double tmpMt = cadPart.GetThickness().Value;
+                double includedAngle = cadBendFeature.SheetMetalBend.GetBendIncludedAngle();
+                double bendRadius = cadBendFeature.BendRadius.Value;
+                double thickness = cadPart.GetThickness().Value;
                 // Unlike the non-GAD path, flangeLengths here already includes the inner-contour
                 // lengths, so they count toward both the minimum flange length and this total.
-                double lengthOfbendZoneAndFlanges = flangeLengths.Sum() + ((((tmpRl + tmpMt) * tmpAngle)));
+                double lengthOfbendZoneAndFlanges = flangeLengths.Sum() + ((((bendRadius + thickness) * includedAngle)));
 
                 invalidStateData.UpperToolTypName = String.Empty;
                 invalidStateData.LowerToolTypName = String.Empty;

@@ -124,8 +124,8 @@ namespace Valdano.DradaRio.BoostDesign.Tools
             // and the face's own edges.
             var prims = docObjects.Select(docObject => docObject as IDesignFace)
                 .Select(fc => new {fc, plane = fc.Shape.GetGeometry<Plane>()}).Select(a => new
-                    {a, tmcvs = a.fc.Shape.Edges.Cast<ITrimmedCurve>().ToList()}).Select(
-                        a => MeshPrimitive.CreatePlanar(new Profile(a.a.plane, a.tmcvs)))
+                    {a, trimmedCurves = a.fc.Shape.Edges.Cast<ITrimmedCurve>().ToList()}).Select(
+                        a => MeshPrimitive.CreatePlanar(new Profile(a.a.plane, a.trimmedCurves)))
                 .Cast<Primitive>().ToList();
 
 
