@@ -176,7 +176,6 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
         // first.
         bendFactorParamsForSingleBend.OpeningAngle = angleBetweenBends;
 
-        // The K factor is not passed to this lookup.
         TcBendDeductionRadiusCorrection lessAngleBendDeductionRadius =
           TcBendDeductionRadiusCorrectionHelper.GetDeductionAndRadius(
             new TsBendFactorParamsProvider()
@@ -184,7 +183,9 @@ namespace Valdano.DradaRio.BoostDesign.BendAllowanceCalculator
               BendFactorParams = bendFactorParamsForSingleBend,
               UnfoldStrategy = cadBendFeatureToolType.UnfoldStrategy,
               IsToConsiderUnfoldStrategy = cadBendFeatureToolType.IsUserModifiedUnfoldStrategy,
-              WorkStep = cadBendFeatureToolType.CadBendFeature.WorkStep
+              WorkStep = cadBendFeatureToolType.CadBendFeature.WorkStep,
+              KFactor = cadBendFeatureToolType.KFactor,
+              IsKFactorUserDefined = cadBendFeatureToolType.IsKFactorUserDefined
             }, bendTechnologyProvider, rawMaterialInfo, materialInfo, technologyType);
         
         // Unfold deduction should be negative since deduction will be subtracted for validation 

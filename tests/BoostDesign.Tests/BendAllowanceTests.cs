@@ -45,9 +45,12 @@ namespace BoostDesign.Tests
         }
 
         // A 90 degree bend bumped in 4 steps: 30 degree steps (opening 150 degrees) and the DIN value between them at an
-        // opening of exactly 165 degrees, v = pi/12 (r + s/2 k) - 2 (r + s) tan(7.5 deg); the bend keeps DIN's K-factor k / 2.
-        [Fact]
-        public void BumpedBendGetsTheDinValueOfItsStepsAndItsKFactor()
+        // opening of exactly 165 degrees, v = pi/12 (r + s/2 k) - 2 (r + s) tan(7.5 deg); the bend keeps DIN's K-factor k / 2,
+        // or the K-factor 0.3 that the user defined (k = 0.6).
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void BumpedBendGetsTheDinValueOfItsStepsAndItsKFactor(bool kFactorUserDefined)
         {
             double r = 0.003, s = 0.0015;
             Part part = Part.Create(Document.Create(), "Bumped");
@@ -57,9 +60,10 @@ namespace BoostDesign.Tests
             var feature = new TcCADBendFeature(sheetMetalBend, TeBendingMethod.AirBending, TeBendingType.CONICAL, new TcLength(s), default) { StrBendingType = "CONICAL" };
 
             TcBendAllowanceDINCalculatorFactory.GetInstance(feature).GetBendDeductionUsingGeomCompensation(s,
-                new TsCADBendFeatureToolTypeInfo { CadBendFeature = feature }, null, null, null, TeBendTechnologyType.Virtual);
+                new TsCADBendFeatureToolTypeInfo { CadBendFeature = feature, KFactor = kFactorUserDefined ? 0.3 : 0, IsKFactorUserDefined = kFactorUserDefined },
+                null, null, null, TeBendTechnologyType.Virtual);
 
-            double k = 0.65 + 0.5 * Math.Log10(r / s);
+            double k = kFactorUserDefined ? 0.6 : 0.65 + 0.5 * Math.Log10(r / s);
             Assert.True(sheetMetalBend.TryGetNumberAttribute("SECOND_BEND_ALLOWANCE", out double second));
             Assert.Equal(Math.PI / 12 * (r + s / 2 * k) - 2 * (r + s) * Math.Tan(Math.PI / 24), second, 9);
             Assert.Equal(k / 2, feature.KFactor, 9);
