@@ -62,12 +62,13 @@ namespace BoostDesign.Tests
         [InlineData("FoilRemovalSetLowerRadiusCmd", "10 mm", 0.01)]
         [InlineData("FoilRemovalSetLowerRadiusCmd", "11 mm", 0.002)]
         [InlineData("FoilRemovalSetHeightCmd", "high", 0.01)]
+        [InlineData("FoilRemovalSetQtyCmd", "many", 3)]
         public void FoilRemovalOptionsKeepTheirLimits(string commandName, string text, double expected)
         {
             TcAddInFixture.Execute("FoilRemovalCmd");
             EnterText(commandName, text);
             var data = ((TcFoilRemovalTool)Tool).ProfileData;
-            Assert.Equal(expected, commandName == "FoilRemovalSetHeightCmd" ? data.Height : data.LowerRadius, 9);
+            Assert.Equal(expected, commandName == "FoilRemovalSetHeightCmd" ? data.Height : commandName == "FoilRemovalSetQtyCmd" ? data.Quantity : data.LowerRadius, 9);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
-using System;
 using SpaceClaim.Api.V16;
+using Valdano.DradaRio.Common.Infrastructure.Logging;
 using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework.FoilRemovalTemplates;
+using Valdano.DradaRio.SystemFW.Helper;
 
 namespace Valdano.DradaRio.BoostDesign.Commands.FoilRemoval
 {
@@ -45,13 +46,20 @@ namespace Valdano.DradaRio.BoostDesign.Commands.FoilRemoval
             if (tool != null)
             {
                 var profileData = tool.ProfileData;
+                // Text that is no whole number in the Int32 range is reported verbatim and rolled
+                // back, as in the other option commands.
+                if (!int.TryParse(e.NewValue, out var quantity))
+                {
+                    TcMessageUtility.ReportStatus(23311043, TeMessageType.Error, new[] { e.NewValue });
+                    ChangeCommandText(e.OldValue);
+                    return;
+                }
+
                 // The profile data is rebuilt with every other field copied over, so only the
-                // quantity changes. Convert.ToInt32 throws a FormatException on non-numeric text
-                // and an OverflowException on values outside the Int32 range; nothing here catches
-                // either.
+                // quantity changes.
                 var updatedSizeData = new TsFoilRemovalProfileData(profileData.Height,
                     profileData.Angle, profileData.UpperRadius, profileData.LowerRadius,
-                    Convert.ToInt32(e.NewValue), profileData.Orientation); 
+                    quantity, profileData.Orientation); 
                 RegenerateFoilProfileCurves(tool, updatedSizeData);
             }
         }
