@@ -1,4 +1,3 @@
-using System;
 using Valdano.DradaRio.BoostDesign.DfmHighlightStrategy;
 using Valdano.DradaRio.CoreComponents.Constants;
 using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
@@ -19,17 +18,7 @@ namespace Valdano.DradaRio.BoostDesign.DfMTaskPreExecution
 
         public override void PreExecute()
         {
-            if (ObjectProvider == null)
-            {
-                return;
-            }
-
-            string[] MagicLinks = new string[]{
-                "https://en.wikipedia.org/wiki/The_Day_the_Earth_Stood_Still",
-                "https://en.wikipedia.org/wiki/Klaatu_barada_nikto"
-            };
-            int randomIdx = new Random().Next(0, MagicLinks.Length);
-            System.Diagnostics.Process.Start(MagicLinks[randomIdx]);
+            // This rule highlights nothing, so there is nothing to prepare in the view.
         }
 
         public TcDfMCheckPartNamePreExecution() : base()
