@@ -75,9 +75,7 @@ namespace Valdano.DradaRio.BoostDesign.TaskInfoProviders
         public override string GetSelectedUserInput(TcTaskParam problemContext)
         {
             var cadBendFeature = GetCadBendFeature(problemContext);
-            // The current upper tool type is used for the category page as well, since the bend
-            // feature shown has no category member of its own.
-            return cadBendFeature?.UpperToolType;
+            return cadBendFeature?.UpperToolCategory;
         }
 
         /// <summary>
