@@ -5,6 +5,7 @@ using SpaceClaim.Api.V16.Display;
 using Valdano.DradaRio.BoostDesign;
 using Valdano.DradaRio.BoostDesign.DfmHighlightStrategy;
 using Valdano.DradaRio.BoostDesign.DfMTaskPreExecution;
+using Valdano.DradaRio.BoostDesign.Tasks;
 using Valdano.DradaRio.BoostDesign.Tools;
 using Valdano.DradaRio.CoreComponents.Interface.TaskFramework;
 using Valdano.DradaRio.CoreComponents.TaskFramework;
@@ -12,6 +13,7 @@ using Valdano.DradaRio.SpaceClaimInfra.DFMInfrastructure;
 using Valdano.DradaRio.SpaceClaimAppFwWrappers;
 using Valdano.DradaRio.SpaceClaimInfra.GeometryFramework;
 using Valdano.DradaRio.SystemFW;
+using Valdano.DradaRio.TaskFramework;
 using Valdano.DradaRio.UndoRedoClientFramework;
 using Valdano.DradaRio.ValdanoTechnologyInfra.ProcessDataModel;
 using Xunit;
@@ -66,6 +68,15 @@ namespace BoostDesign.Tests
         [InlineData("Part", false)]
         public void PartNameRuleFlagsThePartNamedGort(string name, bool broken) =>
             Assert.Equal(broken, Analyse(name, 0.002, 0.002, 0.05, 0).Contains("DFM_Check_PartName_Problem"));
+
+        // Picked, the part-name problem prepares nothing: no tool starts in the view.
+        [Fact]
+        public void PartNameProblemPickedShowsNothing()
+        {
+            Analyse("Gort", 0.002, 0.002, 0.05, 0);
+            DfMInput.Pick("DFM_Check_PartName_Problem");
+            Assert.Null(Window.ActiveWindow.ActiveTool);
+        }
 
         [Theory]
         [InlineData(0.013, "3 mm")]
@@ -179,6 +190,21 @@ namespace BoostDesign.Tests
             DfMInput.FlangedPart(window, 0.05, upperToolType);
             TcAddInFixture.Execute("DFMAnlayserCommand");
             Assert.Equal(broken, DfMInput.ProblemIds(window).Contains("DFM_Check_ToolType_Assignment_Problem"));
+        }
+
+        // The page of the upper tool categories selects the category of the bend's upper tool (P-88-R08 is a P88), one of its choices.
+        [Fact]
+        public void UpperToolCategoryPageSelectsTheCategoryOfTheBendsUpperTool()
+        {
+            Window window = DfMInput.NewWindow();
+            DfMInput.FlangedPart(window, 0.05, "P-88-R08");
+            TcAddInFixture.Execute("DFMAnlayserCommand");
+            TcCADBendFeature bend = DfMInput.Session(window).DataScope.GetPDMObject<TcCADPart>().Bends.Single();
+            var generator = (TcUserTaskGenerator)TcComponentRegistry.Instance.GetRegisteredComponent<Valdano.DradaRio.CoreComponents.Interface.UserTaskFramework.TiUserTaskGenerator>();
+            var provider = generator.UserTaskInfoProviderRepository.GetProvider(new TcTaskTypeIdentification("Provide_Upper_Tool_Categories_Task"));
+            var param = new TcCADToolTypesTaskParam(new Valdano.DradaRio.ProcessDataModel.TcPDMObject[0], 0, new[] { bend }, bend.UpperToolType, bend.LowerToolType);
+
+            Assert.Equal("P88", provider.GetSelectedUserInput(param));
         }
 
         [Fact]
