@@ -117,6 +117,11 @@ namespace Valdano.DradaRio.BoostDesign.GeoExport
                 {
                     TryToExportSheetMetalPart(path, cadPart);
                 }
+                else if (cadPart.HasGeometry && !cadPart.IsPartAnAssembly())
+                {
+                    // A part whose geometry is no valid sheet-metal part has nothing to export.
+                    WriteStatusMessage();
+                }
                 else if (!cadPart.HasGeometry && !TcSpaceClaimUtils.Is2DSketches())
                 {
                     // Reached only for a part without geometry and without sketches, where only

@@ -386,7 +386,7 @@ namespace BoostDesign.Tests
         public void GeoExportOfASheetMetalPartWritesEachEdgeOnceWithThePartsMaterial()
         {
             Window window = SheetMetalPartInput.NewWindow();
-            SheetMetalPartInput.BentPart(window, "Bracket");
+            Part part = SheetMetalPartInput.BentPart(window, "Bracket");
             string path = Path.Combine(mFolder, "Bracket.geo");
 
             Application.FileHandlers.OfType<TcGEOExportHandler>().First().SaveFile(path);
@@ -394,6 +394,13 @@ namespace BoostDesign.Tests
             TcSheetMetalModel model = TcImport.Create(new TcImportInput(path), null).SheetMetalModel;
             Assert.Equal(("St37", "St37-2.0", 2.0), (model.MaterialName, model.RawMaterialName, model.Thickness));
             Assert.Equal(10, model.Contours.SelectMany(c => c.Elements).Count());
+
+            // With a 2D form drawn on it the part is no valid sheet-metal part: nothing is exported, and the status says so.
+            SheetMetalPartInput.TwoDForm(part, "FT-7");
+            string formedPath = Path.Combine(mFolder, "Formed.geo");
+            Application.FileHandlers.OfType<TcGEOExportHandler>().First().SaveFile(formedPath);
+            Assert.False(File.Exists(formedPath));
+            Assert.Contains("23311066", mStatus);
         }
 
         private sealed class LengthComparer : IEqualityComparer<double>
