@@ -164,6 +164,7 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                         {
                             var profileGenerator = new TcFormToolProfileGenerator(profileData);
                             mFormProfile = profileGenerator.Generate();
+                            mFormProfile.FormTemplateFileType = profileData.FomrTemplateFileType;
 
                             SetPlacementOptions(profileData.Profile);
 
@@ -443,12 +444,13 @@ namespace Valdano.DradaRio.BoostDesign.Tools
         private void CreateForm(Line cursorRay)
         {
             var undoManager = TcComponentRegistry.Instance.GetRegisteredComponent<TiSpaceClaimUndoManager>();
+            // The transaction opens before the form data is computed, so a failure there rolls back
+            // and stops a transaction that was started.
+            undoManager.StartTransaction();
             try
             {
                 bool isSketcherFaceModified;
                 mSketcherFace = UpdateSketcherFace(cursorRay, mSketcherFace, out isSketcherFaceModified);
-                // Form data and the interaction mode are computed before the transaction opens, so
-                // the transaction covers only the write block.
                 var partThickness = GetPartThickness();
                 var sheetMetalFormData = GetFormData(cursorRay, partThickness);
 
@@ -458,8 +460,6 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                     false,
                     false,
                     new List<TcCurveElement>());
-
-                undoManager.StartTransaction();
 
                 WriteBlock.ExecuteTask("CreateCurve", new Task(() =>
                 {
@@ -510,12 +510,14 @@ namespace Valdano.DradaRio.BoostDesign.Tools
             }
             catch (TcGeometryException)
             {
-                // A geometry failure inside the write block undoes the partial transaction;
-                // StopTransaction below then runs on both the success path and the rollback path.
+                // A geometry failure undoes the partial transaction; StopTransaction in the finally
+                // block then runs on the success path, the rollback path and any other exception.
                 undoManager.RollbackTransaction();
             }
-
-            undoManager.StopTransaction();
+            finally
+            {
+                undoManager.StopTransaction();
+            }
         }
 
         private void SetTextAttributes(DocObject docObject, TsSheetMetalFormData formData)
