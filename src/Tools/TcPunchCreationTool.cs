@@ -252,6 +252,10 @@ namespace Valdano.DradaRio.BoostDesign.Tools
         private void CreateForm(Line cursorRay)
         {
             var undoManager = TcComponentRegistry.Instance.GetRegisteredComponent<TiSpaceClaimUndoManager>();
+            // The transaction starts before the form data and interaction mode are computed. Any
+            // TcGeometryException raised inside is rolled back, and StopTransaction runs afterwards
+            // in every case.
+            undoManager.StartTransaction();
             try
             {
                 bool isSketcherFaceModified;
@@ -261,11 +265,6 @@ namespace Valdano.DradaRio.BoostDesign.Tools
                 Point pointOnPlane = GetReadoutTargetPoint(cursorRay);
                 TsToolInteractionContextMode interactionMode = GetInteractionContextMode(pointOnPlane, false, false, new List<TcCurveElement>());
 
-                // The transaction starts only after the form data and interaction mode have been
-                // computed. Any TcGeometryException raised inside is rolled back, and
-                // StopTransaction runs afterwards in either case. An exception of any other type
-                // escapes before StopTransaction is reached.
-                undoManager.StartTransaction();
                 if (interactionMode.ToolInteractionContextMode == TeToolInteractionContextMode.Close3DPlaneProfileOn)
                 {
                     WriteBlock.ExecuteTask("CreateCurve", new Task(
@@ -306,11 +305,12 @@ namespace Valdano.DradaRio.BoostDesign.Tools
             {
                 undoManager.RollbackTransaction();
             }
-
-            // This is reached both after a normal completion and after a rollback, so every
-            // StartTransaction above has a matching stop, unless a non-geometry exception was
-            // thrown.
-            undoManager.StopTransaction();
+            finally
+            {
+                // Reached after a normal completion, after a rollback and after any other
+                // exception, so the StartTransaction above has a matching stop.
+                undoManager.StopTransaction();
+            }
         }
 
         /// <summary>
